@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class AppCardPictureBookData : aeBase
+{
+	public bool IS_RECORD;
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+namespace nortaRel
+{
+    public class AppAdvCommandMotion : AppAdvCommandBase
+    {
+        public AppAdvCommandMotion()
+        {
+            
+        }
+
+        public override void CommandExecution(Dictionary<string, string> data, string command_type, AppAdvCommandBase.OnCommandExecutionEnded end_delegate)
+        {
+        }
+
+    }
+}

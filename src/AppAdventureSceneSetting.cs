@@ -1,0 +1,9 @@
+public class AppadventureSceneSetting : aeSceneSettingBase
+{
+    protected override void Initialize()
+    {
+        base.Initialize();
+
+        aeSceneManager.GetInstance().RegistSceneClass<AppAdventureScene>(new AppAdventureScene());
+    }
+}

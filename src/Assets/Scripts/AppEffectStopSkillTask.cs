@@ -1,0 +1,81 @@
+using UnityEngine;
+
+/**
+ * 時が止まるスキル(動きが止まったままになる).
+ */
+public class AppEffectStopSkillTask : AppBaseEnemySkillTask
+{
+    private float m_time;
+    private AppBaseEnemyController[] m_stoped = null;
+
+   	/**
+   	 * コンストラクタ
+   	 */
+	public AppEffectStopSkillTask( AppMasterCardSkill skill, AppBaseSkillTask.GetSkillManagerStatusDelegate get_status, UnityEngine.GameObject[] button_effect_parents )
+        :base( skill, get_status, button_effect_parents )
+   	{
+   		
+   	}
+
+	/**
+	 * 実行.
+	 */
+	public override void Execution()
+	{
+		base.Execution();
+		
+       	if( m_get_status() == AppSkillManager.eSkillStatus.Hold )
+       	{
+       		return;
+       	}
+       	
+      	m_slider.value = m_time/(m_skill.GetTimes()/1000.0f);
+        m_time -= aeUnityEngine.aeTime.GetDeltaTime();
+        if( m_time <= 0 )
+        {
+    	    OnSkillEnd();
+        }
+	}
+	
+	/**
+	 * 初期化.
+	 */
+	public override void Initialize()
+	{
+		base.Initialize();
+
+		ResetStatus();
+	}
+	
+	/**
+	 * 停止中のエネミーを設定
+	 */
+	public void SetStopedEnemy( AppBaseEnemyController[] stoped )
+	{
+		m_stoped = stoped;
+	}
+	
+	/**
+	* 再開.
+	*/
+	public void ResumeStopedEnemy()
+	{
+		if( m_stoped != null )
+		{
+			for( int count=0;count<m_stoped.Length;count++)
+			{
+				m_stoped[count].SetEffectStop( false );
+			}
+		}
+	}
+	
+   	/**
+   	 * 持続時間をリセットして再利用.
+   	 */
+	public override void ResetStatus()
+	{
+      	base.ResetStatus();
+      	
+		m_time = m_skill.GetTimes()/1000.0f;
+	}
+}

@@ -1,0 +1,48 @@
+using UnityEngine;
+
+public class AppSlowSkillTask : AppBaseEnemySkillTask
+{
+	private float m_time;
+	private long m_screen_effect;
+
+	public AppSlowSkillTask( 
+		AppMasterCardSkill 						skill,
+		GetSkillManagerStatusDelegate 			get_status,
+		GameObject[] 							button_effect_parents )
+		: base( skill, get_status, button_effect_parents )
+	{
+	}
+	
+	public override void Execution()
+	{
+		base.Execution();
+		
+		if( m_get_status() == AppSkillManagerInterface.eSkillStatus.Pause )
+		{
+			return;
+		}
+		
+		m_slider.value = m_time / ( (float)m_skill.GetTimes() / 1000.0f );
+		
+		m_time -= aeUnityEngine.aeTime.GetDeltaTime();
+		if( m_time <= 0.0f )
+		{
+			aeEffectManager.Delete( m_screen_effect );
+			OnSkillEnd();
+		}
+	}
+	
+	public override void Initialize()
+	{
+		base.Initialize();
+		ResetStatus();
+		
+		m_screen_effect = aeEffectManager.Regist( aeEffectFileName.eList.SkillSlow );
+	}
+	
+	public override void ResetStatus()
+	{
+		base.ResetStatus();
+		m_time = (float)m_skill.GetTimes() / 1000.0f;
+	}
+}

@@ -1,0 +1,44 @@
+using UnityEngine;
+
+public class AppSniperSkillTask : AppBaseEnemySkillTask
+{
+	private float m_time;
+
+	public AppSniperSkillTask( 
+		AppMasterCardSkill 						skill,
+		GetSkillManagerStatusDelegate 			get_status,
+		GameObject[] 							button_effect_parents )
+		: base( skill, get_status, button_effect_parents )
+	{
+	}
+	
+	public override void Execution()
+	{
+		base.Execution();
+		
+		if( m_get_status() == AppSkillManagerInterface.eSkillStatus.Pause )
+		{
+			return;
+		}
+		
+		m_slider.value = m_time / ( (float)m_skill.GetTimes() / 1000.0f );
+		
+		m_time -= aeUnityEngine.aeTime.GetDeltaTime();
+		if( m_time <= 0.0f )
+		{
+			OnSkillEnd();
+		}
+	}
+	
+	public override void Initialize()
+	{
+		base.Initialize();
+		ResetStatus();
+	}
+	
+	public override void ResetStatus()
+	{
+		base.ResetStatus();
+		m_time = (float)m_skill.GetTimes() / 1000.0f;
+	}
+}

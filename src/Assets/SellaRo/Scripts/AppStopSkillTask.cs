@@ -1,0 +1,68 @@
+using UnityEngine;
+
+public class AppStopSkillTask : AppBaseEnemySkillTask
+{	
+	private float m_time;
+	private AppBaseEnemyController[] m_stoped;
+
+	public AppStopSkillTask( 
+			AppMasterCardSkill 						skill,
+			GetSkillManagerStatusDelegate 			get_status,
+			GameObject[] 							button_effect_parents )
+		: base( skill, get_status, button_effect_parents )
+	{
+	}
+	
+	public override void Execution()
+	{
+		base.Execution();
+		
+		if( m_get_status() == AppSkillManagerInterface.eSkillStatus.Pause )
+		{
+			return;
+		}
+		
+		m_slider.value = m_time / ( (float)m_skill.GetTimes() / 1000.0f );
+		
+		m_time -= aeUnityEngine.aeTime.GetDeltaTime();
+		if( m_time <= 0.0f )
+		{
+			OnSkillEnd();
+		}
+	}
+	
+	public override void Initialize()
+	{
+		base.Initialize();
+		ResetStatus();
+	}
+	
+	public override void ResetStatus()
+	{
+		base.ResetStatus();
+		m_time = (float)m_skill.GetTimes() / 1000.0f;
+	}
+	
+	public override void Release()
+	{
+		base.Release();
+		
+		m_stoped = null;
+	}
+	
+	public void SetStopedEnemy( AppBaseEnemyController[] stoped )
+	{
+		m_stoped = stoped;
+	}
+	
+	public void ResumeStopedEnemy()
+	{
+		if( m_stoped != null )
+		{
+			for( int i = 0; i < m_stoped.Length; ++i )
+			{
+				m_stoped[ i ].SetStop( false );
+			}
+		}
+	}
+}

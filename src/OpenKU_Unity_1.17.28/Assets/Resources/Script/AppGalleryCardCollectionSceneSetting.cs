@@ -1,0 +1,9 @@
+public class AppGalleryCardCollectionSceneSetting : aeSceneSettingBase
+{
+    protected override void Initialize()
+    {
+        base.Initialize();
+        AppGalleryCardCollectionScene scene = new AppGalleryCardCollectionScene();
+        aeSceneManager.GetInstance().RegistSceneClass(scene);
+    }
+}

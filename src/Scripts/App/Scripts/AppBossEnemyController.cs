@@ -1,0 +1,9 @@
+using aeUnityEngine;
+
+/// <summary>
+/// ボスエネミーコントローラー
+/// </summary>
+public class AppBossEnemyController : AppBaseEnemyController
+{
+	
+}

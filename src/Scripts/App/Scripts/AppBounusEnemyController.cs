@@ -1,0 +1,9 @@
+using aeUnityEngine;
+
+/// <summary>
+/// ボーナスコントローラー
+/// </summary>
+public class AppBounusEnemyController : AppBaseEnemyController 
+{
+
+}

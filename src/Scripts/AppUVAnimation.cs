@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class AppUVAnimation :AppUVAnimeData
+{
+	public string PARAMETER = "_UVAnimeTex";
+
+	void Update()
+	{
+		SetUVOffset( PARAMETER );
+	}
+}

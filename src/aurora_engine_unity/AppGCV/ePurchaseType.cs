@@ -1,0 +1,8 @@
+namespace AppGCV
+{
+	public enum ePurchaseType
+	{
+		Stone = 1,
+		GalleryPoint = 10,
+	}
+}

@@ -1,0 +1,6 @@
+public interface AppStageRequestInterface
+{
+	void OnSuccess();
+	void OnSuccess(AppUserStageClear stage_data);
+	void OnError(string error);
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface aeUIComponent
+{
+	void SetPauseStatus (bool pause);
+}

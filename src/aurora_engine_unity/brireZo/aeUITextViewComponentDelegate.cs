@@ -1,0 +1,8 @@
+namespace brireZo
+{
+	public interface aeUITextViewComponentDelegate
+	{
+		void OnTextViewWillDrawStart(aeUITextViewComponent textViewComponent, int labelIndex);
+		void OnTextViewDrawEnded(aeUITextViewComponent textViewComponent);
+	}
+}

@@ -1,0 +1,6 @@
+public enum eAnimationAssetType
+{
+	Body = 0,
+	Face,
+	Transform,
+}

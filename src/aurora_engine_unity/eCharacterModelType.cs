@@ -1,0 +1,7 @@
+public enum eCharacterModelType
+{
+	Body = 0,
+	Face,
+	Hair,
+	Shadow,
+}

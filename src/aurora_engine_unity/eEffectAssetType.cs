@@ -1,0 +1,6 @@
+public enum eEffectAssetType
+{
+	Particle = 0,
+	Material,
+	Model,
+}

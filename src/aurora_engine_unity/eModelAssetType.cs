@@ -1,0 +1,8 @@
+public enum eModelAssetType
+{
+	BG = 0,
+	Character,
+	Attachment,
+	Enemy,
+	Etc,
+}

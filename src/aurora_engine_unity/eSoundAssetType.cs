@@ -1,0 +1,6 @@
+public enum eSoundAssetType
+{
+	BGM = 0,
+	SE,
+	Voice,	
+}
