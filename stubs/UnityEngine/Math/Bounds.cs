@@ -28,6 +28,23 @@ namespace UnityEngine
                 && min_a.z <= max_b.z && max_a.z >= min_b.z;
         }
 
+        public Vector3 min { get { return m_center - m_extents; } }
+        public Vector3 max { get { return m_center + m_extents; } }
+
+        public void Encapsulate(Vector3 point)
+        {
+            Vector3 new_min = Vector3.Min(min, point);
+            Vector3 new_max = Vector3.Max(max, point);
+            m_center = (new_min + new_max) * 0.5f;
+            m_extents = (new_max - new_min) * 0.5f;
+        }
+
+        public void Encapsulate(Bounds bounds)
+        {
+            Encapsulate(bounds.min);
+            Encapsulate(bounds.max);
+        }
+
         public static bool operator ==(Bounds lhs, Bounds rhs) { return lhs.m_center == rhs.m_center && lhs.m_extents == rhs.m_extents; }
         public static bool operator !=(Bounds lhs, Bounds rhs) { return !(lhs == rhs); }
 

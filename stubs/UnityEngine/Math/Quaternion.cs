@@ -90,6 +90,21 @@ namespace UnityEngine
             return FromAxes(axis_x, axis_y, axis_z);
         }
 
+        public static Quaternion Inverse(Quaternion rotation)
+        {
+            float norm = rotation.x * rotation.x + rotation.y * rotation.y + rotation.z * rotation.z + rotation.w * rotation.w;
+            if (norm <= 0f) return identity;
+            return new Quaternion(-rotation.x / norm, -rotation.y / norm, -rotation.z / norm, rotation.w / norm);
+        }
+
+        public static Quaternion AngleAxis(float angle, Vector3 axis)
+        {
+            Vector3 unit = axis.normalized;
+            float half = angle * Mathf.PI / 360f;
+            float sin = (float)System.Math.Sin(half);
+            return new Quaternion(unit.x * sin, unit.y * sin, unit.z * sin, (float)System.Math.Cos(half));
+        }
+
         public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
         {
             return new Quaternion(

@@ -18,6 +18,8 @@ namespace UnityEngine
         public Vector3 origin { get { return m_origin; } }
         public Vector3 direction { get { return m_direction; } }
 
+        public Vector3 GetPoint(float distance) { return m_origin + m_direction * distance; }
+
         public override string ToString()
         {
             return string.Format(CultureInfo.InvariantCulture, "Origin: {0}, Dir: {1}", m_origin, m_direction);

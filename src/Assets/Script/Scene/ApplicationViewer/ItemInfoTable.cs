@@ -1,0 +1,2 @@
+// AppViewerSceneSettingがusingしている名前空間.
+namespace ItemInfoTable { }

@@ -1,0 +1,5 @@
+// AppGameSceneがusingしている名前空間.
+namespace aeUI { }
+namespace aeState { }
+namespace aeTask { }
+namespace aeScreen { }

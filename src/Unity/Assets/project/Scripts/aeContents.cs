@@ -1,0 +1,2 @@
+// appNetworkConnectCheckがusingしている名前空間.
+namespace aeContents { }
