@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using aeRandom ;
+using aeUnityEngine ;
 
 namespace aeAnimationSystem
 {

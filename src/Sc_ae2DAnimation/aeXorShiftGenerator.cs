@@ -1,4 +1,4 @@
-namespace aeRandom
+namespace aeUnityEngine
 {
 	/// <summary>
 	/// XorShift(128bit)による乱数生成.

@@ -1,4 +1,4 @@
-namespace aeRandom
+namespace aeUnityEngine
 {
 	/// <summary>
 	/// メルセンヌ・ツイスタ(MT19937-64)による乱数生成.

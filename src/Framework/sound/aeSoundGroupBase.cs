@@ -1,5 +1,4 @@
 using UnityEngine;
-using aeRandom;
 using aeUnityEngine;
 using System;
 

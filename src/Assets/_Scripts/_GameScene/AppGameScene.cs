@@ -4,13 +4,12 @@ using aeUI;
 using aeState;
 using aeAnimationSprite;
 using System;
-using aeScreen;
 using aeSound;
 using System.Collections;
 using System.Collections.Generic;
 using aeTask;
 using aeEffect;
-using TutorialHelper = AppTutorial.AppTutorialHelper;
+using TutorialHelper = AppTutorialHelper;
 using TutorialDataHelper = AppTutorialDataHelper;
 
 /// <summary>

@@ -2,4 +2,3 @@
 namespace aeUI { }
 namespace aeState { }
 namespace aeTask { }
-namespace aeScreen { }
