@@ -39,6 +39,12 @@ namespace UnityEngine
 			set { if (value && !m_playing) { m_playing = true; m_start_time = Time.time; } else if (!value) m_playing = false; }
 		}
 
+		public float normalizedSpeed
+		{
+			get { return length <= 0f ? speed : speed / length; }
+			set { speed = value * length; }
+		}
+
 		public float length { get { return clip == null ? 0f : clip.length; } }
 
 		public float time
@@ -179,11 +185,41 @@ namespace UnityEngine
 		public AnimationClip[] animationClips { get { return new AnimationClip[0]; } }
 	}
 
+	public class AnimationClipPair
+	{
+		public AnimationClip originalClip;
+		public AnimationClip overrideClip;
+	}
+
 	public class AnimatorOverrideController : RuntimeAnimatorController
 	{
 		private Dictionary<string, AnimationClip> m_overrides = new Dictionary<string, AnimationClip>();
 
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+
+		public AnimationClipPair[] clips
+		{
+			get
+			{
+				List<AnimationClipPair> pairs = new List<AnimationClipPair>();
+				foreach (KeyValuePair<string, AnimationClip> entry in m_overrides)
+				{
+					AnimationClipPair pair = new AnimationClipPair();
+					pair.originalClip = new AnimationClip();
+					pair.originalClip.name = entry.Key;
+					pair.overrideClip = entry.Value;
+					pairs.Add(pair);
+				}
+				return pairs.ToArray();
+			}
+			set
+			{
+				foreach (AnimationClipPair pair in value)
+				{
+					if (pair.originalClip != null) m_overrides[pair.originalClip.name] = pair.overrideClip;
+				}
+			}
+		}
 
 		public AnimationClip this[string name]
 		{
@@ -223,6 +259,7 @@ namespace UnityEngine
 		public void Play(string stateName, int layer, float normalizedTime) { m_state = stateName; }
 		public void CrossFade(string stateName, float transitionDuration) { m_state = stateName; }
 
+		public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) { m_state = stateName; }
 		public void SetTrigger(string name) { m_parameters[name] = true; }
 		public void ResetTrigger(string name) { m_parameters.Remove(name); }
 		public void SetBool(string name, bool value) { m_parameters[name] = value; }

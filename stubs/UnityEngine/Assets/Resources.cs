@@ -104,6 +104,19 @@ namespace UnityEngine
 		public Object LoadAsset(string name, Type type) { return m_source.Load(name, type); }
 		public T LoadAsset<T>(string name) where T : Object { return m_source.Load(name, typeof(T)) as T; }
 
+		public Object[] LoadAll() { return LoadAll(typeof(Object)); }
+
+		public Object[] LoadAll(Type type)
+		{
+			List<Object> result = new List<Object>();
+			foreach (string name in m_source.Names(""))
+			{
+				Object asset = m_source.Load(name, type);
+				if (asset != null) result.Add(asset);
+			}
+			return result.ToArray();
+		}
+
 		public AssetBundleRequest LoadAsync(string name, Type type)
 		{
 			AssetBundleRequest request = new AssetBundleRequest();

@@ -301,6 +301,18 @@ namespace UnityEngine
 		public static bool SupportsRenderTextureFormat(RenderTextureFormat format) { return true; }
 	}
 
+	public static class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+		public const int SystemSetting = -2;
+	}
+
+	// No profiler: the heap in use is what the .NET runtime reports.
+	public static class Profiler
+	{
+		public static uint usedHeapSize { get { return (uint)GC.GetTotalMemory(false); } }
+	}
+
 	public static class QualitySettings
 	{
 		public static int antiAliasing;

@@ -10,6 +10,8 @@ namespace UnityEngine
 	{
 		public int fontSize;
 		public FontStyle fontStyle;
+		public float fixedWidth;
+		public float fixedHeight;
 		public bool wordWrap;
 		public TextAnchor alignment;
 		public GUIStyleState normal = new GUIStyleState();
@@ -28,6 +30,7 @@ namespace UnityEngine
 		public GUIStyle button = new GUIStyle();
 		public GUIStyle label = new GUIStyle();
 		public GUIStyle box = new GUIStyle();
+		public GUIStyle verticalScrollbar = new GUIStyle();
 		public GUIStyle verticalSlider = new GUIStyle();
 		public GUIStyle verticalSliderThumb = new GUIStyle();
 	}

@@ -54,6 +54,12 @@ namespace UnityEngine
 			}
 		}
 
+		public bool isOrthoGraphic
+		{
+			get { return orthographic; }
+			set { orthographic = value; }
+		}
+
 		public float aspect { get { return pixelWidth / (float)pixelHeight; } }
 		public float pixelWidth { get { return Screen.width * rect.width; } }
 		public float pixelHeight { get { return Screen.height * rect.height; } }

@@ -89,6 +89,7 @@ namespace UnityEngine
 			return shader;
 		}
 
+		public int renderQueue = 2000;
 		public bool isSupported { get { return true; } }
 	}
 
@@ -186,6 +187,8 @@ namespace UnityEngine
 			m_pixels = new Color[width * height];
 		}
 
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) : this(width, height, format, mipmap) { }
+
 		public Color GetPixel(int x, int y)
 		{
 			if (width == 0 || height == 0) return Color.clear;
@@ -202,6 +205,25 @@ namespace UnityEngine
 
 		public Color[] GetPixels() { return (Color[])m_pixels.Clone(); }
 		public void SetPixels(Color[] colors) { m_pixels = (Color[])colors.Clone(); }
+		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
+		{
+			Color[] block = new Color[blockWidth * blockHeight];
+			for (int j = 0; j < blockHeight; j++)
+			{
+				for (int i = 0; i < blockWidth; i++) block[j * blockWidth + i] = GetPixel(x + i, y + j);
+			}
+			return block;
+		}
+
+		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
+		{
+			for (int j = 0; j < blockHeight; j++)
+			{
+				for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
+			}
+		}
+
+		public void Compress(bool highQuality) { }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
 		public void ReadPixels(Rect source, int destX, int destY) { }
@@ -240,6 +262,8 @@ namespace UnityEngine
 
 	public partial class Mesh : Object
 	{
+		public Vector3[] normals = new Vector3[0];
+		public Color[] colors = new Color[0];
 		public Vector3[] vertices = new Vector3[0];
 		public BoneWeight[] boneWeights = new BoneWeight[0];
 		public Matrix4x4[] bindposes = new Matrix4x4[0];
@@ -270,6 +294,9 @@ namespace UnityEngine
 
 	public partial class Font : Object
 	{
+		public delegate void FontTextureRebuildCallback();
+
+		public FontTextureRebuildCallback textureRebuildCallback;
 		public Material material;
 		public CharacterInfo[] characterInfo = new CharacterInfo[0];
 
@@ -294,11 +321,23 @@ namespace UnityEngine
 
 	public partial class TextMesh : Component
 	{
+		public FontStyle fontStyle;
+		public bool richText = true;
 		public string text = "";
 		public Font font;
 		public int fontSize;
 		public Color color = Color.white;
 		public float characterSize = 1f;
+	}
+
+	public partial class GUIText : Behaviour
+	{
+		public string text = "";
+		public Font font;
+		public int fontSize;
+		public Material material;
+		public Vector2 pixelOffset;
+		public Color color = Color.white;
 	}
 
 	public static class Graphics

@@ -68,7 +68,7 @@ public class AppTransferInputWindow : aeBase, AppRequestTransfer.ResponseTransfe
 		m_id_input =  aeGameObject.GetComponent<UIInput>(item_table.GetObjectFromKey(eObjectID.ID.ToString()));
 		m_id_input.onChange.Add( new EventDelegate(ChangeButtonStateEnable));
 
-		GameObject window_object = m_window_object.GetObjectChild("Main");
+		GameObject window_object = aeGameObject.GetObjectChild(m_window_object, "Main");
 
 		m_main_transform = window_object.transform;
 

@@ -97,7 +97,7 @@ public class AppTransferOutputWindow : AppPopUpWindow, AppRequestTransferCancel.
 		m_mail_button = aeGameObject.GetComponent<aeUIButtonComponent>(item_table.GetObjectFromKey(eObjectID.MailBtn.ToString()));
 		m_mail_button.RegistrButtonActionEvent(OnMailButton);
 
-		GameObject window_object = m_window_object.GetObjectChild(AppPopUpWindow.MAIN_OBJECT_NAME);
+		GameObject window_object = aeGameObject.GetObjectChild(m_window_object, AppPopUpWindow.MAIN_OBJECT_NAME);
 
 		m_main_transform = window_object.transform;
 
