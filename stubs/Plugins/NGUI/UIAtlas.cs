@@ -15,6 +15,7 @@ public class UISpriteData
 	public int height;
 }
 
+[ArtAsset]
 public class UIAtlas : MonoBehaviour
 {
 	private const int PLACEHOLDER_SIZE = 1024;

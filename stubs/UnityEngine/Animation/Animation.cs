@@ -226,6 +226,12 @@ namespace UnityEngine
 			get { AnimationClip found; return m_overrides.TryGetValue(name, out found) ? found : null; }
 			set { m_overrides[name] = value; }
 		}
+
+		public AnimationClip this[AnimationClip clip]
+		{
+			get { return this[clip.name]; }
+			set { this[clip.name] = value; }
+		}
 	}
 
 	public struct AnimatorStateInfo

@@ -35,6 +35,7 @@ namespace UnityEngine
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
 				byte[] view = Read(name, ".json");
+				if (view == null && type.IsDefined(typeof(ArtAsset), false)) return Placeholder(name, type);
 				if (view == null) return null;
 				GameObject prefab = ViewReader.Build(Encoding.UTF8.GetString(view), this);
 				if (type == typeof(GameObject)) return prefab;
@@ -56,6 +57,18 @@ namespace UnityEngine
 			Object placeholder = (Object)Activator.CreateInstance(type, true);
 			placeholder.name = Path.GetFileName(name);
 			return placeholder;
+		}
+
+		private static Component Placeholder(string name, Type type)
+		{
+			bool building = Engine.BuildingAsset;
+			Engine.BuildingAsset = true;
+			GameObject holder = new GameObject(Path.GetFileName(name));
+			Engine.BuildingAsset = building;
+			Component component = (Component)Activator.CreateInstance(type, true);
+			component.m_game_object = holder;
+			holder.m_components.Add(component);
+			return component;
 		}
 
 		private TextAsset ReadText(string name)

@@ -28,6 +28,11 @@ namespace UnityEngine
 		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
 	}
 
+	// Not Unity's: marks a plug-in component that is art (an atlas, a font), so that Resources
+	// answers a blank placeholder for it when it has no view file.
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class ArtAsset : Attribute { }
+
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ExecuteInEditMode : Attribute { }
 

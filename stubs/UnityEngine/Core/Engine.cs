@@ -111,7 +111,10 @@ namespace UnityEngine
 		{
 			Type found;
 			if (s_type_cache.TryGetValue(name, out found)) return found;
-			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+			List<Assembly> assemblies = new List<Assembly>(AppDomain.CurrentDomain.GetAssemblies());
+			// The game's and the engine's types first, as in Unity.
+			assemblies.Sort((a, b) => Rank(a).CompareTo(Rank(b)));
+			foreach (Assembly assembly in assemblies)
 			{
 				Type type = assembly.GetType(name, false);
 				if (type == null)
@@ -125,6 +128,12 @@ namespace UnityEngine
 			}
 			s_type_cache[name] = found;
 			return found;
+		}
+
+		private static int Rank(Assembly assembly)
+		{
+			string name = assembly.GetName().Name;
+			return name == "Assembly-CSharp" ? 0 : name == "UnityEngine" ? 1 : 2;
 		}
 
 		private static Type[] SafeTypes(Assembly assembly)

@@ -71,7 +71,7 @@ namespace UnityEngine
 			{
 				// Unity's view space looks down -z.
 				Matrix4x4 flip = Matrix4x4.Scale(new Vector3(1f, 1f, -1f));
-				return flip * transform.worldToLocalMatrix;
+				return flip * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse;
 			}
 		}
 

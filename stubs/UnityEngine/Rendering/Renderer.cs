@@ -316,6 +316,7 @@ namespace UnityEngine
 			return found;
 		}
 
+		public void RequestCharactersInTexture(string characters) { }
 		public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
 	}
 

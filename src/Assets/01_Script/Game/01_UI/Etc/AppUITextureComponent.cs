@@ -163,7 +163,7 @@ public class AppUITextureComponent : UITexture {
         ChangeImage(category, 0, on_image_change);
     }
 
-    public void ChangeImage(AppItemCategory.eItemCategoryID category, int item_id, OnImageChangedDelegate on_image_change)
+    public void ChangeImage(AppItemCategory.eItemCategoryID category, int item_id, OnImageChangedDelegate on_image_change = null)
     {
         m_on_image_change = on_image_change;
         m_item_category = category;
