@@ -663,7 +663,7 @@ public class AppCharacterModel : AppWetModel
 	///@brief	待機のモーションを設定
 	//=========================================================================
 	
-	public void SetWaitMotion(string motion, string face, AppMotionController.ReactionEnd callback)
+	public void SetWaitMotion(string motion, string face, AppMotionController.ReactionEnd callback = null)
 	{
 		m_wait_motion_name = motion;
 		m_wait_face_name = face;

@@ -5,7 +5,7 @@ public class AppCharacterAsset
     public AppCharacterAsset() { }
 
     // キャラクターモデルダウンロード
-    public static long DownloadAndCacheModel(eCharacterModelType type, string name, AppAssetBundleLoader.EndDownloadDelegate callback)
+    public static long DownloadAndCacheModel(eCharacterModelType type, string name, AppAssetBundleLoader.EndDownloadDelegate callback = null)
     {
         return AppModelAsset.DownloadAndCacheModel(eModelAssetType.Character, type.ToString() + "/" + name, callback);
     }

@@ -8,7 +8,7 @@ public class AppModelAsset
     // asset_type   : モデルの分類(Character、Background等)
     // path         : モデルのパス
     // callback     : ダウンロード完了時のコールバック
-    public static long DownloadAndCacheModel(eModelAssetType asset_type, string path, AppAssetBundleLoader.EndDownloadDelegate callback)
+    public static long DownloadAndCacheModel(eModelAssetType asset_type, string path, AppAssetBundleLoader.EndDownloadDelegate callback = null)
     {
         string url = "Model/" + asset_type.ToString() + "/" + path;
         return AppAssetBundleManager.StartDownloadAndCache(url, delegate(AssetBundle bundle)

@@ -29,7 +29,7 @@ public class AppAttackSkillTask : AppBaseEnemySkillTask {
 	public override void Execution (){
 		base.Execution ();
 
-		if( m_get_status() == default( AppSkillActiveStatus ) ){
+		if( m_get_status() == default( AppSkillManager.eSkillStatus ) ){
 			return;
 		}
 		m_attack_timer -= aeTime.GetDeltaTime();

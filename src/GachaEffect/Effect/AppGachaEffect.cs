@@ -613,9 +613,9 @@ public class AppGachaEffect : aeBase
         for (int i = 0; i < target_obj.childCount; i++)
         {
             // 他の消す
-            foreach (GameObject obj in aeGameObject.GetChildObejcts(target_obj.GetChild(i).gameObject))
+            foreach (GameObject obj2 in aeGameObject.GetChildObejcts(target_obj.GetChild(i).gameObject))
             {
-                aeGameObject.Delete(obj);
+                aeGameObject.Delete(obj2);
             }
 
             if (m_card_list.Length < (i + 1))

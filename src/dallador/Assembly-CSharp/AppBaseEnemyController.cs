@@ -32,7 +32,11 @@ public class AppBaseEnemyController : aeBase
         ApperedChecked,
         Stop,
         EffectStop,
-        ListEnemyDied
+        ListEnemyDied,
+        FirstUpFlag,
+        DecelerationNow,
+        BrokenNow,
+        DeathBlow
     }
 
     private const string ANIMATION_CLIP_PATH = "Dummy_Resources/3D/Enemy/AnimationClip/";

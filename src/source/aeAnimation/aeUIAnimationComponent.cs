@@ -38,7 +38,7 @@ public class aeUIAnimationComponent : aeMonoBehaviourBase, aeUIComponent
 
 
     // ● 有効化・無効化する時にアニメーションを再生する
-    public void SetActiveAnimation( bool active, OnAnimationEnd call_back )
+    public void SetActiveAnimation( bool active, OnAnimationEnd call_back = null )
     {
         string animation_name = active ? ACTIVE_ANIMATION_NAME : NON_ACTIVE_ANIMATION_NAME;
         bool use = active ? USE_ACTIVE_ANIMATION : USE_NON_ACTIVE_ANIMATION;

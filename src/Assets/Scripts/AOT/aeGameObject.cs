@@ -546,6 +546,10 @@ public class aeGameObject
 	{
 		return (Type)((System.Object)UnityEngine.Object.Instantiate(obj));
 	}
+	public static Type Copy<Type>(Type obj) where Type : UnityEngine.Object
+	{
+		return (Type)UnityEngine.Object.Instantiate(obj);
+	}
 	public static Type Copy<Type>(string object_name)
 	{
 		return Copy<Type>(GetObject(object_name));

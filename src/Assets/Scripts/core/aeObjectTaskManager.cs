@@ -25,6 +25,16 @@ public class aeObjectTaskManager : aeBase
 
   /// <summary>ポーズしていない ポーズレベル</summary>
   private const int NOT_PAUSE = 0;
+  /// <summary>SetPauseに渡すポーズレベル これより低いポーズレベルのタスクが止まる</summary>
+  public static class ePauseLevel
+  {
+    /// <summary>ポーズしない</summary>
+    public const int Non = NOT_PAUSE;
+    /// <summary>背景とゲームのUIを止める（カットイン、スキル以上は動く）</summary>
+    public const int HigherThanBackGround = 12000;
+    /// <summary>ポップアップより下を全部止める</summary>
+    public const int HigherThanUI = 15000;
+  }
 
   /// <summary>タスクリスト</summary>
   private aeObjectTask[] m_task_array = null;
@@ -103,7 +113,7 @@ public class aeObjectTaskManager : aeBase
   /// <param name="task">登録したいタスク</param>
   /// <param name="priority">処理する優先度 低い物から処理される</param>
   /// <returns>登録したタスクの登録ID</returns>
-  public int RegistTask( aeObjectTask task, int priority )
+  public int RegistTask( aeObjectTask task, int priority = 100 )
   {
     return RegistTask( task, priority, false );
   }

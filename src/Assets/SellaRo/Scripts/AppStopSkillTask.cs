@@ -17,7 +17,7 @@ public class AppStopSkillTask : AppBaseEnemySkillTask
 	{
 		base.Execution();
 		
-		if( m_get_status() == AppSkillManagerInterface.eSkillStatus.Pause )
+		if( m_get_status() == AppSkillManager.eSkillStatus.Hold )
 		{
 			return;
 		}

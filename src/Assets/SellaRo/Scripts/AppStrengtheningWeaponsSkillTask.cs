@@ -16,7 +16,7 @@ public class AppStrengtheningWeaponsSkillTask : AppBaseSkillTask
 	{
 		base.Execution();
 		
-		if( m_get_status() == AppSkillManagerInterface.eSkillStatus.Pause )
+		if( m_get_status() == AppSkillManager.eSkillStatus.Hold )
 		{
 			return;
 		}

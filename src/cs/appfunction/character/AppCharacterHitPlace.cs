@@ -48,9 +48,9 @@ public class AppCharacterHitPlace
 		{
 			case eHitType.Face : hit_place = AppCharacterModel.eHitPlace.Face;		break;
 			case eHitType.Head : hit_place = AppCharacterModel.eHitPlace.Head;		break;
-			case eHitType.Arm  : hit_place = local_pos.x > 0.0f ? AppCharacterModel.eHitPlace.HandR : AppCharacterModel.eHitPlace.HandL;		break;
-			case eHitType.Thigh: hit_place = local_pos.x > 0.0f ? AppCharacterModel.eHitPlace.ThighR : AppCharacterModel.eHitPlace.ThighL;		break;
-			case eHitType.Foot : hit_place = local_pos.x > 0.0f ? AppCharacterModel.eHitPlace.FootR : AppCharacterModel.eHitPlace.FootL;		break;
+			case eHitType.Arm  : hit_place = local_pos.x > 0.0f ? AppCharacterModel.eHitPlace.RightArm : AppCharacterModel.eHitPlace.LeftArm;		break;
+			case eHitType.Thigh: hit_place = local_pos.x > 0.0f ? AppCharacterModel.eHitPlace.RightThigh : AppCharacterModel.eHitPlace.LeftThigh;		break;
+			case eHitType.Foot : hit_place = local_pos.x > 0.0f ? AppCharacterModel.eHitPlace.RightFoot : AppCharacterModel.eHitPlace.LeftFoot;		break;
 			case eHitType.Top	: hit_place = GetTopPlace( render_object, body, local_pos );		break;
 			case eHitType.Bottom: hit_place = GetBottomPlace( render_object, body, local_pos );		break;
 			case eHitType.TopAndBottom: hit_place = GetTopAndBottomPlace( render_object, body, local_pos );		break;
@@ -60,7 +60,7 @@ public class AppCharacterHitPlace
 		// 特定できないか直前の場所と一致したら胴体扱い
 		if( hit_place == AppCharacterModel.eHitPlace.None || hit_place == m_old_hit )
 		{
-			hit_place = local_pos.x > 0.0f ? AppCharacterModel.eHitPlace.BodyR : AppCharacterModel.eHitPlace.BodyL;
+			hit_place = local_pos.x > 0.0f ? AppCharacterModel.eHitPlace.RightMulti : AppCharacterModel.eHitPlace.LeftMulti;
 		}
 		m_old_hit = hit_place;
 		
@@ -77,7 +77,7 @@ public class AppCharacterHitPlace
 		{
 			if( local_pos.y > local_body_center.y )
 			{
-				hit_place = local_pos.x > local_body_center.x ? AppCharacterModel.eHitPlace.ChestR : AppCharacterModel.eHitPlace.ChestL;
+				hit_place = local_pos.x > local_body_center.x ? AppCharacterModel.eHitPlace.RightChest : AppCharacterModel.eHitPlace.LeftChest;
 			}
 			else
 			{
@@ -86,7 +86,7 @@ public class AppCharacterHitPlace
 		}
 		else
 		{
-			hit_place = local_pos.x > local_body_center.x ? AppCharacterModel.eHitPlace.BackR : AppCharacterModel.eHitPlace.BackL;
+			hit_place = local_pos.x > local_body_center.x ? AppCharacterModel.eHitPlace.RightBack : AppCharacterModel.eHitPlace.LeftBack;
 		}
 
 		return hit_place;
@@ -100,7 +100,7 @@ public class AppCharacterHitPlace
 
 		if( local_pos.z > local_body_center.z )
 		{
-			hit_place = local_pos.x > 0.0f ? AppCharacterModel.eHitPlace.ThighR : AppCharacterModel.eHitPlace.ThighL;
+			hit_place = local_pos.x > 0.0f ? AppCharacterModel.eHitPlace.RightThigh : AppCharacterModel.eHitPlace.LeftThigh;
 		}
 		else
 		{
@@ -124,7 +124,7 @@ public class AppCharacterHitPlace
 
 			if( local_pos.y > ( top - part  ) )
 			{
-				hit_place = local_pos.x > local_body_center.x ? AppCharacterModel.eHitPlace.ChestR : AppCharacterModel.eHitPlace.ChestL;
+				hit_place = local_pos.x > local_body_center.x ? AppCharacterModel.eHitPlace.RightChest : AppCharacterModel.eHitPlace.LeftChest;
 			}
 			else if( local_pos.y > ( top - part * 2  ) )
 			{
@@ -132,7 +132,7 @@ public class AppCharacterHitPlace
 			}
 			else
 			{
-				hit_place = local_pos.x > 0.0f ? AppCharacterModel.eHitPlace.ThighR : AppCharacterModel.eHitPlace.ThighL;
+				hit_place = local_pos.x > 0.0f ? AppCharacterModel.eHitPlace.RightThigh : AppCharacterModel.eHitPlace.LeftThigh;
 			}
 			
 		}
@@ -140,7 +140,7 @@ public class AppCharacterHitPlace
 		{
 			if( local_pos.y > local_body_center.y )
 			{
-				hit_place = local_pos.x > local_body_center.x ? AppCharacterModel.eHitPlace.BackR : AppCharacterModel.eHitPlace.BackL;
+				hit_place = local_pos.x > local_body_center.x ? AppCharacterModel.eHitPlace.RightBack : AppCharacterModel.eHitPlace.LeftBack;
 			}
 			else
 			{
@@ -164,7 +164,7 @@ public class AppCharacterHitPlace
 		{
 			if( local_pos.z > local_body_center.z )
 			{
-				hit_place = local_pos.x > 0.0f ? AppCharacterModel.eHitPlace.ThighR : AppCharacterModel.eHitPlace.ThighL;
+				hit_place = local_pos.x > 0.0f ? AppCharacterModel.eHitPlace.RightThigh : AppCharacterModel.eHitPlace.LeftThigh;
 			}
 			else
 			{
@@ -173,11 +173,11 @@ public class AppCharacterHitPlace
 		}
 		else if( local_pos.y > ( top - part * 2  ) )
 		{
-			hit_place = local_pos.x > 0.0f ? AppCharacterModel.eHitPlace.ThighR : AppCharacterModel.eHitPlace.ThighL;
+			hit_place = local_pos.x > 0.0f ? AppCharacterModel.eHitPlace.RightThigh : AppCharacterModel.eHitPlace.LeftThigh;
 		}
 		else
 		{
-			hit_place = local_pos.x > 0.0f ? AppCharacterModel.eHitPlace.FootR : AppCharacterModel.eHitPlace.FootL;
+			hit_place = local_pos.x > 0.0f ? AppCharacterModel.eHitPlace.RightFoot : AppCharacterModel.eHitPlace.LeftFoot;
 		}
 		
 		return hit_place;

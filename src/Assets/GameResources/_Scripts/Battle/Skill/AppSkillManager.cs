@@ -37,6 +37,10 @@ public class AppSkillManager : aeObjectTask, AppSkillManagerInterface
         /// スキル終了待ち
         /// </summary>
         SkillWait,
+        /// <summary>
+        /// スキルの時間を止める（ポーズ中、ウェーブ間はSkillNonActiveにされる）
+        /// </summary>
+        Hold = SkillNonActive,
     }
 
     /// <summary>

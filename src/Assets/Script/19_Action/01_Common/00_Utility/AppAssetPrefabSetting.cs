@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public class AppAssetPrefabSetting
 {
-	public static void PrefabSetting(TextAsset setting_text, GameObject prefab, Texture2D[] face_texture)
+	public static void PrefabSetting(TextAsset setting_text, GameObject prefab, Texture2D[] face_texture = null)
 	{
 		ResetShader(prefab);
 

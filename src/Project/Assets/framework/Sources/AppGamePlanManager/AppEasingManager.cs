@@ -13,7 +13,7 @@ public class AppEasing : aeBase
     }
 
     #region このクラスの関数
-    public static float GetValue( eMoveType type, float time, int level )
+    public static float GetValue( eMoveType type, float time, int level = 1 )
     {
         //移動タイプごとに振り分ける
         switch( type ) 

@@ -6,7 +6,7 @@ public class AppAnimationAsset
 		eAnimationAssetType asset_type,
 		string file_type,
 		string file_name,
-		AppAssetBundleLoader.EndDownloadDelegate callback
+		AppAssetBundleLoader.EndDownloadDelegate callback = null
 	) {
 		return DownloadAndCacheAnimation(asset_type, file_type, file_name, true, callback);
 	}

@@ -4,7 +4,7 @@ public class AppCharacterMasterAsset
 {
     private const string DATA_PATH = "Master/Character/";
 
-	public static long DownloadAndCacheMasterData(string character_type, AppAssetBundleLoader.EndDownloadDelegate callback)
+	public static long DownloadAndCacheMasterData(string character_type, AppAssetBundleLoader.EndDownloadDelegate callback = null)
 	{
 		return AppAssetBundleManager.StartDownloadAndCache(DATA_PATH + character_type, callback);
 	}

@@ -43,7 +43,7 @@ public class AppSoundAsset
 	public static void DownloadAndCacheSound(
 		eSoundAssetType type,
 		string name,
-		AppAssetBundleLoader.EndDownloadDelegate callback
+		AppAssetBundleLoader.EndDownloadDelegate callback = null
 	){
 		AppAssetBundleManager.StartDownloadAndCache("Sound/" + type.ToString() + "/" + GetBundleName(name), callback);
 	}

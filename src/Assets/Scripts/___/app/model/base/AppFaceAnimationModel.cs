@@ -16,7 +16,7 @@ public class AppFaceAnimationModel : AppAnimationModel
 		GameObject prefab,
 		string model_type,
 		string default_idling,
-		CompleteAnimationModel end_action)
+		CompleteAnimationModel end_action = null)
 	{
 		m_is_create_animation_model = false;
 		

@@ -1401,7 +1401,7 @@ public class AppEnemyManager : aeObjectTask, AppEnemyManagerInterface
 			}
 
 			//移動中のエネミー
-			if( m_enemy_controller_list[i].GetStatus() == AppBaseEnemyController.eEnemyStatus.Normal )
+			if( m_enemy_controller_list[i].GetStatus() == AppBaseEnemyController.eEnemyStatus.Standby )
 			{
 				m_enemy_controller_list[i].Rewind( knock_back_value );
 			}

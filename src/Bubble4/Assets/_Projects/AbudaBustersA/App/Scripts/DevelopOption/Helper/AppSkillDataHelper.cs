@@ -33,6 +33,7 @@ public class AppSkillDataHelper : aeObjectTask
     /// </summary>
     public enum eBubleAttackType
     {
+        None = -1,
         OtherWeaponDamage,
         SingleShoot,
         ContinuouslyShoot,
