@@ -1,6 +1,7 @@
 // Stand-in for Unity's asset storage: where Resources and asset bundles read their assets from.
 // A view (prefab) or a ScriptableObject's data is a .json file, text a .txt / .bytes file;
-// art that has no file is a blank placeholder of the asked type, named after its path.
+// art that has no file is a blank placeholder of the asked type, named after its path. A data
+// file loaded without its type names it in a top-level "type" (a ScriptableObject class).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -47,11 +48,14 @@ namespace UnityEngine
 				if (data == null) return null;
 				return ViewReader.ReadData(Encoding.UTF8.GetString(data), type, this);
 			}
-			if (type == typeof(Object))
+			if (type == typeof(Object) || type == typeof(ScriptableObject))
 			{
 				byte[] data = Read(name, ".json");
-				if (data != null) return ViewReader.Build(Encoding.UTF8.GetString(data), this);
-				return ReadText(name);
+				if (data == null) return type == typeof(Object) ? ReadText(name) : null;
+				string json = Encoding.UTF8.GetString(data);
+				Type data_type = ViewReader.DataType(json);
+				if (data_type != null) return ViewReader.ReadData(json, data_type, this);
+				return type == typeof(Object) ? ViewReader.Build(json, this) : null;
 			}
 			if (type.IsAbstract) return null;
 			Object placeholder = (Object)Activator.CreateInstance(type, true);
@@ -161,6 +165,16 @@ namespace UnityEngine
 		internal override IEnumerable<string> Names(string folder)
 		{
 			foreach (string key in m_entries.Keys) yield return Path.ChangeExtension(key, null);
+		}
+
+		internal Object MainAsset()
+		{
+			string main = null;
+			foreach (string key in m_entries.Keys)
+			{
+				if (m_entries.Count == 1 || string.Equals(Path.GetFileNameWithoutExtension(key), "main", StringComparison.OrdinalIgnoreCase)) main = Path.ChangeExtension(key, null);
+			}
+			return main == null ? null : Load(main, typeof(Object));
 		}
 
 		internal bool Contains(string name)

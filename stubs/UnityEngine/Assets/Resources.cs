@@ -94,7 +94,8 @@ namespace UnityEngine
 		public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return new AssetBundle(binary); }
 		public static AssetBundle LoadFromMemory(byte[] binary) { return new AssetBundle(binary); }
 
-		public Object mainAsset { get { return null; } }
+		// The bundle's main asset: its only asset, or the one named "main".
+		public Object mainAsset { get { return m_source.MainAsset(); } }
 
 		public bool Contains(string name) { return m_source.Contains(name); }
 

@@ -42,6 +42,7 @@ namespace UnityEngine
 		public void Stop() { m_playing = false; }
 		public void Stop(bool withChildren) { m_playing = false; }
 		public void Pause() { m_playing = false; }
+		public void Pause(bool withChildren) { m_playing = false; }
 		public void Clear() { }
 		public void Clear(bool withChildren) { }
 		public void Simulate(float t) { }
