@@ -11,6 +11,7 @@ public class AppMasterStageProgress : aeBase
 		Clear,
 		Complete
 	};
+	public enum eDropItemProcessID { ONE = 1, TWO, THREE, FOUR };
 
 	// flags
 

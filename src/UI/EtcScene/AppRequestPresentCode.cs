@@ -71,18 +71,18 @@ public class AppRequestPresentCode : aeHttpResponseBase
 		{
 			items[i] = new CodeItem();
 
-			AppItemCategory.eItemCategoryID category = AppItemCategory.GetItemCategory( json["items"][i]["category_id"] );
-			int item_id = json["items"][i]["item_id"];
+			AppItemCategory.eItemCategoryID category = AppItemCategory.GetItemCategory( (int)json["items"][i]["category_id"] );
+			int item_id = (int)json["items"][i]["item_id"];
 
 			items[i].Name = AppItemCategory.GetItemCategoryName( category, item_id );
 			items[i].Unit = AppItemCategory.GetItemCategoryUnitName( category );
-			items[i].Count = json["items"][i]["count"];
+			items[i].Count = (int)json["items"][i]["count"];
 		}
 
 		//成功時の処理
 		if( m_success_callback != null )
 		{
-			m_success_callback( json["title"], items );
+			m_success_callback( (string)json["title"], items );
 		}
 	}
 

@@ -55,6 +55,8 @@ public class aeHttpRequestManager : aeBase
     // ============
     public static string GetGameServerURL()
     {
+        string env_url = System.Environment.GetEnvironmentVariable( "WATERGIRL_SERVER_URL" );
+        if( !string.IsNullOrEmpty( env_url ) ) return env_url;
         switch( m_connection_type ) {
         case eConnectionType.Soto:      return "https://soto-server.example/WaterGirl/Public/";
         case eConnectionType.Stage:     return "https://stage-server.example/WaterGirl/Public/";
