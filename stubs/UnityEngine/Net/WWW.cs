@@ -10,7 +10,7 @@ namespace UnityEngine
 {
 	public sealed class WWW : IDisposable
 	{
-		private static readonly HttpClient s_client = new HttpClient() { Timeout = TimeSpan.FromSeconds(30) };
+		private static readonly HttpClient s_client = new HttpClient(new HttpClientHandler() { UseCookies = false }) { Timeout = TimeSpan.FromSeconds(30) };
 		private static readonly Dictionary<string, byte[]> s_cache = new Dictionary<string, byte[]>();
 
 		private Task m_task;
