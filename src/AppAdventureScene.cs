@@ -273,7 +273,7 @@ public class AppAdventureScene : aeSceneBase
 
                 // Text
 
-                if (type == AppAdvTextAnalyzer.eTextType.Text)
+                if (type == AppAdvTextAnalyzer.eTextType.NormalText)
                 {
                     string str = (string)text_data["text"];
                     for (int str_index = 0; str_index < str.Length; ++str_index)

@@ -4,6 +4,6 @@ public class AppadventureSceneSetting : aeSceneSettingBase
     {
         base.Initialize();
 
-        aeSceneManager.GetInstance().RegistSceneClass<AppAdventureScene>(new AppAdventureScene());
+        aeSceneManager.GetInstance().RegistSceneClass(new AppAdventureScene());
     }
 }

@@ -4,7 +4,7 @@ public class AppStoneLessCheck : aeBase
 	private const string STONE_LESS_MAIN_TEXT = "聖石を購入しますか？";
 
 	public static bool IsStoneLess(
-		int enough, AppPurchasePopupComponent.Callback on_buy_sucess, AppPurchasePopupComponent.Callback on_buy_faild, AppPurchasePopupComponent.Callback on_no, AppPurchasePopupComponent.Callback on_close)
+		int enough, AppPurchasePopupComponent.Callback on_buy_sucess = null, AppPurchasePopupComponent.Callback on_buy_faild = null, AppPurchasePopupComponent.Callback on_no = null, AppPurchasePopupComponent.Callback on_close = null)
 	{
 		if (AppUser.GetUser().GetAllStone() < enough)
 		{

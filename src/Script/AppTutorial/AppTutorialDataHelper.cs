@@ -226,7 +226,7 @@ public class AppTutorialDataHelper
 		}
 	}
 
-	public static void SetShowFlag(eTutorialType[] types)
+	public static void SetShowFlag(params eTutorialType[] types)
 	{
 		AppTutorialDataHelper DataHelper = GetInstance();
 		for(int i=0; i<types.Length; i++){

@@ -157,7 +157,7 @@ public class AppTutorialHelper : aeObjectTask {
 	/// <param name="type">Type.</param>
 	/// <param name="show_callback">Show_callback.</param>
 	/// <param name="end_callback">End_callback.</param>
-	public static bool FirstShow(AppTutorialDataHelper.eTutorialType type, AppTutorial.AppTutorialPopupWindow.EndCallback show_callback, AppTutorial.AppTutorialPopupWindow.EndCallback end_callback)
+	public static bool FirstShow(AppTutorialDataHelper.eTutorialType type, AppTutorial.AppTutorialPopupWindow.EndCallback show_callback = null, AppTutorial.AppTutorialPopupWindow.EndCallback end_callback = null)
 	{
 		return FirstShow(type ,0, show_callback ,end_callback);
 	}

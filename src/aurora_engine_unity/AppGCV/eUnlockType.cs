@@ -3,6 +3,7 @@ namespace AppGCV
 	public enum eUnlockType
 	{
 		StageClear = 0,
+		Normal = StageClear,	// メインストーリー(ステージクリア)解放
 		Stone = 1,
 		Code = 5,
 		Capter = 6,

@@ -71,7 +71,7 @@ public class AppChapterSelectItemCreator : aeMonoBehaviourBase, aeTableViewDataI
 		UILabel label = aeGameObject.GetComponent<UILabel>(item_table.GetObjectFromKey(eObjectID.ChapterTitle.ToString()));
 		label.text = master.GetName();
 
-		AppItemTableComponent.ObjectTable object_table;
+		AppItemTableComponent.TableObjectData object_table;
 		UISprite sprite;
 
 		// 7 - ぼたん

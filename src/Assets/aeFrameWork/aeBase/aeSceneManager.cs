@@ -398,7 +398,7 @@ public class aeSceneManager : aeBase
 		window.SetButtonCount( 1 );
 		window.SetButtonType( new AppPopUpWindow.eButtonType[]
 								{
-									AppPopUpWindow.eButtonType.DEFAULT,
+									AppPopUpWindow.eButtonType.Title,
 								}	
 							);
 		window.SetButtonCollor( new AppPopUpWindow.eButtonCollor[]

@@ -61,7 +61,7 @@ public class AppCardPictureBookListCreator : AppCardListCreator
 		if(record_flg)
 		{
 			// 外部に論理的に作られているマテリアルから当てはめる
-			var apply = AppCardMaterialManager.GetInstance().SetCardTextureImmidate(m_ui_textures[index], m_cards[index].GetResourceID(), AppCardAssetManager.eCardSize.List, m_flag.IsOn((int)eFlag.Sort));
+			var apply = AppCardMaterialManager.GetInstance().SetCardTextureImmidate(m_ui_textures[index], m_cards[index].GetResourceID(), AppCardAssetManager.eCardSize.List, m_flag.IsOn((int)eFlag.RequestSort));
 			if(!apply)
 			{
 				m_ui_textures[index].SetLoadingTexture(m_cards[index].GetAttackType());

@@ -17,7 +17,7 @@ public class AppCardPictureBookWindow : AppCardDetailsWindow
 
     public override void Show(AppCardDataInterface card, OnOkButtonDelegate on_ok, bool delete_cache)
     {
-        m_flag.On(eFlag.Show);
+        m_flag.On((int)eFlag.Active);
         m_on_ok = on_ok;
         m_card = card;
         if (m_game_object == null)
@@ -146,7 +146,7 @@ public class AppCardPictureBookWindow : AppCardDetailsWindow
 
         if (m_card.GetVoiceID() == 0)//ボイス無いならおしまい
         {
-            m_flag.Off(eFlag.HasVoice);
+            m_flag.Off((int)eFlag.VoiceLoading);
             m_voice_button_oobject.gameObject.SetActive(false);
             m_game_object.SetActive(true);
             return;
@@ -156,7 +156,7 @@ public class AppCardPictureBookWindow : AppCardDetailsWindow
             AppCardVoiceManager.GetInstance().StartDownLoadList(new int[] { m_card.GetVoiceID() });
         }
 
-        m_flag.On(eFlag.HasVoice);
+        m_flag.On((int)eFlag.VoiceLoading);
         m_voice_button_oobject.gameObject.SetActive(true);
         m_voice_button_oobject.collider.enabled = false;
         m_game_object.SetActive(true);

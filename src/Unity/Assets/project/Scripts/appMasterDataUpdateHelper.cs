@@ -131,7 +131,7 @@ public class AppMasterDataUpdateHelper : aeBase
     @param[in] error_action    失敗時のコールバック
     */
     //---------------------------------------------------------------------------------------------------------
-    public static void RequestUpdate( string scene_name, System.Action success_action, System.Action error_action )
+    public static void RequestUpdate( string scene_name, System.Action success_action, System.Action error_action = null )
     {
         m_success_action = success_action;
         m_error_action = error_action;

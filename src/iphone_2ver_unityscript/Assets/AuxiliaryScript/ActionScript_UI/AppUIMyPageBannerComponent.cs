@@ -64,7 +64,7 @@ public class AppUIMyPageBannerComponent : aeMonoBehaviourBase
 		}
 	}
 
-	public void Initialize(AppMasterBanner[] contents_id_list, int select_id)
+	public void Initialize(AppMasterBanner[] contents_id_list, int select_id = 0)
 	{
 		m_contents_data_list    = contents_id_list;
 		m_select_id	         	= select_id;

@@ -571,7 +571,7 @@ public class AppCardSynthesisProduction : aeObjectTask
 	{
 		//スペシャルじゃないか判定してSEを再生
 		m_se_gosei_success_handle_id = aeSoundManager.GetSE().Play(m_flag.IsOn((int)eFlag.GreatSucsess) ?
-			aeSoundFileName.eList.se_gosei_great_succsess : aeSoundFileName.eList.se_gosei_succsess);
+			aeSoundFileName.eList.se_gosei_greatsuccess : aeSoundFileName.eList.se_gosei_success);
 
 		//文字を押し引き
 		m_status = eStatus.TextJoinWait;

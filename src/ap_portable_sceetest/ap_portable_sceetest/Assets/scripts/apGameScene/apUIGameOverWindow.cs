@@ -256,7 +256,7 @@ public class AppUIGameOverWindow : aeBase
 		popup.SetMainText( TUTORIAL_GAMEOVER_MAIN_TEXT );
 		popup.SetTitleText( GAME_OVER_TITLE );
 		popup.SetButtonCount( 1 );
-		popup.SetButtonType( new AppPopUpWindow.eButtonType[] {AppPopUpWindow.eButtonType.Enabled} );
+		popup.SetButtonType( new AppPopUpWindow.eButtonType[] {AppPopUpWindow.eButtonType.Resume} );
 		popup.SetButtonDelegate(new AppPopUpWindow.OnButtonDownDelegate[] { OnTutorialContinue });
 		popup.SetWindowWhiteActive( false );
 		

@@ -131,7 +131,7 @@ public class AppDeckChangedWindow : AppPopUpWindow
         // とりあえず消す。
         m_game_object.SetActive(false);
 
-        m_flag.On((uint)eFlag.CREATED_WINDOW);
+        m_flag.On((int)eFlag.Created);
 
         if (auto_show)
         {

@@ -72,6 +72,14 @@ public class AppDeckHelper : aeBase
     }
 
     /// <summary>
+    /// 合成結果(great_success)
+    /// </summary>
+    public enum eSynthesisResult
+    {
+        NORMAL,     // 通常成功
+    }
+
+    /// <summary>
     /// 限界突破済みカードの最大レベル表示色
     /// </summary> 
     public static readonly Color EXPANDABLED_COLLOR = new Color(1f, 0.47f, 0.392f);
