@@ -11,6 +11,26 @@ public class SceneTable
 	private readonly List<KeyValuePair<string, Type>> m_scenes = new List<KeyValuePair<string, Type>>()
 	{
 		new KeyValuePair<string, Type>("SplashScene", typeof(AppSplashSceneSetting)),
+		new KeyValuePair<string, Type>("UI_MyPageScene", typeof(AppMyPageSceneSetting)),
+		new KeyValuePair<string, Type>("UI_StageSelectScene", typeof(AppStageSelectSceneSetting)),
+		new KeyValuePair<string, Type>("UI_StagePreparationScene", typeof(AppStagePreparationSceneSetting)),
+		new KeyValuePair<string, Type>("GameScene", typeof(AppGameSceneSetting)),
+		new KeyValuePair<string, Type>("TestAdventureScene", typeof(AppadventureSceneSetting)),
+		new KeyValuePair<string, Type>("UI_CardTopScene", typeof(AppCardTopSceneSetting)),
+		new KeyValuePair<string, Type>("UI_DeckEditScene", typeof(AppDeckEditSceneSetting)),
+		new KeyValuePair<string, Type>("UI_PanelSelectScene", typeof(AppPanelSelectSceneSetting)),
+		new KeyValuePair<string, Type>("UI_CardSellTopScene", typeof(AppCardSellTopSceneSetting)),
+		new KeyValuePair<string, Type>("UI_CardSellSelectScene", typeof(AppCardSellSelectSceneSetting)),
+		new KeyValuePair<string, Type>("UI_CardSynthesisTopScene", typeof(AppCardSynthesisTopSceneSetting)),
+		new KeyValuePair<string, Type>("UI_CardSynthesisSelectScene", typeof(AppCardSynthesisSelectSceneSetting)),
+		new KeyValuePair<string, Type>("UI_CardSynthesisResultScene", typeof(AppCardSynthesisResultSceneSetting)),
+		new KeyValuePair<string, Type>("UI_GachaScene", typeof(AppGachaSceneSetting)),
+		new KeyValuePair<string, Type>("UI_GachaEffectScene", typeof(AppGachaEffectSceneSetting)),
+		new KeyValuePair<string, Type>("UI_GachaGetListScene", typeof(AppGachaGetListSceneSetting)),
+		new KeyValuePair<string, Type>("UI_GalleryTopScene", typeof(AppGalleryTopSceneSetting)),
+		new KeyValuePair<string, Type>("UI_GalleryCharacterViewer", typeof(AppCharacterViewerSceneSetting)),
+		new KeyValuePair<string, Type>("UI_ShopScene", typeof(AppShopSceneSetting)),
+		new KeyValuePair<string, Type>("UI_EtcScene", typeof(AppEtcSceneSetting)),
 	};
 
 	// Every scene name asked for, in order (the first scene included).
