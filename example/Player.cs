@@ -101,7 +101,7 @@ public class Player
 		if (!game_object.activeSelf) return;
 		text.Append(' ', depth * 2).Append(game_object.name);
 		UILabel label = game_object.GetComponent<UILabel>();
-		if (label != null && label.enabled) text.Append(" [label \"").Append(label.text).Append("\"]");
+		if (label != null && label.enabled) text.Append(" [label \"").Append(label.text.Replace("\n", "\\n")).Append("\"]");
 		UISprite sprite = game_object.GetComponent<UISprite>();
 		if (sprite != null && sprite.enabled) text.Append(" [sprite ").Append(sprite.spriteName).Append("]");
 		text.Append('\n');

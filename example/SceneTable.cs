@@ -11,6 +11,7 @@ public class SceneTable
 	private readonly List<KeyValuePair<string, Type>> m_scenes = new List<KeyValuePair<string, Type>>()
 	{
 		new KeyValuePair<string, Type>("SplashScene", typeof(AppSplashSceneSetting)),
+		new KeyValuePair<string, Type>("TitleScene", typeof(AppTitleSceneSetting)),
 		new KeyValuePair<string, Type>("UI_MyPageScene", typeof(AppMyPageSceneSetting)),
 		new KeyValuePair<string, Type>("UI_StageSelectScene", typeof(AppStageSelectSceneSetting)),
 		new KeyValuePair<string, Type>("UI_StagePreparationScene", typeof(AppStagePreparationSceneSetting)),
@@ -55,6 +56,7 @@ public class SceneTable
 			ui.name = view.name;
 		}
 		new GameObject(name).AddComponent(setting);
+		Console.WriteLine("Player: loaded scene '" + name + "'");
 	}
 
 	// The scene's own objects on a path, created where missing.

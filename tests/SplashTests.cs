@@ -7,10 +7,12 @@ public class SplashTests
 	[Fact]
 	public void SplashShowsItsSpriteThenAsksForTheTitle()
 	{
-		string output = PlayerProcess.Run(new[] { "frames 10", "screen", "frames 150", "quit" });
-		Assert.Contains("UIP_Splash", PlayerProcess.After(output, "screen"));
-		Assert.Contains("[sprite Test_Splash]", PlayerProcess.After(output, "screen"));
-		Assert.DoesNotContain("TitleScene", PlayerProcess.After(output, "frames 10"));
-		Assert.Contains("scene 'TitleScene'", PlayerProcess.After(output, "frames 150"));
+		using (GameSession game = new GameSession())
+		{
+			game.Command("frames 10");
+			Assert.Contains("Sprite [sprite Test_Splash]", game.Screen());
+			Assert.DoesNotContain("TitleScene", game.Command("frames 80"));
+			Assert.Contains("loaded scene 'TitleScene'", game.Command("frames 20"));
+		}
 	}
 }

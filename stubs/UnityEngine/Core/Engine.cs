@@ -7,6 +7,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.Loader;
 
 namespace UnityEngine
 {
@@ -111,7 +112,8 @@ namespace UnityEngine
 		{
 			Type found;
 			if (s_type_cache.TryGetValue(name, out found)) return found;
-			List<Assembly> assemblies = new List<Assembly>(AppDomain.CurrentDomain.GetAssemblies());
+			// The assemblies loaded beside the engine (a test may load the game more than once).
+			List<Assembly> assemblies = new List<Assembly>(AssemblyLoadContext.GetLoadContext(typeof(Engine).Assembly).Assemblies);
 			// The game's and the engine's types first, as in Unity.
 			assemblies.Sort((a, b) => Rank(a).CompareTo(Rank(b)));
 			foreach (Assembly assembly in assemblies)
