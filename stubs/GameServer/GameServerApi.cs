@@ -1,0 +1,124 @@
+// The game-server stand-in (not the real server): the API paths the client calls, one handler
+// method each, registered in RegisterHandlers. A handler answers the fields of a success (the
+// envelope is added by Call) or throws ApiError(result_code, text).
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+public partial class GameServer
+{
+	// the user fields "login" answers (AppUserData, decks, cards, progress, presents, purchase history)
+	private static readonly string[] LOGIN_USER_KEYS = {
+		"user_id", "rank", "exp", "stamina_max", "stamina_current", "stamina_recovery_time", "stone", "free_stone", "money",
+		"gacha_point", "gacha_ticket", "cost", "continue_ticket", "heal_ticket", "card_possession_max", "contact_id",
+		"decks", "cards", "card_have_history", "stage_progress", "present", "set_item_purchase", "shop_purchase",
+	};
+	// the masters "login" answers (the rest of the masters are in the master data bundle)
+	private static readonly string[] LOGIN_MASTER_KEYS = {
+		"infomation", "gacha", "event", "banner", "area_bonus_info", "area", "stage", "wave_list", "gallery_sale",
+	};
+	// what the client sends with "login" to be kept (scenario skip log, tutorial counts, download notice count)
+	private static readonly string[] LOGIN_SENT_KEYS = { "skip_info", "tutorial", "alldownload" };
+
+	private void RegisterHandlers()
+	{
+		Add("accesstoken", AccessToken, false);
+		Add("refreshtoken", RefreshToken, false);
+		Add("login", Login, true);
+		Add("Master/assetBundleRevision", AssetBundleRevision, true);
+		Add("stage/all", StageAll, true);
+		Add("takeover/exec", TakeoverExec, true);
+	}
+
+	// uuid, version => access_token, refresh_token, expires_in
+	private JsonObject AccessToken(Request request)
+	{
+		string uuid = request.Get("uuid");
+		if (string.IsNullOrEmpty(uuid)) throw new ApiError("E1001", "no uuid");
+		JsonObject devices = Section("devices");
+		if (devices[uuid] == null)
+		{
+			JsonObject user = UserOfDevice(uuid);
+			if (user == null) throw new ApiError("E0002", "no user");
+			devices[uuid] = ToInt(user["user_id"]);
+		}
+		return IssueTokens(uuid);
+	}
+
+	// refresh_token => access_token, refresh_token, expires_in
+	private JsonObject RefreshToken(Request request)
+	{
+		string uuid = TokenOwner(request.Get("refresh_token"), "refresh");
+		if (uuid == null) throw new ApiError("E0002", "invalid refresh token");
+		return IssueTokens(uuid);
+	}
+
+	// asset_revision, skip_info, tutorial, alldownload => the user, the config, the masters, asset_ver
+	private JsonObject Login(Request request)
+	{
+		JsonObject user = request.USER;
+		foreach (string key in LOGIN_SENT_KEYS)
+		{
+			string value = request.Get(key);
+			if (value != null) user[key] = value;
+		}
+
+		JsonObject answer = new JsonObject();
+		foreach (KeyValuePair<string, JsonNode> pair in Section("config")) answer[pair.Key] = Clone(pair.Value);
+		foreach (string key in LOGIN_USER_KEYS) answer[key] = Clone(user[key]);
+		JsonObject master = Section("master");
+		foreach (string key in LOGIN_MASTER_KEYS) answer[key] = Clone(master[key]);
+		answer["present_del"] = new JsonArray();
+
+		// the login bonus is shown once: answered, then cleared
+		answer["bonus"] = Clone(user["bonus"]) ?? new JsonArray();
+		user["bonus"] = new JsonArray();
+
+		answer["asset_ver"] = new JsonObject { ["main_revision"] = LatestRevision(), ["data"] = Clone(List("asset_revision")) };
+		return answer;
+	}
+
+	// => asset_revision [url, revision]
+	private JsonObject AssetBundleRevision(Request request)
+	{
+		return new JsonObject { ["asset_revision"] = Clone(List("asset_revision")) };
+	}
+
+	// => area
+	private JsonObject StageAll(Request request)
+	{
+		return new JsonObject { ["area"] = Clone(Section("master")["area"]) };
+	}
+
+	// takeover_id => local_data, contact_id; this device logs in as the id's user from now on
+	private JsonObject TakeoverExec(Request request)
+	{
+		string takeover_id = request.Get("takeover_id");
+		JsonObject takeover = null;
+		foreach (JsonNode entry in List("takeover"))
+		{
+			if ((string)entry["takeover_id"] == takeover_id) takeover = (JsonObject)entry;
+		}
+		if (takeover == null) throw new ApiError("E0061", "unknown takeover id");
+		if (ToInt(takeover["used"]) != 0) throw new ApiError("E0064", "takeover id already used");
+		JsonObject user = GetUser(ToInt(takeover["user_id"]));
+		if (user == null) throw new ApiError("E0061", "no user for the takeover id");
+
+		takeover["used"] = 1;
+		Section("devices")[request.UUID] = ToInt(user["user_id"]);
+
+		JsonNode local_data = takeover["local_data"];
+		string local_text = (local_data is JsonValue) ? (string)local_data : (local_data == null ? string.Empty : local_data.ToJsonString(JSON_OPTIONS));
+		return new JsonObject { ["local_data"] = local_text, ["contact_id"] = Clone(user["contact_id"]) };
+	}
+
+	private int LatestRevision()
+	{
+		int latest = 0;
+		foreach (JsonNode entry in List("asset_revision"))
+		{
+			int revision = ToInt(entry["revision"]);
+			if (revision > latest) latest = revision;
+		}
+		return latest;
+	}
+}
