@@ -745,6 +745,8 @@ public class AppAssetBundleManager {
 	//接続先のURLの取得
 	//*****************************************
 	public static string GetConnectURL() {
+		string env_url = System.Environment.GetEnvironmentVariable( "WATERGIRL_SERVER_URL" );
+		if( !string.IsNullOrEmpty( env_url ) ) return env_url + "AssetBundle";
 		switch(aeHttpRequestManager.GetConnectionType()) {
 		case aeHttpRequestManager.eConnectionType.Soto:
 			return "http://assets-soto.example/AssetBundle";
