@@ -3,6 +3,7 @@
 //   tap <object path>        NGUI's press and click on that object
 //   touch <x> <y>            a touch at a screen point, through Input and UICamera
 //   type <object path> <text> text into a UIInput
+//   slide <object path> <value> a slider's thumb dragged to value (0 to 1)
 //   frames <n>               steps n frames
 //   screen                   prints the active objects with their label texts and sprite names
 //   quit
@@ -89,6 +90,14 @@ public class Player
 		return true;
 	}
 
+	public bool Slide(string path, float value)
+	{
+		bool slid = UICamera.Slide(FindObject(path), value);
+		if (!slid) Console.WriteLine("Player: no slider to drag at '" + path + "'");
+		Engine.Step();
+		return slid;
+	}
+
 	public string Screen()
 	{
 		StringBuilder text = new StringBuilder();
@@ -118,6 +127,7 @@ public class Player
 			case "tap": Tap(parts.Length > 1 ? line.Trim().Substring(4).Trim() : ""); break;
 			case "touch": Touch(float.Parse(parts[1]), float.Parse(parts[2])); break;
 			case "type": Type(parts[1], parts.Length > 2 ? parts[2] : ""); break;
+			case "slide": Slide(parts[1], float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture)); break;
 			case "frames": Frames(int.Parse(parts[1])); break;
 			case "screen": Console.Write(Screen()); break;
 			case "quit": return false;

@@ -19,6 +19,8 @@
 //   devices         { "<uuid>": user_id }: whom a device logs in as (an unseen device: the first user)
 //   tokens          { "<token>": { uuid, kind: access/refresh, expires } }
 //   takeover        [ { takeover_id (AppTransferID.MAX_DIGITS digits), user_id, used, local_data } ]
+//                   (takeover/create adds ids; takeover/cancel sets cancelled: 1)
+//   present_code    [ { code, title, items [ { category_id, item_id, count } ], used_by [user ids] } ]: "present/code"
 //   next_error      { "<api path>": { result_code, text } }: the next request to that path answers the error (SetNextError)
 using System;
 using System.Collections.Generic;

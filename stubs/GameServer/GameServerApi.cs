@@ -1,6 +1,7 @@
 // The game-server stand-in (not the real server): the API paths the client calls, one handler
 // method each, registered in RegisterHandlers. A handler answers the fields of a success (the
 // envelope is added by Call) or throws ApiError(result_code, text).
+using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
@@ -19,6 +20,8 @@ public partial class GameServer
 	// what the client sends with "login" to be kept (scenario skip log, tutorial counts, download notice count)
 	private static readonly string[] LOGIN_SENT_KEYS = { "skip_info", "tutorial", "alldownload" };
 
+	private readonly Random m_takeover_random = new Random(1);		// takeover/create's ids, the same in every run
+
 	private void RegisterHandlers()
 	{
 		Add("accesstoken", AccessToken, false);
@@ -27,6 +30,9 @@ public partial class GameServer
 		Add("Master/assetBundleRevision", AssetBundleRevision, true);
 		Add("stage/all", StageAll, true);
 		Add("takeover/exec", TakeoverExec, true);
+		Add("takeover/create", TakeoverCreate, true);
+		Add("takeover/cancel", TakeoverCancel, true);
+		Add("present/code", PresentCode, true);
 	}
 
 	// uuid, version => access_token, refresh_token, expires_in
@@ -100,6 +106,7 @@ public partial class GameServer
 		}
 		if (takeover == null) throw new ApiError("E0061", "unknown takeover id");
 		if (ToInt(takeover["used"]) != 0) throw new ApiError("E0064", "takeover id already used");
+		if (ToInt(takeover["cancelled"]) != 0) throw new ApiError("E0063", "takeover id cancelled");
 		JsonObject user = GetUser(ToInt(takeover["user_id"]));
 		if (user == null) throw new ApiError("E0061", "no user for the takeover id");
 
@@ -109,6 +116,67 @@ public partial class GameServer
 		JsonNode local_data = takeover["local_data"];
 		string local_text = (local_data is JsonValue) ? (string)local_data : (local_data == null ? string.Empty : local_data.ToJsonString(JSON_OPTIONS));
 		return new JsonObject { ["local_data"] = local_text, ["contact_id"] = Clone(user["contact_id"]) };
+	}
+
+	// local_data => takeover_id: a new id of AppTransferID.MAX_DIGITS digits for the user, holding the device's local data
+	private JsonObject TakeoverCreate(Request request)
+	{
+		string takeover_id;
+		do takeover_id = m_takeover_random.Next(100000000, 1000000000).ToString() + m_takeover_random.Next(0, 10000000).ToString("D7");
+		while (FindTakeover(takeover_id) != null);
+		List("takeover").Add(new JsonObject {
+			["takeover_id"] = takeover_id, ["user_id"] = ToInt(request.USER["user_id"]), ["used"] = 0, ["cancelled"] = 0, ["local_data"] = request.Get("local_data"),
+		});
+		return new JsonObject { ["takeover_id"] = takeover_id };
+	}
+
+	// takeover_id => (nothing): the user's id can no longer be used
+	private JsonObject TakeoverCancel(Request request)
+	{
+		JsonObject takeover = FindTakeover(request.Get("takeover_id"));
+		if (takeover == null || ToInt(takeover["user_id"]) != ToInt(request.USER["user_id"])) throw new ApiError("E0061", "unknown takeover id");
+		if (ToInt(takeover["used"]) != 0) throw new ApiError("E0064", "takeover id already used");
+		if (ToInt(takeover["cancelled"]) != 0) throw new ApiError("E0063", "takeover id cancelled");
+		takeover["cancelled"] = 1;
+		return null;
+	}
+
+	private JsonObject FindTakeover(string takeover_id)
+	{
+		foreach (JsonNode entry in List("takeover"))
+		{
+			if ((string)entry["takeover_id"] == takeover_id) return (JsonObject)entry;
+		}
+		return null;
+	}
+
+	// code => title, items, present, present_del: the code's items go into the user's present box, once per user
+	private JsonObject PresentCode(Request request)
+	{
+		JsonObject entry = null;
+		foreach (JsonNode code in List("present_code"))
+		{
+			if ((string)code["code"] == request.Get("code")) entry = (JsonObject)code;
+		}
+		if (entry == null) throw new ApiError("E0041", "unknown present code");
+		int user_id = ToInt(request.USER["user_id"]);
+		JsonArray used_by = (JsonArray)entry["used_by"];
+		foreach (JsonNode used in used_by)
+		{
+			if (ToInt(used) == user_id) throw new ApiError("E0044", "present code already used");
+		}
+		used_by.Add(user_id);
+
+		JsonArray present = (JsonArray)request.USER["present"];
+		int next_id = 1;
+		foreach (JsonNode item in present) next_id = Math.Max(next_id, ToInt(item["id"]) + 1);
+		foreach (JsonNode item in (JsonArray)entry["items"])
+		{
+			present.Add(new JsonObject {
+				["id"] = next_id++, ["category_id"] = Clone(item["category_id"]), ["item_id"] = Clone(item["item_id"]), ["count"] = Clone(item["count"]), ["text"] = Clone(entry["title"]),
+			});
+		}
+		return new JsonObject { ["title"] = Clone(entry["title"]), ["items"] = Clone(entry["items"]), ["present"] = Clone(present), ["present_del"] = new JsonArray() };
 	}
 
 	private int LatestRevision()

@@ -349,7 +349,7 @@ public class AppEtcScene : aeSceneBase, AppRequestTransferCreate.ResponseTransfe
 		switch( contents_type)
 		{
 			case eMainContents.UserName:
-
+				new AppUserNameInputPopup( true ).Show();
 				break;
 			case eMainContents.ItemList:
 				
@@ -361,10 +361,10 @@ public class AppEtcScene : aeSceneBase, AppRequestTransferCreate.ResponseTransfe
 				
 				break;
 			case eMainContents.Contract:
-
+				Application.OpenURL( AppGlobal.GetContractURL() );
 				break;
 			case eMainContents.Business:
-				
+				Application.OpenURL( AppGlobal.GetBusinessURL() );
 				break;
 			case eMainContents.Inquiry:
 				
@@ -373,7 +373,7 @@ public class AppEtcScene : aeSceneBase, AppRequestTransferCreate.ResponseTransfe
 				
 				break;
 			case eMainContents.PresentCode:
-				
+				new AppRequestPresentCode().Request( button.transform.parent.GetComponentInChildren<UIInput>().value );
 				break;
 			case eMainContents.Tutorial:
 				m_tutorial_back_button.SetButtonEnabled( true ); //戻るボタンを十字ボタンで選択できるように

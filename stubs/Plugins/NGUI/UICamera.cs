@@ -1,7 +1,7 @@
 // Replacement for NGUI: UICamera, which hands touches to the UI. A touch from Input (a Began
 // touch, then an Ended one) goes to the object a Physics.Raycast through the camera hits
 // (cameras of greater depth first): OnPress(true), then OnPress(false) and OnClick, sent by
-// Notify. The Player's `tap` and `type` commands call Tap and Type. An object takes no input
+// Notify. The Player's `tap`, `type` and `slide` commands call Tap, Type and Slide. An object takes no input
 // when it is inactive, when its collider is disabled, or when the nearest UICamera above it is
 // disabled or inactive (a layer disables its UICamera to block input behind a popup).
 using System.Collections.Generic;
@@ -50,6 +50,18 @@ public class UICamera : MonoBehaviour
 		input.value = text;
 		input.Submit();
 		Notify(target, "OnSelect", false);
+		return true;
+	}
+
+	// The Player's drag of a slider's thumb: NGUI's press on the bar, the value where the finger
+	// lets go (0 at one end of the bar, 1 at the other), then the release.
+	public static bool Slide(GameObject target, float value)
+	{
+		UIProgressBar bar = target == null ? null : target.GetComponent<UIProgressBar>();
+		if (bar == null || !TakesInput(target)) return false;
+		Notify(target, "OnPress", true);
+		bar.value = value;
+		Notify(target, "OnPress", false);
 		return true;
 	}
 
