@@ -27,12 +27,13 @@ public partial class GameServer
 		Add("accesstoken", AccessToken, false);
 		Add("refreshtoken", RefreshToken, false);
 		Add("login", Login, true);
-		Add("Master/assetBundleRevision", AssetBundleRevision, true);
-		Add("stage/all", StageAll, true);
-		Add("takeover/exec", TakeoverExec, true);
+		// etc menu: transfer ids, present codes
 		Add("takeover/create", TakeoverCreate, true);
 		Add("takeover/cancel", TakeoverCancel, true);
 		Add("present/code", PresentCode, true);
+		Add("Master/assetBundleRevision", AssetBundleRevision, true);
+		Add("stage/all", StageAll, true);
+		Add("takeover/exec", TakeoverExec, true);
 	}
 
 	// uuid, version => access_token, refresh_token, expires_in
@@ -118,6 +119,17 @@ public partial class GameServer
 		return new JsonObject { ["local_data"] = local_text, ["contact_id"] = Clone(user["contact_id"]) };
 	}
 
+	private int LatestRevision()
+	{
+		int latest = 0;
+		foreach (JsonNode entry in List("asset_revision"))
+		{
+			int revision = ToInt(entry["revision"]);
+			if (revision > latest) latest = revision;
+		}
+		return latest;
+	}
+
 	// local_data => takeover_id: a new id of AppTransferID.MAX_DIGITS digits for the user, holding the device's local data
 	private JsonObject TakeoverCreate(Request request)
 	{
@@ -177,16 +189,5 @@ public partial class GameServer
 			});
 		}
 		return new JsonObject { ["title"] = Clone(entry["title"]), ["items"] = Clone(entry["items"]), ["present"] = Clone(present), ["present_del"] = new JsonArray() };
-	}
-
-	private int LatestRevision()
-	{
-		int latest = 0;
-		foreach (JsonNode entry in List("asset_revision"))
-		{
-			int revision = ToInt(entry["revision"]);
-			if (revision > latest) latest = revision;
-		}
-		return latest;
 	}
 }
