@@ -32,6 +32,9 @@ public class SceneTable
 		new KeyValuePair<string, Type>("UI_GalleryCharacterViewer", typeof(AppCharacterViewerSceneSetting)),
 		new KeyValuePair<string, Type>("UI_ShopScene", typeof(AppShopSceneSetting)),
 		new KeyValuePair<string, Type>("UI_EtcScene", typeof(AppEtcSceneSetting)),
+		// scene names that only the my page buttons' prefab data holds (aeUIEventButtonComponent.EVENT_DATA.SCENE_NAME)
+		new KeyValuePair<string, Type>("UI_PresentScene", typeof(AppPresentSceneSetting)),
+		new KeyValuePair<string, Type>("UI_InfomationScene", typeof(AppInfomationSceneSetting)),
 	};
 
 	// Every scene name asked for, in order (the first scene included).

@@ -5,23 +5,8 @@ using System.Text.Json.Nodes;
 using Xunit;
 
 // J2: the title's tap logs in against the game-server stand-in; errors show aeHttpResponseBase's texts.
-public class TitleTests : IDisposable
+public class TitleTests : GameTest
 {
-	private readonly GameServer m_server = new GameServer();
-	private readonly GameSession m_game;
-
-	public TitleTests()
-	{
-		m_game = new GameSession(m_server.Start(), "TitleScene");
-		m_game.Command("frames 5");
-	}
-
-	public void Dispose()
-	{
-		m_game.Dispose();
-		m_server.Stop();
-	}
-
 	[Fact]
 	public void TapLogsInAndTheUserEqualsTheServersUser()
 	{

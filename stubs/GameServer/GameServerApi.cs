@@ -27,6 +27,10 @@ public partial class GameServer
 		Add("Master/assetBundleRevision", AssetBundleRevision, true);
 		Add("stage/all", StageAll, true);
 		Add("takeover/exec", TakeoverExec, true);
+		// my page, presents
+		Add("MyPage/update", MyPageUpdate, true);
+		Add("present/reacquire", PresentReacquire, true);
+		Add("present/accept", PresentAccept, true);
 	}
 
 	// uuid, version => access_token, refresh_token, expires_in
@@ -109,6 +113,101 @@ public partial class GameServer
 		JsonNode local_data = takeover["local_data"];
 		string local_text = (local_data is JsonValue) ? (string)local_data : (local_data == null ? string.Empty : local_data.ToJsonString(JSON_OPTIONS));
 		return new JsonObject { ["local_data"] = local_text, ["contact_id"] = Clone(user["contact_id"]) };
+	}
+
+	// => infomation, banner, event, present, bonus (the login bonus not yet answered, then cleared)
+	private JsonObject MyPageUpdate(Request request)
+	{
+		JsonObject master = Section("master");
+		JsonObject answer = new JsonObject {
+			["infomation"] = Clone(master["infomation"]),
+			["banner"] = Clone(master["banner"]),
+			["event"] = Clone(master["event"]),
+			["present"] = Clone(request.USER["present"]) ?? new JsonArray(),
+			["bonus"] = Clone(request.USER["bonus"]) ?? new JsonArray(),
+		};
+		request.USER["bonus"] = new JsonArray();
+		return answer;
+	}
+
+	// => present
+	private JsonObject PresentReacquire(Request request)
+	{
+		return new JsonObject { ["present"] = Clone(request.USER["present"]) ?? new JsonArray() };
+	}
+
+	// the user fields a present of each AppItemCategory.eItemCategoryID adds to (Card and GalleryItem are handled apart)
+	private static readonly string[] PRESENT_CATEGORY_KEYS = {
+		null, "stone", "free_stone", "money", "gacha_point", "heal_ticket", "gacha_ticket", "continue_ticket",
+	};
+	private const int PRESENT_CARD = 8;
+	private const int PRESENT_GALLERY_ITEM = 9;
+
+	// id ("1,2,...") => stone, free_stone, money, gacha_ticket, gacha_point, heal_ticket, continue_ticket,
+	// present (the accepted presents' category_id, item_id), cards (the cards they added); the accepted presents
+	// leave the user's list, ids the user does not have are passed over
+	private JsonObject PresentAccept(Request request)
+	{
+		JsonObject user = request.USER;
+		JsonArray presents = user["present"] as JsonArray ?? new JsonArray();
+		JsonArray accepted = new JsonArray();
+		JsonArray new_cards = new JsonArray();
+		foreach (string id_text in (request.Get("id") ?? string.Empty).Split(','))
+		{
+			JsonObject present = null;
+			foreach (JsonNode entry in presents)
+			{
+				if (ToInt(entry["id"]).ToString() == id_text.Trim()) present = (JsonObject)entry;
+			}
+			if (present == null) continue;
+			presents.Remove(present);
+
+			int category_id = ToInt(present["category_id"]);
+			int item_id = ToInt(present["item_id"]);
+			int count = ToInt(present["count"]);
+			if (category_id > 0 && category_id < PRESENT_CATEGORY_KEYS.Length)
+			{
+				string key = PRESENT_CATEGORY_KEYS[category_id];
+				user[key] = ToInt(user[key]) + count;
+			}
+			else if (category_id == PRESENT_CARD)
+			{
+				for (int i = 0; i < count; i++) new_cards.Add(AddCard(user, item_id));
+			}
+			else if (category_id == PRESENT_GALLERY_ITEM)
+			{
+				JsonArray gallery_items = user["gallery_items"] as JsonArray;
+				if (gallery_items == null) user["gallery_items"] = gallery_items = new JsonArray();
+				gallery_items.Add(item_id);
+			}
+			accepted.Add(new JsonObject { ["category_id"] = category_id, ["item_id"] = item_id });
+		}
+
+		JsonObject answer = new JsonObject();
+		foreach (string key in new[] { "stone", "free_stone", "money", "gacha_ticket", "gacha_point", "heal_ticket", "continue_ticket" })
+		{
+			answer[key] = ToInt(user[key]);
+		}
+		answer["present"] = accepted;
+		answer["cards"] = new_cards;
+		return answer;
+	}
+
+	// A new card of that master at level 1 (a new id after the user's largest); answers a copy for the client.
+	private static JsonObject AddCard(JsonObject user, int master_id)
+	{
+		JsonArray cards = user["cards"] as JsonArray;
+		if (cards == null) user["cards"] = cards = new JsonArray();
+		int id = 0;
+		foreach (JsonNode card in cards) id = System.Math.Max(id, ToInt(card["id"]));
+		JsonObject new_card = new JsonObject {
+			["id"] = id + 1, ["master_id"] = master_id, ["level"] = 1, ["exp"] = 0, ["expanded_count"] = 0, ["protected"] = 0,
+		};
+		cards.Add(new_card);
+		JsonObject history = user["card_have_history"] as JsonObject;
+		if (history == null) user["card_have_history"] = history = new JsonObject();
+		history[master_id.ToString()] = 1;
+		return (JsonObject)new_card.DeepClone();
 	}
 
 	private int LatestRevision()

@@ -1,6 +1,7 @@
 // Stand-in for Unity's asset storage: where Resources and asset bundles read their assets from.
 // A view (prefab) or a ScriptableObject's data is a .json file, text a .txt / .bytes file;
-// art that has no file is a blank placeholder of the asked type, named after its path. A data
+// art that has no file is a blank placeholder of the asked type, named after its path; an image
+// file (.png) is a placeholder Texture2D when loaded without a type. A data
 // file loaded without its type names it in a top-level "type" (a ScriptableObject class).
 using System;
 using System.Collections.Generic;
@@ -32,6 +33,7 @@ namespace UnityEngine
 
 		private Object Create(string name, Type type)
 		{
+			if (type == typeof(Object) && Read(name, ".png") != null) type = typeof(Texture2D);
 			if (type == typeof(TextAsset)) return ReadText(name);
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{

@@ -37,6 +37,8 @@ public class AppSceneList
 		{ "UI_GalleryTopScene",				eUiStatus.HeaderAndFooter },
 		{ "UI_ShopScene",					eUiStatus.HeaderAndFooter },
 		{ "UI_EtcScene",					eUiStatus.HeaderAndFooter },
+		{ "UI_PresentScene",				eUiStatus.HeaderAndFooter },
+		{ "UI_InfomationScene",				eUiStatus.HeaderAndFooter },
 	};
 
 	/// <summary>

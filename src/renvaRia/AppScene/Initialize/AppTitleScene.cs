@@ -71,6 +71,7 @@ public class AppTitleScene : aeSceneBase, AppRequestLogin.ResponseLogin
 	/// </summary>
 	public void OnSuccess()
 	{
+		AppPlayerStatusHelper.GetInstance().CreateUserStatus();
 		aeSceneManager.GetInstance().ChangeScene( NEXT_SCENE_NAME );
 	}
 
