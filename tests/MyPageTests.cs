@@ -1,7 +1,8 @@
+using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
-// J3 my page, J4 notices and login bonus: what the login and the my page visit show from the server's data.
+// J3 my page, J4 notices and login bonus, J6 presents: my page after the login and what opens from it.
 public class MyPageTests : GameTest
 {
 	// Taps the title; answers what the game printed up to my page.
@@ -9,6 +10,29 @@ public class MyPageTests : GameTest
 	{
 		m_game.Command("tap UIP_Title(Clone)/Tap");
 		return m_game.Command("frames 100");
+	}
+
+	// Logs in and closes what the first visit opens: the new notice, the login bonus, the four first tutorials.
+	private void EnterMyPage()
+	{
+		Login();
+		m_game.Command("tap UIP_WinBtn_Red(Clone)");
+		m_game.Command("frames 30");
+		m_game.Command("tap UIP_WinBtn_Red(Clone)");
+		m_game.Command("frames 30");
+		for (int i = 0; i < 4; i++)
+		{
+			m_game.Command("tap UIP_TutorialPopup(Clone)/CloseButton");
+			m_game.Command("frames 10");
+		}
+	}
+
+	// From my page to the presents (J6); answers what the game printed.
+	private string OpenPresents()
+	{
+		EnterMyPage();
+		m_game.Command("tap MyPage/Present/Button");
+		return m_game.Command("frames 60");
 	}
 
 	[Fact]
@@ -41,5 +65,59 @@ public class MyPageTests : GameTest
 			Assert.Contains("Title [label \"" + (string)bonus["title"] + "\"]", screen);
 			Assert.Contains("MainText [label \"" + (string)bonus["text"] + "\"]", screen);
 		}
+	}
+
+	[Fact]
+	public void AcceptingAPresentAddsItsStonesAndTheServerRemovesIt()
+	{
+		// the stone present is made the newest, the first row of the list
+		JsonArray presents = m_server.GetUser(1)["present"].AsArray();
+		JsonNode stones = presents.First(present => (int)present["category_id"] == 1);
+		presents.Remove(stones);
+		presents.Add(stones);
+		int stone = (int)m_server.GetUser(1)["stone"];
+		Assert.Contains("loaded scene 'UI_PresentScene'", OpenPresents());
+		m_game.Command("tap UIP_PresentList(Clone)/Button");
+		string screen = m_game.Command("frames 30") + m_game.Screen();
+
+		Assert.Contains("MainText [label \"聖石 " + stones["count"] + "個\\nを受け取りました。\"]", screen);
+		Assert.Equal(stone + (int)stones["count"], (int)m_game.Invoke("AppUser", "GetUser").GetStone());
+		Assert.Equal(stone + (int)stones["count"], (int)m_server.GetUser(1)["stone"]);
+		Assert.DoesNotContain(presents, present => (int)present["id"] == (int)stones["id"]);
+		Assert.Equal(stone + (int)stones["count"] + (int)m_server.GetUser(1)["free_stone"], Number(screen, "Jewel"));
+	}
+
+	[Fact]
+	public void AcceptAllAddsTheCardAndTheStones()
+	{
+		JsonObject user = m_server.GetUser(1);
+		int cards = user["cards"].AsArray().Count;
+		int stone = (int)user["stone"] + (int)user["present"][0]["count"];
+		int card_master_id = (int)user["present"][1]["item_id"];
+		OpenPresents();
+		m_game.Command("tap List/AllButton");
+		m_game.Command("frames 30");
+
+		Assert.Empty(user["present"].AsArray());
+		Assert.Equal(stone, (int)user["stone"]);
+		Assert.Equal(cards + 1, user["cards"].AsArray().Count);
+		Assert.Equal(stone, (int)m_game.Invoke("AppUser", "GetUser").GetStone());
+		int client_cards = 0;
+		foreach (dynamic card in m_game.Invoke("AppUserCardManager", "GetInstance").GetCardList()) client_cards += card.GetMasterID() == card_master_id ? 1 : 0;
+		Assert.Equal(2, client_cards);
+		Assert.Contains("NotHave\n", m_game.Screen());
+	}
+
+	[Fact]
+	public void ACardPresentPastThePossessionLimitIsNotAccepted()
+	{
+		JsonObject user = m_server.GetUser(1);
+		user["card_possession_max"] = user["cards"].AsArray().Count;
+		OpenPresents();
+		m_game.Command("tap UIP_PresentList(Clone)/Button");
+		string screen = m_game.Command("frames 30") + m_game.Screen();
+
+		Assert.Contains("所持数上限の為、\\n受け取れませんでした。", screen);
+		Assert.Equal(2, user["present"].AsArray().Count);
 	}
 }
