@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
-// J3 my page, J4 notices and login bonus, J6 presents: my page after the login and what opens from it.
+// J3 my page, J4 notices and login bonus, J6 presents, J32 system popups: my page after the login and what opens from it.
 public class MyPageTests : GameTest
 {
 	// Taps the title; answers what the game printed up to my page.
@@ -119,5 +119,37 @@ public class MyPageTests : GameTest
 
 		Assert.Contains("所持数上限の為、\\n受け取れませんでした。", screen);
 		Assert.Equal(2, user["present"].AsArray().Count);
+	}
+
+	[Fact]
+	public void AnErrorOnMyPageShowsItsTextAndLeadsBackToTheTitle()
+	{
+		m_server.SetNextError("present/reacquire", "E0010");
+		OpenPresents();
+		Assert.Contains("MainText [label \"システムエラーが発生しました。\\n(E0010)\\n\\nタイトルへ戻ります。\"]", m_game.Screen());
+
+		m_game.Command("tap UIP_WinBtn_Red(Clone)");
+		string output = m_game.Command("frames 100");
+		Assert.Contains("loaded scene 'TitleScene'", output);
+		output += Login();
+		Assert.Contains("loaded scene 'UI_MyPageScene'", output);
+		Assert.DoesNotContain("Exception", output);
+		Assert.Equal((int)m_server.GetUser(1)["money"], Number(m_game.Screen(), "Coin"));
+	}
+
+	[Fact]
+	public void TheDateChangeSendsTheUserToTheTitleAtTheNextSceneChange()
+	{
+		EnterMyPage();
+		lock (m_server.SyncRoot) m_server.Data["server"]["clock_offset"] = 24 * 60 * 60;
+		m_game.Command("tap MyPage/Present/Button");
+		m_game.Command("frames 60");
+		m_game.Command("tap UIP_Co_Tab/MyPage");
+		string output = m_game.Command("frames 30") + m_game.Screen();
+		Assert.Contains("Title [label \"日付が切り替わりました\"]", output);
+		Assert.DoesNotContain("loaded scene 'UI_MyPageScene'", output);
+
+		m_game.Command("tap UIP_WinBtn_Red(Clone)");
+		Assert.Contains("loaded scene 'TitleScene'", m_game.Command("frames 100"));
 	}
 }

@@ -8,7 +8,8 @@
 // The API paths themselves are in GameServerApi.cs, one handler method each.
 //
 // data.json:
-//   server          the stand-in's own settings: token_expires_in (seconds), master_interval (answered with every success)
+//   server          the stand-in's own settings: token_expires_in (seconds), master_interval (answered with every success),
+//                   clock_offset (seconds added to the server_time it answers; none by default)
 //   config          the settings "login" answers as they are (recover_second_time, enhance_*, cell_*, inreview, max_*, gallery_default_items)
 //   asset_revision  [ { url: "<bundle path>.ab", revision } ]: "Master/assetBundleRevision", and "login"'s asset_ver
 //   master_bundle   the master data bundle's JSON (cards, card_status, card_skill, card_exp, exp, gallery_*)
@@ -279,9 +280,9 @@ public partial class GameServer
 		throw new ApiError((string)error["result_code"], (string)error["text"]);
 	}
 
-	private static string ServerTime()
+	private string ServerTime()
 	{
-		return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+		return DateTime.Now.AddSeconds(ToInt(Section("server")["clock_offset"])).ToString("yyyy-MM-dd HH:mm:ss");
 	}
 
 	// ---- tokens: Data["tokens"] = { "<token>": { "uuid", "kind" (access/refresh), "expires" } }; Data["devices"] = { "<uuid>": user_id }

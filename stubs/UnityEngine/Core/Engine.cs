@@ -32,6 +32,7 @@ namespace UnityEngine
 			public string m_name;
 			public bool m_additive;
 			public AsyncOperation m_operation;
+			public bool m_next_frame;		// an async load: done at the end of the next frame
 		}
 
 		private static List<GameObject> s_roots = new List<GameObject>();
@@ -447,6 +448,7 @@ namespace UnityEngine
 			request.m_name = name;
 			request.m_additive = additive;
 			request.m_operation = operation;
+			request.m_next_frame = operation != null;
 			s_load_requests.Add(request);
 		}
 
@@ -478,6 +480,12 @@ namespace UnityEngine
 			while (s_load_requests.Count > 0)
 			{
 				LoadRequest request = s_load_requests[0];
+				// as in Unity, an async load never completes in the frame that asked for it
+				if (request.m_next_frame)
+				{
+					request.m_next_frame = false;
+					return;
+				}
 				s_load_requests.RemoveAt(0);
 				LoadScene(request.m_name, request.m_additive);
 				if (request.m_operation != null) request.m_operation.Complete();
