@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
-// J3 my page, J4 notices and login bonus, J6 presents, J32 system popups: my page after the login and what opens from it.
+// J3 my page, J4 notices and login bonus, J5 news, J6 presents, J32 system popups: my page after the login and what opens from it.
 public class MyPageTests : GameTest
 {
 	// Taps the title; answers what the game printed up to my page.
@@ -151,5 +151,21 @@ public class MyPageTests : GameTest
 
 		m_game.Command("tap UIP_WinBtn_Red(Clone)");
 		Assert.Contains("loaded scene 'TitleScene'", m_game.Command("frames 100"));
+	}
+
+	[Fact]
+	public void NewsListsTheNoticesOfTodayAndOpensOneInTheWebPopup()
+	{
+		JsonArray notices = m_server.Data["master"]["infomation"].AsArray();
+		notices.Add(new JsonObject { ["id"] = 2, ["title"] = "終了したお知らせ", ["note"] = "https://info.example/watergirl/2",
+			["start_date"] = "2015-01-01 00:00:00", ["end_date"] = "2015-01-31 23:59:59" });
+		EnterMyPage();
+		m_game.Command("tap MyPage/News/Button");
+		Assert.Contains("loaded scene 'UI_InfomationScene'", m_game.Command("frames 60"));
+		string screen = m_game.Screen();
+		Assert.Contains("Title [label \"" + notices[0]["title"] + "\"]", screen);
+		Assert.DoesNotContain((string)notices[1]["title"], screen);
+
+		Assert.Contains("WebViewObject.LoadURL " + notices[0]["note"], m_game.Command("tap UIP_InfomationList(Clone)/Button"));
 	}
 }
