@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
-// J3 my page, J4 notices and login bonus, J5 news, J6 presents, J32 system popups: my page after the login and what opens from it.
+// J3 my page, J4 notices and login bonus, J5 news, J6 presents, J31 tutorials, J32 system popups: my page after the login and what opens from it.
 public class MyPageTests : GameTest
 {
 	// Taps the title; answers what the game printed up to my page.
@@ -12,19 +12,23 @@ public class MyPageTests : GameTest
 		return m_game.Command("frames 100");
 	}
 
-	// Logs in and closes what the first visit opens: the new notice, the login bonus, the four first tutorials.
-	private void EnterMyPage()
+	// Logs in and closes what the first visit opens: the new notice, the login bonus, the four first tutorials;
+	// answers the screens of the tutorials.
+	private string EnterMyPage()
 	{
 		Login();
 		m_game.Command("tap UIP_WinBtn_Red(Clone)");
 		m_game.Command("frames 30");
 		m_game.Command("tap UIP_WinBtn_Red(Clone)");
 		m_game.Command("frames 30");
+		string tutorials = string.Empty;
 		for (int i = 0; i < 4; i++)
 		{
+			tutorials += m_game.Screen();
 			m_game.Command("tap UIP_TutorialPopup(Clone)/CloseButton");
 			m_game.Command("frames 10");
 		}
+		return tutorials;
 	}
 
 	// From my page to the presents (J6); answers what the game printed.
@@ -167,5 +171,31 @@ public class MyPageTests : GameTest
 		Assert.DoesNotContain((string)notices[1]["title"], screen);
 
 		Assert.Contains("WebViewObject.LoadURL " + notices[0]["note"], m_game.Command("tap UIP_InfomationList(Clone)/Button"));
+	}
+
+	[Fact]
+	public void TheNextVisitShowsANewBonusButNotTheTutorialsAndTheNoticeSeenBefore()
+	{
+		string tutorials = EnterMyPage();
+		foreach (string title in new[] { "ようこそ", "所持アイテム", "マイページ", "引き継ぎIDの確認" }) Assert.Contains("Title [label \"" + title + "\"]", tutorials);
+
+		// a week later (the same day of the week, so no date change) my page asks for MyPage/update, which answers a new bonus
+		JsonObject bonus = new JsonObject { ["title"] = "ログインボーナス", ["text"] = "2日目 コイン1000枚をプレゼントボックスに送りました" };
+		lock (m_server.SyncRoot)
+		{
+			m_server.Data["server"]["clock_offset"] = 7 * 24 * 60 * 60;
+			m_server.GetUser(1)["bonus"] = new JsonArray(bonus);
+		}
+		m_game.Command("tap MyPage/Present/Button");
+		m_game.Command("frames 60");
+		m_game.Command("tap UIP_Co_Tab/MyPage");
+		string output = m_game.Command("frames 60");
+		Assert.Contains("loaded scene 'UI_MyPageScene'", output);
+		Assert.DoesNotContain("WebViewObject.LoadURL", output);
+		Assert.Contains("MainText [label \"" + bonus["text"] + "\"]", m_game.Screen());
+
+		m_game.Command("tap UIP_WinBtn_Red(Clone)");
+		m_game.Command("frames 30");
+		Assert.DoesNotContain("UIP_TutorialPopup", m_game.Screen());
 	}
 }
