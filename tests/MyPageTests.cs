@@ -53,6 +53,15 @@ public class MyPageTests : GameTest
 	}
 
 	[Fact]
+	public void TappingTheBannerRunsItsCommand()
+	{
+		Assert.StartsWith("GACHA(", (string)m_server.Data["master"]["banner"][0]["command"]);
+		EnterMyPage();
+		m_game.Command("tap MyPage/Banner");
+		Assert.Contains("loaded scene 'UI_GachaScene'", m_game.Command("frames 60"));
+	}
+
+	[Fact]
 	public void NewNoticeOpensInTheWebPopupThenEachLoginBonusShows()
 	{
 		JsonNode notice = m_server.Data["master"]["infomation"][0];
