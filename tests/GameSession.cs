@@ -37,12 +37,22 @@ public sealed class GameSession : IDisposable
 
 	private readonly GameContext m_context = new GameContext();
 	private readonly string m_data_path = Path.Combine(Path.GetTempPath(), "watergirl-test-" + Guid.NewGuid().ToString("N"));
+	private readonly bool m_own_data = true;
 	private readonly object m_player;
 
 	public string StartOutput { get; private set; }
 
-	public GameSession(string server_url = null, string scene = "SplashScene")
+	// The folder of the game's saved files (Application.persistentDataPath).
+	public string DataPath { get { return m_data_path; } }
+
+	// data_path: the saved files of an earlier session (a restart of the Player on the same phone); they are kept.
+	public GameSession(string server_url = null, string scene = "SplashScene", string data_path = null)
 	{
+		if (data_path != null)
+		{
+			m_data_path = data_path;
+			m_own_data = false;
+		}
 		Environment.SetEnvironmentVariable("WATERGIRL_SERVER_URL", server_url);
 		Type player_type = m_context.Get("Player").GetType("Player");
 		m_player = Activator.CreateInstance(player_type, m_data_path);
@@ -62,6 +72,12 @@ public sealed class GameSession : IDisposable
 	{
 		Type type = m_context.Get("Assembly-CSharp").GetType(type_name) ?? m_context.Get("UnityEngine").GetType(type_name);
 		return type.InvokeMember(method, BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Static, null, null, arguments);
+	}
+
+	// A new object of one of the game's classes, e.g. New("nortaRel.AppAdvTextAnalyzer").
+	public dynamic New(string type_name, params object[] arguments)
+	{
+		return Activator.CreateInstance(m_context.Get("Assembly-CSharp").GetType(type_name), arguments);
 	}
 
 	private static string Capture(Action action)
@@ -84,7 +100,7 @@ public sealed class GameSession : IDisposable
 	{
 		Capture(() => Invoke("UnityEngine.Application", "Quit"));
 		m_context.Unload();
-		if (Directory.Exists(m_data_path)) Directory.Delete(m_data_path, true);
+		if (m_own_data && Directory.Exists(m_data_path)) Directory.Delete(m_data_path, true);
 		Environment.SetEnvironmentVariable("WATERGIRL_SERVER_URL", null);
 	}
 }
