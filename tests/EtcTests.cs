@@ -38,11 +38,10 @@ public class EtcTests : GameTest
 		Run("slide Option/BGM 0.25", "tap Option/BackButton", "frames 10");
 		Assert.Equal(0.25f, (float)m_game.Invoke("aeSoundManager", "GetBGM").GetGroupVolumeRate());
 
-		// the next day: a new login bonus (my page opens the footer when its last popup closes)
-		m_server.GetUser(1)["bonus"].AsArray().Add(new JsonObject { ["title"] = "ログインボーナス", ["text"] = "2日目" });
+		// a returning player: my page shows no popup and opens the footer at once
 		using (GameSession restarted = new GameSession(m_server.Url, "TitleScene", m_game.DataPath))
 		{
-			foreach (string line in new[] { "frames 5", "tap UIP_Title(Clone)/Tap", "frames 100", YES, "frames 30", "tap UIP_Co_Tab/Etc", "frames 60", "tap main/Item_Option/Button", "frames 10" }) restarted.Command(line);
+			foreach (string line in new[] { "frames 5", "tap UIP_Title(Clone)/Tap", "frames 100", "tap UIP_Co_Tab/Etc", "frames 60", "tap main/Item_Option/Button", "frames 10" }) restarted.Command(line);
 			Assert.Equal(0.25f, (float)restarted.Invoke("aeSoundManager", "GetBGM").GetGroupVolumeRate());
 		}
 	}

@@ -341,6 +341,7 @@ public class AppMyPageScene : aeSceneBase
 		
 		// チュートリアルを全て見たならWebポップアップを設定
 		m_ui_helper.SetWebPopUp( m_infomation_popup );
+		aeLayerManager.SetUICameraActive( AppFooterUI.GetInstance().GetHandleID(), true );
 		m_status = eStatus.Wait;
 	}
 
