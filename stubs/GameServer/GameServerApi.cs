@@ -33,6 +33,8 @@ public partial class GameServer
 		Add("present/code", PresentCode, true);
 		Add("Master/assetBundleRevision", AssetBundleRevision, true);
 		Add("stage/all", StageAll, true);
+		// stages and stamina (GameServerStageApi.cs)
+		RegisterStageHandlers();
 		Add("takeover/exec", TakeoverExec, true);
 		// my page, presents
 		Add("MyPage/update", MyPageUpdate, true);
