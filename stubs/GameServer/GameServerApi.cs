@@ -31,6 +31,8 @@ public partial class GameServer
 		Add("MyPage/update", MyPageUpdate, true);
 		Add("present/reacquire", PresentReacquire, true);
 		Add("present/accept", PresentAccept, true);
+		// cards (GameServerCardApi.cs)
+		RegisterCardHandlers();
 	}
 
 	// uuid, version => access_token, refresh_token, expires_in

@@ -1,0 +1,48 @@
+// The game-server stand-in (not the real server): the card API paths (deck, lock, sell, synthesis,
+// card slots), one handler method each, registered by RegisterCardHandlers. The user's cards are
+// data.json's users[].cards: { id, master_id, level, exp, expanded_count, protected }; the card
+// masters are master_bundle.cards and master_bundle.card_exp; the sell and synthesis values are
+// in config (cell_*, enhance_*), as "login" answers them to the client.
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+public partial class GameServer
+{
+	private const string BAD_REQUEST = "E1002";
+
+	private void RegisterCardHandlers()
+	{
+		Add("deck/change", DeckChange, true);
+	}
+
+	// index, decks ("id,id,id": three different cards of the user) => the deck is stored
+	private JsonObject DeckChange(Request request)
+	{
+		JsonObject user = request.USER;
+		List<JsonObject> cards = UserCards(user, request.Get("decks"));
+		if (cards.Count != 3) throw new ApiError(BAD_REQUEST, "a deck holds three cards");
+		JsonObject deck = new JsonObject();
+		for (int i = 0; i < cards.Count; i++) deck["deck_" + (i + 1)] = ToInt(cards[i]["id"]);
+		JsonObject decks = user["decks"] as JsonObject;
+		if (decks == null) user["decks"] = decks = new JsonObject();
+		decks[(request.Get("index") ?? "1")] = deck;
+		return null;
+	}
+
+	// The user's cards named by a list of ids ("id,id,..."), in its order; an id the user does not have, or one named twice, is refused.
+	private static List<JsonObject> UserCards(JsonObject user, string ids)
+	{
+		List<JsonObject> found = new List<JsonObject>();
+		foreach (string id_text in (ids ?? string.Empty).Split(','))
+		{
+			JsonObject card = null;
+			foreach (JsonNode entry in user["cards"] as JsonArray ?? new JsonArray())
+			{
+				if (ToInt(entry["id"]).ToString() == id_text.Trim()) card = (JsonObject)entry;
+			}
+			if (card == null || found.Contains(card)) throw new ApiError(BAD_REQUEST, "not the user's card: " + id_text);
+			found.Add(card);
+		}
+		return found;
+	}
+}
