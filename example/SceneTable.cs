@@ -35,6 +35,9 @@ public class SceneTable
 		// scene names that only the my page buttons' prefab data holds (aeUIEventButtonComponent.EVENT_DATA.SCENE_NAME)
 		new KeyValuePair<string, Type>("UI_PresentScene", typeof(AppPresentSceneSetting)),
 		new KeyValuePair<string, Type>("UI_InfomationScene", typeof(AppInfomationSceneSetting)),
+		// scene names that only the card top's and the gallery top's prefab data holds
+		new KeyValuePair<string, Type>("UI_CardSelectScene", typeof(AppCardSelectSceneSetting)),
+		new KeyValuePair<string, Type>("UI_GalleryCardCollectionScene", typeof(AppGalleryCardCollectionSceneSetting)),
 	};
 
 	// Every scene name asked for, in order (the first scene included).

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
@@ -58,6 +59,26 @@ public abstract class CardTest : GameTest
 		int end = Array.FindIndex(lines, from, line => Indent(line) <= depth);
 		return string.Join("\n", lines, from, (end < 0 ? lines.Length : end) - from);
 	}
+
+	// The rows of the card list on the screen, in their order (each with its own line first).
+	protected static List<string> Rows(string screen)
+	{
+		List<string> rows = new List<string>();
+		string list = Block(screen, "TableView/__aeScrollObject");
+		foreach (string line in list.Split('\n'))
+		{
+			if (line.Length == 0) continue;
+			if (Indent(line) == Indent(list)) rows.Add(line);
+			else rows[rows.Count - 1] += "\n" + line;
+		}
+		return rows;
+	}
+
+	// Whether a block shows an object of that name that has no label or sprite (a mark such as "Set").
+	protected static bool Shows(string block, string name) { return block.Split('\n').Any(line => line.Trim() == name); }
+
+	// A card row's cost (the card data's costs are all different, so it tells the card).
+	protected static int RowCost(string row) { return Digits(Block(row, "Cost/Num")); }
 
 	// The number that an AppNumberComponent's digit sprites in a block show (num_<digit> on "0", "00", ...);
 	// the common number (after the slash: "_0", "_00", ...) when asked.

@@ -39,6 +39,8 @@ public class AppSceneList
 		{ "UI_EtcScene",					eUiStatus.HeaderAndFooter },
 		{ "UI_PresentScene",				eUiStatus.HeaderAndFooter },
 		{ "UI_InfomationScene",				eUiStatus.HeaderAndFooter },
+		{ "UI_CardSelectScene",				eUiStatus.HeaderAndFooter },
+		{ "UI_GalleryCardCollectionScene",	eUiStatus.HeaderAndFooter },
 	};
 
 	/// <summary>
