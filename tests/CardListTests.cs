@@ -16,4 +16,16 @@ public class CardListTests : CardTest
 		Assert.Contains("Num [label \"所持数 " + cards.Count + "/" + User["card_possession_max"] + "\"]", screen);
 		Assert.Contains("loaded scene 'UI_CardTopScene'", Tap("Contents/CancelButton", 60));
 	}
+
+	[Fact]
+	public void SortingByCostOrdersTheListByCostFromTheHighest()
+	{
+		Enter("CardList");
+		Tap("UIP_Sort(Clone)/Button/Button", 10);
+		Tap("UIP_Sort(Clone)/PopUP/Cost");
+		var costs = Rows(m_game.Screen()).Select(RowCost).ToList();
+		Assert.Equal(User["cards"].AsArray().Count, costs.Count);
+		Assert.Equal(costs.OrderByDescending(cost => cost), costs);
+		Assert.Equal("Cost", m_game.Invoke("AppUserCardManager", "GetInstance").GetSortType().ToString());
+	}
 }
