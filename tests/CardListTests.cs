@@ -28,4 +28,24 @@ public class CardListTests : CardTest
 		Assert.Equal(costs.OrderByDescending(cost => cost), costs);
 		Assert.Equal("Cost", m_game.Invoke("AppUserCardManager", "GetInstance").GetSortType().ToString());
 	}
+
+	[Fact]
+	public void TheDetailsShowTheExpToTheNextLevelAndTheirLockIsSavedOnTheServer()
+	{
+		Enter("CardList");
+		int row = Rows(m_game.Screen()).FindIndex(line => RowCost(line) == (int)Master(101)["cost"]);
+		Tap("__aeScrollObject/" + row + "/Button");
+		string details = Block(m_game.Screen(), "UIP_CardDetailsWindow(Clone)/CardDetails");
+		int level = (int)Card(101)["level"];
+		int level_up_exp = (int)m_server.Data["master_bundle"]["card_exp"].AsArray().First(entry => (int)entry["level"] == level)["exp"];
+		Assert.Contains("Value [label \"" + Master(101)["name"] + "\"]", Block(details, "CardTitle"));
+		Assert.Equal(level, Digits(Block(details, "Level/Num")));
+		Assert.Equal(level_up_exp - (int)Card(101)["exp"], Digits(Block(details, "Exp/Num")));
+
+		Tap("FovariteButton/FovariteOn");
+		Tap("UIP_CardDetailsWindow(Clone)/OkButton");
+		Assert.Equal(1, (int)Card(101)["protected"]);
+		Assert.True((bool)m_game.Invoke("AppUserCardManager", "GetInstance").GetCardData(101).GetProtected());
+		Assert.True(Shows(Rows(m_game.Screen())[row], "Favorite"));
+	}
 }

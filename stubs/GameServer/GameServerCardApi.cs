@@ -13,6 +13,7 @@ public partial class GameServer
 	private void RegisterCardHandlers()
 	{
 		Add("deck/change", DeckChange, true);
+		Add("card/update", CardUpdate, true);
 	}
 
 	// index, decks ("id,id,id": three different cards of the user) => the deck is stored
@@ -26,6 +27,17 @@ public partial class GameServer
 		JsonObject decks = user["decks"] as JsonObject;
 		if (decks == null) user["decks"] = decks = new JsonObject();
 		decks[(request.Get("index") ?? "1")] = deck;
+		return null;
+	}
+
+	// lock, unlock (a card id each, or empty) => the card is protected (its lock keeps it from being sold or used up) or no longer
+	private JsonObject CardUpdate(Request request)
+	{
+		foreach (string key in new[] { "lock", "unlock" })
+		{
+			if (string.IsNullOrEmpty(request.Get(key))) continue;
+			foreach (JsonObject card in UserCards(request.USER, request.Get(key))) card["protected"] = key == "lock" ? 1 : 0;
+		}
 		return null;
 	}
 
