@@ -14,6 +14,7 @@ public partial class GameServer
 	{
 		Add("deck/change", DeckChange, true);
 		Add("card/update", CardUpdate, true);
+		Add("card/sell", CardSell, true);
 	}
 
 	// index, decks ("id,id,id": three different cards of the user) => the deck is stored
@@ -39,6 +40,50 @@ public partial class GameServer
 			foreach (JsonObject card in UserCards(request.USER, request.Get(key))) card["protected"] = key == "lock" ? 1 : 0;
 		}
 		return null;
+	}
+
+	// the config keys of the sell value of a card of each rarity (AppSkillDataHelper.eReality N, R, SR = 1, 2, 3)
+	private static readonly string[] SELL_VALUE_KEYS = { null, "cell_rarity_n_value", "cell_rarity_r_value", "cell_rarity_sr_value" };
+
+	// cards ("id,id,...": the user's, neither locked nor in a deck) => money, sells [ { id } ]; each card adds its rarity's
+	// sell value and its exp / cell_exp_mag_rate (up to max_money) and leaves the user
+	private JsonObject CardSell(Request request)
+	{
+		JsonObject user = request.USER;
+		JsonObject config = Section("config");
+		List<JsonObject> cards = UserCards(user, request.Get("cards"));
+		JsonArray sells = new JsonArray();
+		int money = ToInt(user["money"]);
+		foreach (JsonObject card in cards)
+		{
+			if (ToInt(card["protected"]) != 0 || InDeck(user, ToInt(card["id"]))) throw new ApiError(BAD_REQUEST, "a locked or deck card is not sold");
+			money += ToInt(config[SELL_VALUE_KEYS[ToInt(CardMaster(card)["rarity"])]]) + ToInt(card["exp"]) / ToInt(config["cell_exp_mag_rate"]);
+			sells.Add(new JsonObject { ["id"] = ToInt(card["id"]) });
+		}
+		foreach (JsonObject card in cards) ((JsonArray)user["cards"]).Remove(card);
+		user["money"] = System.Math.Min(money, ToInt(config["max_money"]));
+		return new JsonObject { ["money"] = ToInt(user["money"]), ["sells"] = sells };
+	}
+
+	private JsonObject CardMaster(JsonObject card)
+	{
+		foreach (JsonNode master in Section("master_bundle")["cards"] as JsonArray)
+		{
+			if (ToInt(master["id"]) == ToInt(card["master_id"])) return (JsonObject)master;
+		}
+		throw new ApiError(BAD_REQUEST, "no card master " + card["master_id"]);
+	}
+
+	private static bool InDeck(JsonObject user, int card_id)
+	{
+		foreach (KeyValuePair<string, JsonNode> deck in user["decks"] as JsonObject ?? new JsonObject())
+		{
+			foreach (KeyValuePair<string, JsonNode> slot in (JsonObject)deck.Value)
+			{
+				if (ToInt(slot.Value) == card_id) return true;
+			}
+		}
+		return false;
 	}
 
 	// The user's cards named by a list of ids ("id,id,..."), in its order; an id the user does not have, or one named twice, is refused.
