@@ -33,8 +33,8 @@ public class CardListTests : CardTest
 	public void TheDetailsShowTheExpToTheNextLevelAndTheirLockIsSavedOnTheServer()
 	{
 		Enter("CardList");
-		int row = Rows(m_game.Screen()).FindIndex(line => RowCost(line) == (int)Master(101)["cost"]);
-		Tap("__aeScrollObject/" + row + "/Button");
+		int row = RowOf(101);
+		TapRowOf(101);
 		string details = Block(m_game.Screen(), "UIP_CardDetailsWindow(Clone)/CardDetails");
 		int level = (int)Card(101)["level"];
 		int level_up_exp = (int)m_server.Data["master_bundle"]["card_exp"].AsArray().First(entry => (int)entry["level"] == level)["exp"];

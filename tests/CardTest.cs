@@ -74,6 +74,11 @@ public abstract class CardTest : GameTest
 		return rows;
 	}
 
+	// The index of the card list's row of that card of the user, and a tap on it.
+	protected int RowOf(int card_id) { return Rows(m_game.Screen()).FindIndex(row => RowCost(row) == (int)Master(card_id)["cost"]); }
+
+	protected string TapRowOf(int card_id, int frames = 10) { return Tap("__aeScrollObject/" + RowOf(card_id) + "/Button", frames); }
+
 	// Whether a block shows an object of that name that has no label or sprite (a mark such as "Set").
 	protected static bool Shows(string block, string name) { return block.Split('\n').Any(line => line.Trim() == name); }
 

@@ -15,12 +15,6 @@ public class SellTests : CardTest
 		return m_game.Screen();
 	}
 
-	private string TapRowOf(int card_id)
-	{
-		int row = Rows(m_game.Screen()).FindIndex(line => RowCost(line) == (int)Master(card_id)["cost"]);
-		return Tap("__aeScrollObject/" + row + "/Button", 10);
-	}
-
 	[Fact]
 	public void SellingTwoCardsRemovesThemAndAddsTheMoneyOfTheirSellValues()
 	{

@@ -15,6 +15,7 @@ public partial class GameServer
 		Add("deck/change", DeckChange, true);
 		Add("card/update", CardUpdate, true);
 		Add("card/sell", CardSell, true);
+		Add("enhancement/proc", EnhancementProc, true);
 	}
 
 	// index, decks ("id,id,id": three different cards of the user) => the deck is stored
@@ -63,6 +64,82 @@ public partial class GameServer
 		foreach (JsonObject card in cards) ((JsonArray)user["cards"]).Remove(card);
 		user["money"] = System.Math.Min(money, ToInt(config["max_money"]));
 		return new JsonObject { ["money"] = ToInt(user["money"]), ["sells"] = sells };
+	}
+
+	// the config keys of the synthesis value of a material of each rarity; a material of any attack type
+	private static readonly string[] SYNTHESIS_VALUE_KEYS = { null, "enhance_rarity_n_value", "enhance_rarity_r_value", "enhance_rarity_sr_value" };
+	private const int ANY_ATTACK_TYPE = 99;
+	private const int LEVELS_PER_EXPANSION = 5;
+
+	// base, mats ("id,id,...": the user's, neither locked nor in a deck nor the base) => money, consumed_materials [ id ],
+	// base { id, master_id, level, exp, expanded_count, protected }, great_success (0: a normal success); the synthesis costs
+	// the base's level x enhance_fix_value_1 per material; each material gives (its rarity's value + its exp / enhance_exp_mag_rate)
+	// x (100 + the attack type bonus (+ the material bonus) + the same card bonus) / 100 exp, and each of the base's own card
+	// raises its level limit by 5 (up to expandable_count times); the base's level follows the card exp table up to that limit
+	private JsonObject EnhancementProc(Request request)
+	{
+		JsonObject user = request.USER;
+		JsonObject config = Section("config");
+		JsonObject base_card = UserCards(user, request.Get("base"))[0];
+		JsonObject base_master = CardMaster(base_card);
+		List<JsonObject> materials = UserCards(user, request.Get("mats"));
+		int money = ToInt(user["money"]) - ToInt(base_card["level"]) * ToInt(config["enhance_fix_value_1"]) * materials.Count;
+		if (money < 0) throw new ApiError(BAD_REQUEST, "not enough money");
+
+		int exp = 0, expanded = ToInt(base_card["expanded_count"]);
+		JsonArray consumed = new JsonArray();
+		foreach (JsonObject material in materials)
+		{
+			JsonObject master = CardMaster(material);
+			if (material == base_card || ToInt(material["protected"]) != 0 || InDeck(user, ToInt(material["id"]))) throw new ApiError(BAD_REQUEST, "a locked, deck or base card is not used up");
+			int bonus = 100;
+			if (ToInt(master["attack_type"]) == ANY_ATTACK_TYPE || ToInt(master["attack_type"]) == ToInt(base_master["attack_type"]))
+			{
+				bonus += ToInt(config["enhance_wp_bonus_mag"]) + (ToInt(master["material"]) == 1 ? ToInt(config["enhance_m_bonus_mag"]) : 0);
+			}
+			if (ToInt(master["id"]) == ToInt(base_master["id"]))
+			{
+				bonus += ToInt(config["enhance_same_card_bonus_mag"]);
+				if (expanded < ToInt(base_master["expandable_count"])) expanded++;
+			}
+			exp += (ToInt(config[SYNTHESIS_VALUE_KEYS[ToInt(master["rarity"])]]) + ToInt(material["exp"]) / ToInt(config["enhance_exp_mag_rate"])) * bonus / 100;
+			consumed.Add(ToInt(material["id"]));
+		}
+		foreach (JsonObject material in materials) ((JsonArray)user["cards"]).Remove(material);
+
+		int level_max = System.Math.Min(ToInt(base_master["level_max"]) + expanded * LEVELS_PER_EXPANSION, ToInt(base_master["level_limit"]));
+		exp += ToInt(base_card["exp"]);
+		int level = LevelOfExp(exp);
+		if (level > level_max)
+		{
+			level = level_max;
+			exp = LevelUpExp(level_max - 1);
+		}
+		base_card["exp"] = exp;
+		base_card["level"] = level;
+		base_card["expanded_count"] = expanded;
+		user["money"] = money;
+		return new JsonObject { ["money"] = money, ["consumed_materials"] = consumed, ["base"] = base_card.DeepClone(), ["great_success"] = 0 };
+	}
+
+	// The card exp table (master_bundle.card_exp) as the client reads it: a level's row holds the total exp that ends the level.
+	private int LevelOfExp(int exp)
+	{
+		JsonArray table = (JsonArray)Section("master_bundle")["card_exp"];
+		foreach (JsonNode row in table)
+		{
+			if (ToInt(row["exp"]) > exp) return ToInt(row["level"]);
+		}
+		return ToInt(table[table.Count - 1]["level"]);
+	}
+
+	private int LevelUpExp(int level)
+	{
+		foreach (JsonNode row in (JsonArray)Section("master_bundle")["card_exp"])
+		{
+			if (ToInt(row["level"]) == level) return ToInt(row["exp"]);
+		}
+		return 0;
 	}
 
 	private JsonObject CardMaster(JsonObject card)
