@@ -16,6 +16,7 @@ public partial class GameServer
 		Add("card/update", CardUpdate, true);
 		Add("card/sell", CardSell, true);
 		Add("enhancement/proc", EnhancementProc, true);
+		Add("shop/buyCardPossession", BuyCardPossession, true);
 	}
 
 	// index, decks ("id,id,id": three different cards of the user) => the deck is stored
@@ -120,6 +121,23 @@ public partial class GameServer
 		base_card["expanded_count"] = expanded;
 		user["money"] = money;
 		return new JsonObject { ["money"] = money, ["consumed_materials"] = consumed, ["base"] = base_card.DeepClone(), ["great_success"] = 0 };
+	}
+
+	// => stone, free_stone, card_possession_max: master.card_possession_shop's count of card slots more (up to max_card_count)
+	// for its price in stones, the free stones taken first
+	private JsonObject BuyCardPossession(Request request)
+	{
+		JsonObject user = request.USER;
+		JsonNode shop = Section("master")["card_possession_shop"];
+		int price = ToInt(shop["price"]), max = ToInt(Section("config")["max_card_count"]);
+		int possession = ToInt(user["card_possession_max"]), free_stone = ToInt(user["free_stone"]), stone = ToInt(user["stone"]);
+		if (possession >= max) throw new ApiError(BAD_REQUEST, "no more card slots");
+		if (free_stone + stone < price) throw new ApiError(BAD_REQUEST, "not enough stones");
+		int from_free = System.Math.Min(free_stone, price);
+		user["free_stone"] = free_stone - from_free;
+		user["stone"] = stone - (price - from_free);
+		user["card_possession_max"] = System.Math.Min(possession + ToInt(shop["count"]), max);
+		return new JsonObject { ["stone"] = ToInt(user["stone"]), ["free_stone"] = ToInt(user["free_stone"]), ["card_possession_max"] = ToInt(user["card_possession_max"]) };
 	}
 
 	// The card exp table (master_bundle.card_exp) as the client reads it: a level's row holds the total exp that ends the level.
