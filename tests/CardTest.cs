@@ -11,13 +11,8 @@ public abstract class CardTest : GameTest
 	// then, if a menu button is named, on to its scene. Answers what the game printed on the way.
 	protected string Enter(string menu_button = null)
 	{
-		m_game.Command("tap UIP_Title(Clone)/Tap");
-		string output = m_game.Command("frames 100") + Dismiss();
-		m_game.Command("tap UIP_Co_Tab/Card");
-		output += m_game.Command("frames 60") + Dismiss();
-		if (menu_button == null) return output;
-		m_game.Command("tap MenuButton/" + menu_button);
-		return output + m_game.Command("frames 60") + Dismiss();
+		string output = Tap("UIP_Title(Clone)/Tap", 100) + Dismiss() + Tap("UIP_Co_Tab/Card", 60) + Dismiss();
+		return menu_button == null ? output : output + Tap("MenuButton/" + menu_button, 60) + Dismiss();
 	}
 
 	// Closes the notices, bonuses and first-visit tutorials that are open; answers what the game printed.
@@ -26,16 +21,19 @@ public abstract class CardTest : GameTest
 		string output = string.Empty;
 		for (string screen = m_game.Screen(); ; screen = m_game.Screen())
 		{
-			if (screen.Contains("UIP_TutorialPopup(Clone)")) output += m_game.Command("tap UIP_TutorialPopup(Clone)/CloseButton");
-			else if (screen.Contains("UIP_WinBtn_Red(Clone)")) output += m_game.Command("tap UIP_WinBtn_Red(Clone)");
+			if (screen.Contains("UIP_TutorialPopup(Clone)")) output += Tap("UIP_TutorialPopup(Clone)/CloseButton");
+			else if (screen.Contains("UIP_WinBtn_Red(Clone)")) output += Tap("UIP_WinBtn_Red(Clone)");
 			else return output;
-			output += m_game.Command("frames 30");
 		}
 	}
 
+	// Taps and steps frames; answers what the game printed. The tap must land and the game throw nothing.
 	protected string Tap(string path, int frames = 30)
 	{
-		return m_game.Command("tap " + path) + m_game.Command("frames " + frames);
+		string output = m_game.Command("tap " + path) + m_game.Command("frames " + frames);
+		Xunit.Assert.DoesNotContain("nothing to tap", output);
+		Xunit.Assert.DoesNotContain("Exception", output);
+		return output;
 	}
 
 	// The lines under the object at `path` on the screen: an object's name, then the names of its children down to it
