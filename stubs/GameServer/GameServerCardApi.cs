@@ -2,7 +2,8 @@
 // card slots), one handler method each, registered by RegisterCardHandlers. The user's cards are
 // data.json's users[].cards: { id, master_id, level, exp, expanded_count, protected }; the card
 // masters are master_bundle.cards and master_bundle.card_exp; the sell and synthesis values are
-// in config (cell_*, enhance_*), as "login" answers them to the client.
+// in config (cell_*, enhance_*), as "login" answers them to the client; the card slots' price and
+// count are the server's own master.card_possession_shop.
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
@@ -67,8 +68,9 @@ public partial class GameServer
 		return new JsonObject { ["money"] = ToInt(user["money"]), ["sells"] = sells };
 	}
 
-	// the config keys of the synthesis value of a material of each rarity; a material of any attack type
+	// the config keys of the synthesis value of a material of each rarity
 	private static readonly string[] SYNTHESIS_VALUE_KEYS = { null, "enhance_rarity_n_value", "enhance_rarity_r_value", "enhance_rarity_sr_value" };
+	// the attack type of a material that matches every base (AppSkillDataHelper.eBubleAttackType.ALL)
 	private const int ANY_ATTACK_TYPE = 99;
 	private const int LEVELS_PER_EXPANSION = 5;
 
@@ -76,7 +78,8 @@ public partial class GameServer
 	// base { id, master_id, level, exp, expanded_count, protected }, great_success (0: a normal success); the synthesis costs
 	// the base's level x enhance_fix_value_1 per material; each material gives (its rarity's value + its exp / enhance_exp_mag_rate)
 	// x (100 + the attack type bonus (+ the material bonus) + the same card bonus) / 100 exp, and each of the base's own card
-	// raises its level limit by 5 (up to expandable_count times); the base's level follows the card exp table up to that limit
+	// raises its level limit by 5 (up to expandable_count times); the base's level follows the card exp table up to that limit.
+	// The exp the client sends (its own preview) is not taken: the server counts it.
 	private JsonObject EnhancementProc(Request request)
 	{
 		JsonObject user = request.USER;
