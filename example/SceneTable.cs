@@ -61,7 +61,7 @@ public class SceneTable
 			GameObject ui = (GameObject)UnityEngine.Object.Instantiate(view, panel);
 			ui.name = view.name;
 		}
-		new GameObject(name).AddComponent(setting);
+		new GameObject(setting.Name).AddComponent(setting);		// the scene's setting object, named after its class (AppGachaEffect finds it so)
 		Console.WriteLine("Player: loaded scene '" + name + "'");
 	}
 

@@ -40,6 +40,8 @@ public partial class GameServer
 		Add("present/accept", PresentAccept, true);
 		// cards (GameServerCardApi.cs)
 		RegisterCardHandlers();
+		// gacha, shop, jewel purchase (GameServerShopApi.cs)
+		RegisterShopHandlers();
 	}
 
 	// uuid, version => access_token, refresh_token, expires_in

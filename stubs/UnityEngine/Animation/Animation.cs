@@ -248,11 +248,13 @@ namespace UnityEngine
 
 	public enum HumanBodyBones { Hips = 0, Spine = 7, Head = 10 }
 
-	// Holds the parameters and the state asked for; a state is ended at once (normalizedTime 1).
+	// Holds the parameters and the state asked for; a state is ended at once (normalizedTime 1, growing
+	// past 1 with the time that passes, as a non-looping state's does in Unity).
 	public partial class Animator : Behaviour
 	{
 		private Dictionary<string, object> m_parameters = new Dictionary<string, object>();
 		private string m_state = "";
+		private float m_state_time;
 
 		public RuntimeAnimatorController runtimeAnimatorController;
 		public float speed = 1f;
@@ -260,12 +262,12 @@ namespace UnityEngine
 
 		public static int StringToHash(string name) { return name == null ? 0 : name.GetHashCode(); }
 
-		public void Play(string stateName) { m_state = stateName; }
-		public void Play(string stateName, int layer) { m_state = stateName; }
-		public void Play(string stateName, int layer, float normalizedTime) { m_state = stateName; }
-		public void CrossFade(string stateName, float transitionDuration) { m_state = stateName; }
+		public void Play(string stateName) { SetState(stateName); }
+		public void Play(string stateName, int layer) { SetState(stateName); }
+		public void Play(string stateName, int layer, float normalizedTime) { SetState(stateName); }
+		public void CrossFade(string stateName, float transitionDuration) { SetState(stateName); }
 
-		public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) { m_state = stateName; }
+		public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) { SetState(stateName); }
 		public void SetTrigger(string name) { m_parameters[name] = true; }
 		public void ResetTrigger(string name) { m_parameters.Remove(name); }
 		public void SetBool(string name, bool value) { m_parameters[name] = value; }
@@ -279,8 +281,14 @@ namespace UnityEngine
 		{
 			AnimatorStateInfo info = new AnimatorStateInfo();
 			info.m_name = m_state;
-			info.m_normalized_time = 1f;
+			info.m_normalized_time = 1f + (Time.time - m_state_time);
 			return info;
+		}
+
+		private void SetState(string stateName)
+		{
+			m_state = stateName;
+			m_state_time = Time.time;
 		}
 
 		public Transform GetBoneTransform(HumanBodyBones humanBoneId) { return transform; }
