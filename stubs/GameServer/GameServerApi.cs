@@ -176,33 +176,45 @@ public partial class GameServer
 
 			int category_id = ToInt(present["category_id"]);
 			int item_id = ToInt(present["item_id"]);
-			int count = ToInt(present["count"]);
-			if (category_id > 0 && category_id < PRESENT_CATEGORY_KEYS.Length)
-			{
-				string key = PRESENT_CATEGORY_KEYS[category_id];
-				user[key] = ToInt(user[key]) + count;
-			}
-			else if (category_id == PRESENT_CARD)
-			{
-				for (int i = 0; i < count; i++) new_cards.Add(AddCard(user, item_id));
-			}
-			else if (category_id == PRESENT_GALLERY_ITEM)
-			{
-				JsonArray gallery_items = user["gallery_items"] as JsonArray;
-				if (gallery_items == null) user["gallery_items"] = gallery_items = new JsonArray();
-				gallery_items.Add(item_id);
-			}
+			AddItem(user, category_id, item_id, ToInt(present["count"]), new_cards);
 			accepted.Add(new JsonObject { ["category_id"] = category_id, ["item_id"] = item_id });
 		}
 
-		JsonObject answer = new JsonObject();
-		foreach (string key in new[] { "stone", "free_stone", "money", "gacha_ticket", "gacha_point", "heal_ticket", "continue_ticket" })
-		{
-			answer[key] = ToInt(user[key]);
-		}
+		JsonObject answer = ItemCounts(user);
 		answer["present"] = accepted;
 		answer["cards"] = new_cards;
 		return answer;
+	}
+
+	// Adds count of an item (an AppItemCategory.eItemCategoryID and an item id) to the user; the cards it adds go to new_cards.
+	private static void AddItem(JsonObject user, int category_id, int item_id, int count, JsonArray new_cards)
+	{
+		if (category_id > 0 && category_id < PRESENT_CATEGORY_KEYS.Length)
+		{
+			string key = PRESENT_CATEGORY_KEYS[category_id];
+			user[key] = ToInt(user[key]) + count;
+		}
+		else if (category_id == PRESENT_CARD)
+		{
+			for (int i = 0; i < count; i++) new_cards.Add(AddCard(user, item_id));
+		}
+		else if (category_id == PRESENT_GALLERY_ITEM)
+		{
+			JsonArray gallery_items = user["gallery_items"] as JsonArray;
+			if (gallery_items == null) user["gallery_items"] = gallery_items = new JsonArray();
+			gallery_items.Add(item_id);
+		}
+	}
+
+	// The user's stones, money, gacha points and tickets, as the answers that add items give them.
+	private static JsonObject ItemCounts(JsonObject user)
+	{
+		JsonObject counts = new JsonObject();
+		foreach (string key in new[] { "stone", "free_stone", "money", "gacha_ticket", "gacha_point", "heal_ticket", "continue_ticket" })
+		{
+			counts[key] = ToInt(user[key]);
+		}
+		return counts;
 	}
 
 	// A new card of that master at level 1 (a new id after the user's largest); answers a copy for the client.

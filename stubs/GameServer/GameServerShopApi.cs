@@ -2,6 +2,8 @@
 // handler method each, registered by RegisterShopHandlers. The gachas are data.json's master.gacha
 // (as the client reads them: category_id 1 draws for gacha points, 2 for stones or a ticket) and the
 // cards each one draws from are the server's own master.gacha_card_list { "<gacha id>": [card master ids] }.
+// The shop sells master.shop_item (heal and continue tickets) and master.set_item (sets of items) for
+// stones; the user's purchases of set items are users[].set_item_purchase [ { set_item_id, buy_count } ].
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -21,6 +23,10 @@ public partial class GameServer
 		Add("Gacha/update", GachaUpdate, true);
 		Add("gacha/free", GachaFree, true);
 		Add("gacha/pay", GachaPay, true);
+		Add("shop/item", ShopItem, true);
+		Add("shop/buyItem", ShopBuyItem, true);
+		Add("shop/setItem", ShopSetItem, true);
+		Add("shop/buySetItem", ShopBuySetItem, true);
 	}
 
 	// => gacha
@@ -64,11 +70,9 @@ public partial class GameServer
 	// The gacha of that id and category that is drawn now.
 	private JsonNode Gacha(int gacha_id, int category_id)
 	{
-		DateTime now = DateTime.Parse(ServerTime());
 		foreach (JsonNode gacha in Section("master")["gacha"] as JsonArray ?? new JsonArray())
 		{
-			if (ToInt(gacha["id"]) != gacha_id || ToInt(gacha["category_id"]) != category_id) continue;
-			if (DateTime.Parse((string)gacha["start_date"]) < now && DateTime.Parse((string)gacha["end_date"]) > now) return gacha;
+			if (ToInt(gacha["id"]) == gacha_id && ToInt(gacha["category_id"]) == category_id && OnSale(gacha, "start_date", "end_date")) return gacha;
 		}
 		throw new ApiError(GACHA_ENDED, "no such gacha now");
 	}
@@ -115,5 +119,112 @@ public partial class GameServer
 		int from_free = Math.Min(free_stone, price);
 		user["free_stone"] = free_stone - from_free;
 		user["stone"] = stone - (price - from_free);
+	}
+
+	// Whether the server's time is between an entry's dates.
+	private bool OnSale(JsonNode entry, string start_key, string end_key)
+	{
+		DateTime now = DateTime.Parse(ServerTime());
+		return DateTime.Parse((string)entry[start_key]) <= now && now <= DateTime.Parse((string)entry[end_key]);
+	}
+
+	// => item [ { id, name, price, count, category_id, note } ]
+	private JsonObject ShopItem(Request request)
+	{
+		return new JsonObject { ["item"] = Clone(Section("master")["shop_item"]) };
+	}
+
+	// id => stone, free_stone: one shop item for its price in stones (the free ones first); its count of its category is added
+	// (the client adds it on its side)
+	private JsonObject ShopBuyItem(Request request)
+	{
+		JsonObject user = request.USER;
+		JsonNode item = ShopEntry("shop_item", ToInt(request.Get("id")));
+		CheckLimit(user, ToInt(item["category_id"]), ToInt(item["count"]));
+		TakeStones(user, ToInt(item["price"]));
+		AddItem(user, ToInt(item["category_id"]), 0, ToInt(item["count"]), new JsonArray());
+		return new JsonObject { ["stone"] = ToInt(user["stone"]), ["free_stone"] = ToInt(user["free_stone"]) };
+	}
+
+	// => item [ { id, name, price, available_count (below 0: no limit), display_start_date, display_end_date, item [ { category_id, item_id, count } ] } ]
+	private JsonObject ShopSetItem(Request request)
+	{
+		return new JsonObject { ["item"] = Clone(Section("master")["set_item"]) };
+	}
+
+	// id => stone, free_stone, money, gacha_ticket, gacha_point, heal_ticket, continue_ticket, cards (the cards it added),
+	// set_item_purchase: one set item between its display dates and bought fewer than available_count times, for its price in
+	// stones (the free ones first); its items are added, none past its limit
+	private JsonObject ShopBuySetItem(Request request)
+	{
+		JsonObject user = request.USER;
+		int id = ToInt(request.Get("id"));
+		JsonNode set_item = ShopEntry("set_item", id);
+		JsonObject record = PurchaseRecord(user, "set_item_purchase", "set_item_id", id);
+		int available = ToInt(set_item["available_count"]);
+		if (!OnSale(set_item, "display_start_date", "display_end_date")) throw new ApiError(BAD_REQUEST, "the set item is not on sale");
+		if (available >= 0 && ToInt(record["buy_count"]) >= available) throw new ApiError(BAD_REQUEST, "the set item is bought out");
+		Dictionary<int, int> counts = new Dictionary<int, int>();
+		foreach (JsonNode item in (JsonArray)set_item["item"])
+		{
+			int category_id = ToInt(item["category_id"]);
+			counts[category_id] = (counts.ContainsKey(category_id) ? counts[category_id] : 0) + ToInt(item["count"]);
+		}
+		foreach (KeyValuePair<int, int> count in counts) CheckLimit(user, count.Key, count.Value);
+		TakeStones(user, ToInt(set_item["price"]));
+
+		JsonArray new_cards = new JsonArray();
+		foreach (JsonNode item in (JsonArray)set_item["item"]) AddItem(user, ToInt(item["category_id"]), ToInt(item["item_id"]), ToInt(item["count"]), new_cards);
+		record["buy_count"] = ToInt(record["buy_count"]) + 1;
+		JsonObject answer = ItemCounts(user);
+		answer["cards"] = new_cards;
+		answer["set_item_purchase"] = Clone(user["set_item_purchase"]);
+		return answer;
+	}
+
+	// The entry of that id in a list of the masters (shop_item, set_item).
+	private JsonNode ShopEntry(string master_key, int id)
+	{
+		foreach (JsonNode entry in Section("master")[master_key] as JsonArray ?? new JsonArray())
+		{
+			if (ToInt(entry["id"]) == id) return entry;
+		}
+		throw new ApiError(BAD_REQUEST, "no " + master_key + " " + id);
+	}
+
+	// The user's record of the purchases of one shop entry in a list of them (set_item_purchase, shop_purchase): { <id_key>, buy_count },
+	// a new one when there is none.
+	private static JsonObject PurchaseRecord(JsonObject user, string list_key, string id_key, int id)
+	{
+		JsonArray list = user[list_key] as JsonArray;
+		if (list == null) user[list_key] = list = new JsonArray();
+		foreach (JsonNode entry in list)
+		{
+			if (ToInt(entry[id_key]) == id) return (JsonObject)entry;
+		}
+		JsonObject record = new JsonObject { [id_key] = id, ["buy_count"] = 0 };
+		list.Add(record);
+		return record;
+	}
+
+	// the config keys of the limits of what the user has, by AppItemCategory.eItemCategoryID (stones: the client checks max_stone)
+	private static readonly string[] ITEM_LIMIT_KEYS = { null, null, null, "max_money", "max_gacha_point", "max_stamina_item_count", "max_gacha_item_count", "max_continue_item_count" };
+
+	// Refuses count more of a category that would pass its limit (for cards: the user's card slots).
+	private void CheckLimit(JsonObject user, int category_id, int count)
+	{
+		int have, limit;
+		if (category_id == PRESENT_CARD)
+		{
+			have = (user["cards"] as JsonArray ?? new JsonArray()).Count;
+			limit = ToInt(user["card_possession_max"]);
+		}
+		else if (category_id < ITEM_LIMIT_KEYS.Length && ITEM_LIMIT_KEYS[category_id] != null)
+		{
+			have = ToInt(user[PRESENT_CATEGORY_KEYS[category_id]]);
+			limit = ToInt(Section("config")[ITEM_LIMIT_KEYS[category_id]]);
+		}
+		else return;
+		if (have + count > limit) throw new ApiError(BAD_REQUEST, "more than the user can have");
 	}
 }

@@ -10,14 +10,15 @@ public class AppShopScene : aeSceneBase
 {
 	public enum eShopType
 	{
-		Item,		// アイテム(スタミナ回復、コンティニュー)
-		SetItem,	// 限定のセットアイテム
+		StaminaItem,	// 回復アイテム
+		ContinueItem,	// 復活アイテム
+		SetItem,		// 限定のセットアイテム
 	}
 
 	private const string MAIN_CONTENTS_NAME = "main";
 
 	// 次にシーンを開いた時に表示するショップ
-	private static eShopType m_shop_type = eShopType.Item;
+	private static eShopType m_shop_type = eShopType.StaminaItem;
 
 	// チュートリアルが終わったか
 	private static bool m_is_tutorial_end = false;
@@ -78,7 +79,7 @@ public class AppShopScene : aeSceneBase
 		}
 
 		m_show_type = m_shop_type;
-		m_shop_type = eShopType.Item;
+		m_shop_type = eShopType.StaminaItem;
 
 		//シーンオープンへ
 		aeSceneManager.GetInstance().OpenSceneCahngeEffect( ()=>{
