@@ -4,6 +4,10 @@
 // cards each one draws from are the server's own master.gacha_card_list { "<gacha id>": [card master ids] }.
 // The shop sells master.shop_item (heal and continue tickets) and master.set_item (sets of items) for
 // stones; the user's purchases of set items are users[].set_item_purchase [ { set_item_id, buy_count } ].
+// Stones are bought in the store (master.stone_shop, by product_key): buy/request_purchase reserves a
+// purchase (users[].purchase_reservation { "<hash key>": product_key }), buy/purchase takes the store's
+// receipt and grants the stones (users[].shop_purchase [ { shop_id, buy_count } ], the receipts taken
+// are the server's own purchase_orders).
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -27,6 +31,9 @@ public partial class GameServer
 		Add("shop/buyItem", ShopBuyItem, true);
 		Add("shop/setItem", ShopSetItem, true);
 		Add("shop/buySetItem", ShopBuySetItem, true);
+		Add("shop/purchase", ShopPurchase, true);
+		Add("buy/request_purchase", RequestPurchase, true);
+		Add("buy/purchase", BuyPurchase, true);
 	}
 
 	// => gacha
@@ -226,5 +233,85 @@ public partial class GameServer
 		}
 		else return;
 		if (have + count > limit) throw new ApiError(BAD_REQUEST, "more than the user can have");
+	}
+
+	private const string RECEIPT_TAKEN = "E0016";		// the receipt's stones were granted already (the client takes it as a success)
+
+	private readonly Random m_hash_random = new Random(2);		// buy/request_purchase's hash keys, the same in every run
+
+	// => item [ { id, device_type, name, product_key, price, count, tier, text, available_count, bonus_category_id_1, bonus_item_id_1,
+	// bonus_count_1, display_start_date, display_end_date } ]: the stone shop's items on sale now
+	private JsonObject ShopPurchase(Request request)
+	{
+		JsonArray items = new JsonArray();
+		foreach (JsonNode item in Section("master")["stone_shop"] as JsonArray ?? new JsonArray())
+		{
+			if (OnSale(item, "display_start_date", "display_end_date")) items.Add(item.DeepClone());
+		}
+		return new JsonObject { ["item"] = items };
+	}
+
+	// product_id => hash_key: a new key reserving the purchase of that stone shop item (the store passes it on as the developer payload)
+	private JsonObject RequestPurchase(Request request)
+	{
+		string product_id = request.Get("product_id");
+		StoneShopItem(product_id);
+		JsonObject reservations = request.USER["purchase_reservation"] as JsonObject;
+		if (reservations == null) request.USER["purchase_reservation"] = reservations = new JsonObject();
+		string hash_key = m_hash_random.Next().ToString("x8") + m_hash_random.Next().ToString("x8");
+		reservations[hash_key] = product_id;
+		return new JsonObject { ["hash_key"] = hash_key };
+	}
+
+	// receipt (the store's purchase data: { orderId, productId, developerPayload (the hash key, if the store gives it) }), signature
+	// => stone, free_stone, present, present_del: a signed receipt of a purchase the user reserved grants the item's count of stones
+	// and, while the user bought it fewer than available_count times, its bonus into the present box; a receipt taken before
+	// answers E0016
+	private JsonObject BuyPurchase(Request request)
+	{
+		JsonObject user = request.USER;
+		JsonObject receipt;
+		try { receipt = JsonNode.Parse(request.Get("receipt") ?? string.Empty) as JsonObject; }
+		catch (System.Text.Json.JsonException) { receipt = null; }
+		if (receipt == null || string.IsNullOrEmpty(request.Get("signature"))) throw new ApiError(BAD_REQUEST, "not a signed receipt");
+		string order_id = (string)receipt["orderId"], product_id = (string)receipt["productId"], payload = (string)receipt["developerPayload"];
+		foreach (JsonNode taken in List("purchase_orders"))
+		{
+			if ((string)taken == order_id) throw new ApiError(RECEIPT_TAKEN, "the receipt was taken");
+		}
+		JsonObject reservations = user["purchase_reservation"] as JsonObject ?? new JsonObject();
+		string hash_key = null;
+		foreach (KeyValuePair<string, JsonNode> reservation in reservations)
+		{
+			if ((string)reservation.Value == product_id && (payload == null || payload == reservation.Key)) hash_key = reservation.Key;
+		}
+		if (hash_key == null) throw new ApiError(BAD_REQUEST, "no purchase of " + product_id + " was reserved");
+		reservations.Remove(hash_key);
+		List("purchase_orders").Add(order_id);
+
+		JsonNode item = StoneShopItem(product_id);
+		user["stone"] = ToInt(user["stone"]) + ToInt(item["count"]);
+		JsonObject record = PurchaseRecord(user, "shop_purchase", "shop_id", ToInt(item["id"]));
+		if (ToInt(record["buy_count"]) < ToInt(item["available_count"]))
+		{
+			JsonArray present = user["present"] as JsonArray;
+			if (present == null) user["present"] = present = new JsonArray();
+			int next_id = 1;
+			foreach (JsonNode entry in present) next_id = Math.Max(next_id, ToInt(entry["id"]) + 1);
+			present.Add(new JsonObject {
+				["id"] = next_id, ["category_id"] = Clone(item["bonus_category_id_1"]), ["item_id"] = Clone(item["bonus_item_id_1"]), ["count"] = Clone(item["bonus_count_1"]), ["text"] = Clone(item["text"]),
+			});
+		}
+		record["buy_count"] = ToInt(record["buy_count"]) + 1;
+		return new JsonObject { ["stone"] = ToInt(user["stone"]), ["free_stone"] = ToInt(user["free_stone"]), ["present"] = Clone(user["present"]), ["present_del"] = new JsonArray() };
+	}
+
+	private JsonNode StoneShopItem(string product_id)
+	{
+		foreach (JsonNode item in Section("master")["stone_shop"] as JsonArray ?? new JsonArray())
+		{
+			if ((string)item["product_key"] == product_id) return item;
+		}
+		throw new ApiError(BAD_REQUEST, "no stone shop item " + product_id);
 	}
 }

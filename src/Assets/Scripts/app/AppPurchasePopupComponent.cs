@@ -243,6 +243,7 @@ public class AppPurchasePopupComponent : aeMonoBehaviourBase, aeTableViewDataInt
                 // 取得したリストを取得
                 aeDebug.Log(AppItemCategory.GetItemCategoryName(AppItemCategory.eItemCategoryID.Stone) + "リスト取得に成功しました");
                 m_stone_list = AppStoneList.GetStoneList();
+                AppStorePurchase.Initialize(m_stone_list);
                 AppStorePurchase.SetItemList(m_stone_list);
                 m_table_view.Initialize(this);
                 if (action != null)
