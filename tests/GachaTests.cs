@@ -68,6 +68,19 @@ public class GachaTests : ShopTest
 	}
 
 	[Fact]
+	public void APaidDrawWithATicketTakesTheTicketAndNoStones()
+	{
+		int tickets = (int)User["gacha_ticket"], stones = Stones;
+		EnterTab("Gacha");
+		Assert.Contains("TicketNum [label \"" + tickets + "\"]", m_game.Screen());
+		Tap("UIP_JewelGacha(Clone)/TicketButton");
+		Assert.Contains("loaded scene 'UI_GachaEffectScene'", Tap("UIP_WinBtn_Red(Clone)", 200));
+
+		Assert.Equal(new[] { tickets - 1, stones }, new[] { (int)User["gacha_ticket"], Stones });
+		Assert.Equal(tickets - 1, (int)m_game.Invoke("AppUser", "GetUser").GetGachaTicket());
+	}
+
+	[Fact]
 	public void AGachaThatEndedWhileItWasShownIsRefusedAndTheListIsBuiltAgainWithoutIt()
 	{
 		int points = (int)User["gacha_point"];
