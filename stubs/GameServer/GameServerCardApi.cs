@@ -111,17 +111,7 @@ public partial class GameServer
 		}
 		foreach (JsonObject material in materials) ((JsonArray)user["cards"]).Remove(material);
 
-		int level_max = System.Math.Min(ToInt(base_master["level_max"]) + expanded * LEVELS_PER_EXPANSION, ToInt(base_master["level_limit"]));
-		exp += ToInt(base_card["exp"]);
-		int level = LevelOfExp(exp);
-		if (level > level_max)
-		{
-			level = level_max;
-			exp = LevelUpExp(level_max - 1);
-		}
-		base_card["exp"] = exp;
-		base_card["level"] = level;
-		base_card["expanded_count"] = expanded;
+		GrowCard(base_card, base_master, ToInt(base_card["exp"]) + exp, expanded);
 		user["money"] = money;
 		return new JsonObject { ["money"] = money, ["consumed_materials"] = consumed, ["base"] = base_card.DeepClone(), ["great_success"] = 0 };
 	}
@@ -141,6 +131,22 @@ public partial class GameServer
 		user["stone"] = stone - (price - from_free);
 		user["card_possession_max"] = System.Math.Min(possession + ToInt(shop["count"]), max);
 		return new JsonObject { ["stone"] = ToInt(user["stone"]), ["free_stone"] = ToInt(user["free_stone"]), ["card_possession_max"] = ToInt(user["card_possession_max"]) };
+	}
+
+	// A card's new exp and expansions; its level follows the card exp table up to its level limit (level_max, raised by 5 per
+	// expansion, at most level_limit), where its exp stops.
+	private void GrowCard(JsonObject card, JsonObject master, int exp, int expanded)
+	{
+		int level_max = System.Math.Min(ToInt(master["level_max"]) + expanded * LEVELS_PER_EXPANSION, ToInt(master["level_limit"]));
+		int level = LevelOfExp(exp);
+		if (level > level_max)
+		{
+			level = level_max;
+			exp = LevelUpExp(level_max - 1);
+		}
+		card["exp"] = exp;
+		card["level"] = level;
+		card["expanded_count"] = expanded;
 	}
 
 	// The card exp table (master_bundle.card_exp) as the client reads it: a level's row holds the total exp that ends the level.

@@ -1,7 +1,8 @@
-// Replacement for NGUI: UIRoot, the top of a UI hierarchy. It scales its transform by 2 / height
-// so that one unit below it is one pixel for a UI camera of orthographic size 1; the height is
-// manualHeight (by default the 1136 pixels of a 640 x 1136 screen), or the screen's own height
-// when pixel perfect.
+// Replacement for NGUI: UIRoot, the top of a UI hierarchy. From its Start on (as in NGUI, so that
+// what is built below it in the frame it is added keeps its own scale) it scales its transform by
+// 2 / height so that one unit below it is one pixel for a UI camera of orthographic size 1; the
+// height is manualHeight (by default the 1136 pixels of a 640 x 1136 screen), or the screen's own
+// height when pixel perfect.
 using UnityEngine;
 
 public class UIRoot : MonoBehaviour
@@ -20,7 +21,9 @@ public class UIRoot : MonoBehaviour
 		}
 	}
 
-	protected virtual void Awake() { UpdateScale(); }
+	protected virtual void Awake() { }
+
+	private void Start() { UpdateScale(); }
 
 	private void Update() { UpdateScale(); }
 

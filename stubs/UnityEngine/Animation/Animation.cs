@@ -1,5 +1,6 @@
 // Stand-in for Unity: legacy Animation, Animator and their clips. Nothing is animated: a clip
-// plays for its length on the frame clock (a placeholder clip's length is 0) and then ends.
+// plays for its length on the frame clock (a placeholder clip's length is 0) and then ends. A clip's
+// .json file may list the objects its m_IsActive curves turn on (m_shows): they are on as it plays.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -16,6 +17,7 @@ namespace UnityEngine
 		public WrapMode wrapMode;
 		public bool legacy = true;
 		public float frameRate = 30f;
+		public string[] m_shows = new string[0];		// paths from the animated object
 
 		public float length { get { return m_length; } }
 	}
@@ -149,6 +151,11 @@ namespace UnityEngine
 			foreach (AnimationState other in m_states) other.m_playing = false;
 			state.m_playing = true;
 			state.m_start_time = Time.time;
+			foreach (string path in state.clip.m_shows)
+			{
+				Transform shown = transform.Find(path);
+				if (shown != null) shown.gameObject.SetActive(true);
+			}
 			return true;
 		}
 

@@ -3,7 +3,8 @@
 // art that has no file is a blank placeholder of the asked type, named after its path; an image,
 // sound or animation file (.png, .wav, .anim) is a placeholder Texture2D, AudioClip or AnimationClip
 // when loaded without a type. A data
-// file loaded without its type names it in a top-level "type" (a ScriptableObject class).
+// file loaded without its type names it in a top-level "type" (a ScriptableObject class). Another
+// asset (a Mesh) is a placeholder that takes its fields from its .json file when it has one.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -63,6 +64,8 @@ namespace UnityEngine
 			if (type.IsAbstract) return null;
 			Object placeholder = (Object)Activator.CreateInstance(type, true);
 			placeholder.name = Path.GetFileName(name);
+			byte[] fields = Read(name, ".json");
+			if (fields != null) ViewReader.ReadFields(Encoding.UTF8.GetString(fields), placeholder, this);
 			return placeholder;
 		}
 

@@ -520,6 +520,7 @@ namespace UnityEngine
 			{
 				if (behaviour.m_started) Send(behaviour, "OnGUI", null, false);
 			}
+			Physics.MoveBodies(Time.deltaTime);
 			Physics.SendTriggers();
 			RunCoroutines(true);
 			foreach (DestroyEntry entry in s_destroy_queue.ToArray())

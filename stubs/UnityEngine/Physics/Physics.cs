@@ -1,13 +1,14 @@
 // Stand-in for Unity: colliders, Rigidbody, SpringJoint, Physics and LayerMask. Only as much
 // geometry as the game's input needs: Raycast tests a ray against the enabled sphere, box and
 // capsule colliders in the layer mask, and two colliders of which one is a trigger get
-// OnTriggerEnter once when they come to overlap. No forces, joints or rigid-body motion.
+// OnTriggerEnter once when they come to overlap. A non-kinematic Rigidbody moves by its velocity
+// once a frame (the forces added, gravity and drag first; frozen axes stay); no collisions or joints.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2 }
-	public enum RigidbodyConstraints { None = 0, FreezeAll = 126 }
+	public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezePosition = 14, FreezeAll = 126 }
 	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 
 	public struct RaycastHit
@@ -184,8 +185,36 @@ namespace UnityEngine
 		public CollisionDetectionMode collisionDetectionMode;
 		public bool detectCollisions = true;
 
-		public void AddForce(Vector3 force) { }
-		public void AddForce(Vector3 force, ForceMode mode) { }
+		private Vector3 m_velocity_change;
+
+		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
+
+		// As in Unity, a force acts for one fixed time step.
+		public void AddForce(Vector3 force, ForceMode mode)
+		{
+			switch (mode)
+			{
+				case ForceMode.Force: m_velocity_change += force * (Time.fixedDeltaTime / mass); break;
+				case ForceMode.Acceleration: m_velocity_change += force * Time.fixedDeltaTime; break;
+				case ForceMode.Impulse: m_velocity_change += force / mass; break;
+				default: m_velocity_change += force; break;
+			}
+		}
+
+		internal void Move(float delta_time)
+		{
+			velocity += m_velocity_change;
+			m_velocity_change = Vector3.zero;
+			if (isKinematic) return;
+			if (useGravity) velocity += Physics.gravity * delta_time;
+			velocity *= Mathf.Clamp(1f - drag * delta_time, 0f, 1f);
+			Vector3 move = velocity * delta_time;
+			for (int axis = 0; axis < 3; axis++)
+			{
+				if (((int)constraints & (2 << axis)) != 0) move[axis] = 0f;
+			}
+			transform.position += move;
+		}
 		public void Sleep() { }
 		public void WakeUp() { }
 	}
@@ -221,6 +250,18 @@ namespace UnityEngine
 	public static class Physics
 	{
 		private static HashSet<long> s_overlaps = new HashSet<long>();
+
+		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
+
+		// One frame of rigid-body motion.
+		internal static void MoveBodies(float delta_time)
+		{
+			foreach (GameObject game_object in Engine.AllSceneObjects())
+			{
+				if (!game_object.activeInHierarchy) continue;
+				foreach (Rigidbody body in game_object.GetComponents<Rigidbody>()) body.Move(delta_time);
+			}
+		}
 
 		private static List<Collider> EnabledColliders()
 		{

@@ -72,6 +72,7 @@ public class AppTitleScene : aeSceneBase, AppRequestLogin.ResponseLogin
 	public void OnSuccess()
 	{
 		AppPlayerStatusHelper.GetInstance().CreateUserStatus();
+		AppSoundAsset.DownloadVoiceBundle( null );
 		aeSceneManager.GetInstance().ChangeScene( NEXT_SCENE_NAME );
 	}
 

@@ -49,6 +49,9 @@ namespace aeLayerSystem
 		public void RootCreate( string root_name )
 		{
 			m_root_object = aeGameObject.GetObject( root_name, true );
+			if( m_root_object.GetComponent<UIRoot>() == null ){	// UIの1単位が1ピクセルになるように
+				m_root_object.AddComponent<aeUIRootComponent>();
+			}
 		}
 
 		//---------------------------------------------------

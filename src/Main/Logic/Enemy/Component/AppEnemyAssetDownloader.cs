@@ -72,7 +72,7 @@ public class AppEnemyAssetDownloader : aeObjectTask {
         m_on_download_end = on_download_end;
         m_motion_data = motion_data;
 
-        aeObjectTaskManager.GetInstance().RegistTask(this, TASK_PRIORITY);
+        aeObjectTaskManager.GetInstance().RegistTask(this, TASK_PRIORITY, true);
         SetAutoDeleteFlg(false);
 
         // フラグ初期化

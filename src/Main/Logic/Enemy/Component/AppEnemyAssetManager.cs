@@ -47,7 +47,7 @@ public class AppEnemyAssetManager : aeObjectTask {
         m_asset_bundle_cache = new Dictionary<string, AppEnemyAssetDownloader>();
         m_controller_cache = new Dictionary<string, AnimatorOverrideController>();
 
-        aeObjectTaskManager.GetInstance().RegistTask(this, 100);
+        aeObjectTaskManager.GetInstance().RegistTask(this, 100, true);
         SetAutoDeleteFlg(false);
 
         m_flag = new aeFlag();

@@ -1,0 +1,77 @@
+using System.Text.Json.Nodes;
+using Xunit;
+
+// J8-J9: the preparation's Start, the battle and its result.
+public class BattleTests : StageTest
+{
+	[Fact]
+	public void StartTakesTheStaminaAndTheBattleBringsTheStagesWaves()
+	{
+		Assert.Contains("loaded scene 'UI_StagePreparationScene'", StartFirstStage());
+
+		string output = Tap("Start", 60);
+		Assert.Contains("loaded scene 'GameScene'", output);
+		JsonObject user = m_server.GetUser(1);
+		Assert.Equal(23 - 5, (int)user["stamina_current"]);
+		Assert.Equal(18, (int)m_game.Invoke("AppUser", "GetUser").GetCurrentStamina());
+		JsonObject play = (JsonObject)user["stage_play"];
+		Assert.Equal(102, (int)play["stage_id"]);
+
+		dynamic stage = m_game.Invoke("AppStagePlayHelper", "GetInstance").GetStageData();
+		Assert.Equal((int)play["reward_id"], (int)stage.GetRewardId());
+		Assert.Equal(3, (int)stage.GetWaves().Length);
+		Assert.Equal(6, (int)stage.GetWaveEnemies().Length);
+
+		// the first wave: its skill roulette, then its two enemies come on, the second a second and a half after the first
+		Battle("TapToStop", false);
+		Assert.Empty(EnemyPoints());
+		Battle("__AppEnemy(Clone)", false);
+		Assert.Single(EnemyPoints());
+		m_game.Command("frames 100");
+		Assert.Equal(2, EnemyPoints().Count);
+	}
+
+	[Fact]
+	public void ShootingEveryEnemyClearsTheStageAndTheResultAddsTheRewards()
+	{
+		StartFirstStage();
+		Tap("Start", 60);
+		string output = Battle("UIP_Ga_Result(Clone)");
+		string result = m_game.Screen();
+		Assert.DoesNotContain("Exception", output);
+		Assert.Matches("\\n *Exp\\n *_AppAnchor\\n *0 \\[sprite num_0\\]\\n *00 \\[sprite num_8\\]\\n", result);					// 80 exp
+		Assert.Matches("\\n *Num\\n *_AppAnchor\\n *0 \\[sprite num_0\\]\\n *00 \\[sprite num_0\\]\\n *000 \\[sprite num_2\\]\\n", result);	// 200 coins
+
+		// 5 enemies of 10 exp and the last wave's big one of 30; the stage's 200 coins and as many for the full hp, 100 coins dropped; 10 points and 10 dropped;
+		// a heal ticket and card 6 dropped; all four drops complete the stage: 5 stones
+		JsonObject user = m_server.GetUser(1);
+		Assert.Equal(350 + 80, (int)user["exp"]);
+		Assert.Equal(12000 + 200 + 200 + 100, (int)user["money"]);
+		Assert.Equal(300 + 10 + 10, (int)user["gacha_point"]);
+		Assert.Equal(3 + 1, (int)user["heal_ticket"]);
+		Assert.Equal(50 + 5, (int)user["stone"]);
+		Assert.Contains(((JsonArray)user["cards"]), card => (int)card["master_id"] == 6);
+		Assert.Equal(1, (int)user["stage_progress"]["102"]["status"]);
+		Assert.Equal(1, (int)user["stage_progress"]["102"]["comp_item"]);
+		Assert.Null(user["stage_play"]);
+
+		output = Result();
+		Assert.Contains("loaded scene 'UI_StageSelectScene'", output);
+		dynamic client = m_game.Invoke("AppUser", "GetUser");
+		Assert.Equal(12500, (int)client.GetMoney());
+		Assert.Equal(430, (int)client.GetExp());
+		Assert.Equal(55, (int)client.GetStone());
+
+		// back in the chapter's list: the stage's complete bonus, then the cleared stage and the stage it opens
+		string bonus = m_game.Screen();
+		Assert.Contains("Title [label \"コンプリートボーナス\"]", bonus);
+		Assert.Contains("MainText [label \"聖石 5 個\\n入手しました\"]", bonus);
+		Dismiss();
+		m_game.Command("frames 200");
+		string stages = m_game.Screen();
+		Assert.Contains("StageTitle [label \"灯台の下\"]", stages);
+		Assert.Matches("岩場の洞窟\"\\][^\\[]*Stamina(\\n.*)*?\\n *StageState\\n *Clear \\[sprite Clear\\]", stages);
+		Assert.Matches("岩場の洞窟.*(\\n.*)*?\\n *Drop1\\n *Icon(\\n.*)*?\\n *Drop2\\n *Icon(\\n.*)*?\\n *Drop3\\n *Icon(\\n.*)*?\\n *Drop4\\n *Icon"
+			+ "(\\n.*)*?\\n *Comp\\n *Icon(\\n.*)*?StageNumber \\[label \"1-2\"\\]", stages);
+	}
+}
