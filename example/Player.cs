@@ -2,6 +2,7 @@
 // steps frames and takes typed commands on standard input:
 //   tap <object path>        NGUI's press and click on that object
 //   touch <x> <y>            a touch at a screen point, through Input and UICamera
+//   drag <x> <y> <x> <y>...  a touch that begins at the first point and moves a frame to each next one
 //   type <object path> <text> text into a UIInput
 //   slide <object path> <value> a slider's thumb dragged to value (0 to 1)
 //   frames <n>               steps n frames
@@ -76,6 +77,21 @@ public class Player
 		Engine.Step();
 	}
 
+	// "x y x y ...": screen points.
+	private static Vector2[] Points(string text)
+	{
+		string[] numbers = text.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		Vector2[] points = new Vector2[numbers.Length / 2];
+		for (int i = 0; i < points.Length; i++) points[i] = new Vector2(float.Parse(numbers[i * 2]), float.Parse(numbers[i * 2 + 1]));
+		return points;
+	}
+
+	public void Drag(Vector2[] points)
+	{
+		Input.AddDrag(points);
+		for (int i = 0; i <= points.Length; i++) Engine.Step();
+	}
+
 	public bool Type(string path, string text)
 	{
 		GameObject target = FindObject(path);
@@ -126,6 +142,7 @@ public class Player
 		{
 			case "tap": Tap(parts.Length > 1 ? line.Trim().Substring(4).Trim() : ""); break;
 			case "touch": Touch(float.Parse(parts[1]), float.Parse(parts[2])); break;
+			case "drag": Drag(Points(line.Trim().Substring(4))); break;
 			case "type": Type(parts[1], parts.Length > 2 ? parts[2] : ""); break;
 			case "slide": Slide(parts[1], float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture)); break;
 			case "frames": Frames(int.Parse(parts[1])); break;

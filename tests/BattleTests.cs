@@ -1,4 +1,5 @@
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using Xunit;
 
 // J8-J9: the preparation's Start, the battle and its result.
@@ -73,5 +74,32 @@ public class BattleTests : StageTest
 		Assert.Matches("岩場の洞窟\"\\][^\\[]*Stamina(\\n.*)*?\\n *StageState\\n *Clear \\[sprite Clear\\]", stages);
 		Assert.Matches("岩場の洞窟.*(\\n.*)*?\\n *Drop1\\n *Icon(\\n.*)*?\\n *Drop2\\n *Icon(\\n.*)*?\\n *Drop3\\n *Icon(\\n.*)*?\\n *Drop4\\n *Icon"
 			+ "(\\n.*)*?\\n *Comp\\n *Icon(\\n.*)*?StageNumber \\[label \"1-2\"\\]", stages);
+	}
+
+	[Fact]
+	public void TheRouletteReadiesASkillThatAFlickOfItsWeaponRuns()
+	{
+		StartFirstStage();
+		Tap("Start", 60);
+		Battle("__AppEnemy(Clone)", false);
+
+		// the roulette stopped on the first weapon (its SkillActive light is on): its card's skill, アタックアップ
+		string screen = m_game.Screen();
+		Match ready = Regex.Match(screen, "\\n *Weapon(\\d)\\n *Button\\n *SkillActive\\n(.*\\n)*? *Name \\[label \"([^\"]*)\"\\]");
+		Assert.True(ready.Success);
+		Assert.Equal("1", ready.Groups[1].Value);
+		Assert.Equal("アタックアップ", ready.Groups[3].Value);
+		Assert.DoesNotContain("sprite Num1_", screen);		// no damage yet
+
+		// a flick up from the weapon's button: the cut-in, then the skill is spent and hits an enemy (a damage number, with no shot)
+		float[] button = BattleUIPoint("UIP_game_AttackBtn(Clone)/pos/Weapon1/Button");
+		m_game.Command("drag " + button[0] + " " + button[1] + " " + button[0] + " " + (button[1] + 300));
+		m_game.Command("frames 10");
+		screen = m_game.Screen();
+		Assert.Contains("SkillTitle [label \"アタックアップ\"]", screen);
+		Assert.Contains("SkillNote [label \"攻撃力が1.5倍になる\"]", screen);
+		for (int frames = 0; frames < 150 && !screen.Contains("sprite Num1_"); frames += 5) screen = m_game.Command("frames 5") + m_game.Screen();
+		Assert.DoesNotMatch("Weapon1\\n *Button\\n *SkillActive", screen);
+		Assert.Contains("sprite Num1_", screen);
 	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for Unity: legacy Animation, Animator and their clips. Nothing is animated: a clip
 // plays for its length on the frame clock (a placeholder clip's length is 0) and then ends. A clip's
 // .json file may list the objects its m_IsActive curves turn on (m_shows): they are on as it plays.
+// An Animation that plays automatically starts its clip when it is enabled (Engine.Enable).
 using System.Collections;
 using System.Collections.Generic;
 

@@ -221,7 +221,15 @@ namespace UnityEngine
 			component.m_awoken = true;
 			Send(component, "Awake", null, false);
 			Behaviour behaviour = component as Behaviour;
-			if (behaviour != null && behaviour.enabled && !component.m_destroyed) Send(component, "OnEnable", null, false);
+			if (behaviour != null && behaviour.enabled && !component.m_destroyed) Enable(behaviour);
+		}
+
+		// OnEnable; an Animation that plays automatically starts its clip.
+		private static void Enable(Behaviour behaviour)
+		{
+			Animation animation = behaviour as Animation;
+			if (animation != null && animation.playAutomatically) animation.Play();
+			Send(behaviour, "OnEnable", null, false);
 		}
 
 		internal static void Activate(GameObject game_object)
@@ -231,7 +239,7 @@ namespace UnityEngine
 			{
 				if (component.m_destroyed) continue;
 				if (!component.m_awoken) AwakeComponent(component);
-				else if (component is Behaviour && ((Behaviour)component).enabled) Send(component, "OnEnable", null, false);
+				else if (component is Behaviour && ((Behaviour)component).enabled) Enable((Behaviour)component);
 				if (!game_object.activeInHierarchy) return;
 			}
 			foreach (Transform child in game_object.transform.m_children.ToArray())

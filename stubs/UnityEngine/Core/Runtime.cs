@@ -167,7 +167,9 @@ namespace UnityEngine
 	public static class Input
 	{
 		private static List<Touch> s_touches = new List<Touch>();
-		private static Queue<Vector2> s_pending = new Queue<Vector2>();
+		private static Queue<Vector2[]> s_pending = new Queue<Vector2[]>();
+		private static Vector2[] s_stroke;
+		private static int s_stroke_point;
 		private static bool s_mouse_down;
 		private static bool s_mouse_up;
 		private static Vector2 s_last_position;
@@ -185,7 +187,10 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return s_keys.Contains(key); }
 
 		// The Player's touch at a screen point.
-		public static void AddTouch(Vector2 position) { s_pending.Enqueue(position); }
+		public static void AddTouch(Vector2 position) { s_pending.Enqueue(new Vector2[] { position }); }
+
+		// The Player's drag: a touch that begins at the first point, moves to each next one a frame and ends at the last.
+		public static void AddDrag(Vector2[] points) { s_pending.Enqueue(points); }
 
 		// The Player's key press for one frame.
 		public static void PressKey(KeyCode key) { s_keys.Add(key); }
@@ -197,20 +202,30 @@ namespace UnityEngine
 			s_mouse_up = false;
 			foreach (Touch touch in s_touches)
 			{
-				if (touch.phase == TouchPhase.Began)
+				if (touch.phase == TouchPhase.Ended) continue;
+				Touch moved = touch;
+				moved.deltaPosition = Vector2.zero;
+				if (++s_stroke_point < s_stroke.Length)
 				{
-					Touch ended = touch;
-					ended.phase = TouchPhase.Ended;
-					ended.deltaPosition = Vector2.zero;
-					next.Add(ended);
+					moved.phase = TouchPhase.Moved;
+					moved.position = s_stroke[s_stroke_point];
+					moved.deltaPosition = moved.position - touch.position;
+				}
+				else
+				{
+					moved.phase = TouchPhase.Ended;
 					s_mouse_up = true;
 				}
+				next.Add(moved);
+				s_last_position = moved.position;
 			}
 			if (s_pending.Count > 0 && next.Count == 0)
 			{
 				Touch touch = new Touch();
 				touch.fingerId = 0;
-				touch.position = s_pending.Dequeue();
+				s_stroke = s_pending.Dequeue();
+				s_stroke_point = 0;
+				touch.position = s_stroke[0];
 				touch.phase = TouchPhase.Began;
 				touch.tapCount = 1;
 				touch.deltaTime = Time.deltaTime;
