@@ -102,4 +102,29 @@ public class BattleTests : StageTest
 		Assert.DoesNotMatch("Weapon1\\n *Button\\n *SkillActive", screen);
 		Assert.Contains("sprite Num1_", screen);
 	}
+
+	[Fact]
+	public void AShotTakesABulletThatTheWeaponReloads()
+	{
+		StartFirstStage();
+		Tap("Start", 60);
+		Battle("__AppEnemy(Clone)", false);
+		m_game.Command("frames 50");		// the first enemy rises above the weapon buttons
+		Assert.Equal(11, Bullets(1));
+
+		float[] enemy = EnemyPoints().Find(point => point[1] > 200);
+		m_game.Command("touch " + enemy[0] + " " + enemy[1]);
+		m_game.Command("frames 3");
+		Assert.Equal(10, Bullets(1));
+		m_game.Command("frames 30");
+		Assert.Equal(11, Bullets(1));
+	}
+
+	// The bullets a weapon's button shows (its Num digits: "1" the ones, "10" the tens).
+	private int Bullets(int weapon)
+	{
+		Match num = Regex.Match(m_game.Screen(), "Weapon" + weapon + "\\n *Button\\n( *SkillActive\\n)? *Num\\n *1 \\[sprite num_(\\d)\\]\\n *10 \\[sprite num_(\\d)\\]");
+		Assert.True(num.Success);
+		return int.Parse(num.Groups[3].Value) * 10 + int.Parse(num.Groups[2].Value);
+	}
 }
