@@ -109,10 +109,9 @@ public class BattleTests : StageTest
 		StartFirstStage();
 		Tap("Start", 60);
 		Battle("__AppEnemy(Clone)", false);
-		m_game.Command("frames 50");		// the first enemy rises above the weapon buttons
 		Assert.Equal(11, Bullets(1));
 
-		float[] enemy = EnemyPoints().Find(point => point[1] > 200);
+		float[] enemy = EnemyPoints()[0];
 		m_game.Command("touch " + enemy[0] + " " + enemy[1]);
 		m_game.Command("frames 3");
 		Assert.Equal(10, Bullets(1));

@@ -66,8 +66,7 @@ public abstract class StageTest : GameTest
 	}
 
 	// Plays the battle as a player does until `until` shows on the screen: stops the skill roulette, closes the
-	// tutorials and, when `shoot`, shoots at every enemy in sight that has risen above the weapon buttons (their top
-	// is 180 pixels up). Answers what the game printed.
+	// tutorials and, when `shoot`, shoots at every enemy in sight. Answers what the game printed.
 	protected string Battle(string until, bool shoot = true, int max_frames = 3000)
 	{
 		string output = string.Empty;
@@ -77,7 +76,7 @@ public abstract class StageTest : GameTest
 			if (screen.Contains(until)) break;
 			if (screen.Contains("TapToStop")) output += m_game.Command("tap UIP_Roulette(Clone)");
 			if (screen.Contains("UIP_TutorialPopup(Clone)")) output += m_game.Command("tap UIP_TutorialPopup(Clone)/CloseButton");
-			if (shoot) foreach (float[] point in EnemyPoints().FindAll(point => point[1] > 200)) output += m_game.Command("touch " + point[0] + " " + point[1]);
+			if (shoot) foreach (float[] point in EnemyPoints()) output += m_game.Command("touch " + point[0] + " " + point[1]);
 			output += m_game.Command("frames 5");
 		}
 		return output;
