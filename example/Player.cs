@@ -4,7 +4,7 @@
 //   touch <x> <y>            a touch at a screen point, through Input and UICamera
 //   type <object path> <text> text into a UIInput
 //   frames <n>               steps n frames
-//   screen                   prints the active objects with their label texts and sprite names
+//   screen                   prints the active objects with their label texts (a TextMesh's shown text too) and sprite names
 //   quit
 // With --frames N it runs N frames, prints the screen and exits. --data <folder> sets
 // Application.persistentDataPath.
@@ -102,6 +102,8 @@ public class Player
 		text.Append(' ', depth * 2).Append(game_object.name);
 		UILabel label = game_object.GetComponent<UILabel>();
 		if (label != null && label.enabled) text.Append(" [label \"").Append(label.text.Replace("\n", "\\n")).Append("\"]");
+		TextMesh text_mesh = game_object.GetComponent<TextMesh>();
+		if (text_mesh != null && text_mesh.text.Length > 0 && text_mesh.color.a > 0) text.Append(" [text \"").Append(text_mesh.text).Append("\"]");
 		UISprite sprite = game_object.GetComponent<UISprite>();
 		if (sprite != null && sprite.enabled) text.Append(" [sprite ").Append(sprite.spriteName).Append("]");
 		text.Append('\n');

@@ -1,7 +1,8 @@
 // Stand-in for Unity's asset storage: where Resources and asset bundles read their assets from.
 // A view (prefab) or a ScriptableObject's data is a .json file, text a .txt / .bytes file;
-// art that has no file is a blank placeholder of the asked type, named after its path; an image
-// file (.png) is a placeholder Texture2D when loaded without a type. A data
+// art that has no file is a blank placeholder of the asked type, named after its path; an image,
+// sound or animation file (.png, .wav, .anim) is a placeholder Texture2D, AudioClip or AnimationClip
+// when loaded without a type. A data
 // file loaded without its type names it in a top-level "type" (a ScriptableObject class).
 using System;
 using System.Collections.Generic;
@@ -33,7 +34,7 @@ namespace UnityEngine
 
 		private Object Create(string name, Type type)
 		{
-			if (type == typeof(Object) && Read(name, ".png") != null) type = typeof(Texture2D);
+			if (type == typeof(Object)) type = ArtFileType(name) ?? type;
 			if (type == typeof(TextAsset)) return ReadText(name);
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
@@ -63,6 +64,15 @@ namespace UnityEngine
 			Object placeholder = (Object)Activator.CreateInstance(type, true);
 			placeholder.name = Path.GetFileName(name);
 			return placeholder;
+		}
+
+		// The art type of an empty file by its extension (image, sound, animation), when loaded without a type.
+		private Type ArtFileType(string name)
+		{
+			if (Read(name, ".png") != null) return typeof(Texture2D);
+			if (Read(name, ".wav") != null) return typeof(AudioClip);
+			if (Read(name, ".anim") != null) return typeof(AnimationClip);
+			return null;
 		}
 
 		private static Component Placeholder(string name, Type type)

@@ -35,7 +35,7 @@ namespace UnityEngine
 			{
 				if (m_start_time < 0f || m_paused || clip == null) return false;
 				if (loop) return true;
-				if (time >= clip.length) m_start_time = -1f;
+				if (time > clip.length) m_start_time = -1f;	// a clip started this frame plays until the next
 				return m_start_time >= 0f;
 			}
 		}

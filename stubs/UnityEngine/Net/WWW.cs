@@ -121,7 +121,11 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (m_asset_bundle == null && isDone && m_error == null) m_asset_bundle = new AssetBundle(m_bytes);
+				if (m_asset_bundle == null && isDone && m_error == null)
+				{
+					m_asset_bundle = new AssetBundle(m_bytes);
+					m_asset_bundle.name = System.IO.Path.GetFileNameWithoutExtension(new System.Uri(url).AbsolutePath);	// the bundle's name: its file's
+				}
 				return m_asset_bundle;
 			}
 		}

@@ -297,7 +297,7 @@ namespace UnityEngine
 		public delegate void FontTextureRebuildCallback();
 
 		public FontTextureRebuildCallback textureRebuildCallback;
-		public Material material;
+		public Material material = new Material((Shader)null) { mainTexture = new Texture2D(1, 1) };	// a font's own material, on its glyph texture
 		public CharacterInfo[] characterInfo = new CharacterInfo[0];
 
 		public bool GetCharacterInfo(char ch, out CharacterInfo info)
@@ -320,6 +320,7 @@ namespace UnityEngine
 		public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
 	}
 
+	[RequireComponent(typeof(MeshRenderer))]
 	public partial class TextMesh : Component
 	{
 		public FontStyle fontStyle;
