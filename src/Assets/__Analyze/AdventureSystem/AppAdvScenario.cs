@@ -101,7 +101,7 @@ namespace nortaRel
 						aeDebug.Warning("Scenario File not found index ->" + scenario_index);
 					}
 
-					load_end = true;
+					AppSoundAsset.DownloadVoiceBundle(() => { load_end = true; });
 				});
 			}
 
