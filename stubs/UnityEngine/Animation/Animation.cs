@@ -53,9 +53,10 @@ namespace UnityEngine
 			set { m_start_time = Time.time - (speed == 0f ? 0f : value / speed); }
 		}
 
+		// a placeholder clip (length 0) has ended: 1, growing past 1 with the time it plays on (as a clamped state's does)
 		public float normalizedTime
 		{
-			get { return length <= 0f ? 1f : time / length; }
+			get { return length <= 0f ? 1f + time : time / length; }
 			set { time = value * length; }
 		}
 
