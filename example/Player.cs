@@ -1,6 +1,6 @@
 // The Player: does Unity's part and no more. It holds the scene table, loads the first scene,
 // steps frames and takes typed commands on standard input:
-//   tap <object path>        NGUI's press and click on that object
+//   tap <object path>        NGUI's press and click on that object (a part "name[n]": the n-th of that name)
 //   touch <x> <y>            a touch at a screen point, through Input and UICamera
 //   type <object path> <text> text into a UIInput
 //   slide <object path> <value> a slider's thumb dragged to value (0 to 1)
@@ -39,18 +39,37 @@ public class Player
 		for (int i = 0; i < count; i++) Engine.Step();
 	}
 
-	// An active object by its path from a root, or by the end of its path.
+	// An active object by its path from a root, or by the end of its path. A part "name[n]" is the n-th (from 0) of the
+	// active objects of that name under its parent (rows that keep their prefab's name).
 	public static GameObject FindObject(string path)
 	{
+		string[] parts = path.Split('/');
 		GameObject found = null;
 		foreach (GameObject game_object in Engine.AllSceneObjects())
 		{
 			if (!game_object.activeInHierarchy) continue;
-			string full = PathOf(game_object);
-			if (full == path) return game_object;
-			if (found == null && full.EndsWith("/" + path)) found = game_object;
+			Transform above = game_object.transform;
+			int part = parts.Length - 1;
+			for (; part >= 0 && above != null && IsPart(above, parts[part]); part--) above = above.parent;
+			if (part >= 0) continue;
+			if (above == null) return game_object;
+			if (found == null) found = game_object;
 		}
 		return found;
+	}
+
+	private static bool IsPart(Transform transform, string part)
+	{
+		if (part == transform.name) return true;
+		int open = part.LastIndexOf('[');
+		if (open < 0 || !part.EndsWith("]") || part.Substring(0, open) != transform.name || transform.parent == null) return false;
+		int index = 0;
+		for (int i = 0; transform.parent.GetChild(i) != transform; i++)
+		{
+			GameObject sibling = transform.parent.GetChild(i).gameObject;
+			if (sibling.name == transform.name && sibling.activeSelf) index++;
+		}
+		return part.Substring(open + 1, part.Length - open - 2) == index.ToString();
 	}
 
 	public static string PathOf(GameObject game_object)
