@@ -1,8 +1,7 @@
 using System.Linq;
 using Xunit;
 
-// J23 picture book (UI_GalleryCardCollectionScene) and its narrow-down filter. The scene is asked for as the gallery
-// top's CardCollection button asks for it; the gallery top (J22) comes with its own issue.
+// J23 picture book (UI_GalleryCardCollectionScene, the gallery top's CardCollection button) and its narrow-down filter.
 public class PictureBookTests : CardTest
 {
 	[Fact]
@@ -10,9 +9,11 @@ public class PictureBookTests : CardTest
 	{
 		var masters = m_server.Data["master_bundle"]["cards"].AsArray();
 		var sr = masters.Where(master => (int)master["rarity"] == 3).ToList();
-		Enter();
-		m_game.Invoke("aeSceneManager", "GetInstance").ChangeScene("UI_GalleryCardCollectionScene");
-		Assert.Contains("loaded scene 'UI_GalleryCardCollectionScene'", m_game.Command("frames 60"));
+		Tap("UIP_Title(Clone)/Tap", 100);
+		Dismiss();
+		Tap("UIP_Co_Tab/Gallery", 100);
+		Dismiss();
+		Assert.Contains("loaded scene 'UI_GalleryCardCollectionScene'", Tap("CardCollection/Button", 60));
 		Assert.Equal(masters.Count, Rows(m_game.Screen()).Count);
 		Assert.Equal(masters.Count, Digits(Block(m_game.Screen(), "Contents/Num"), true));
 

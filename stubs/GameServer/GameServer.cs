@@ -14,9 +14,10 @@
 //   asset_revision  [ { url: "<bundle path>.ab", revision } ]: "Master/assetBundleRevision", and "login"'s asset_ver
 //   master_bundle   the master data bundle's JSON (cards, card_status, card_skill, card_exp, exp, gallery_*)
 //   master          the masters the API answers (infomation, gacha, event, banner, area_bonus_info, area, stage, wave_list,
-//                   gallery_sale) and the server's own (gacha_card_list: { "<gacha id>": [card ids] })
+//                   gallery_sale, gallery_banner) and the server's own (gacha_card_list: { "<gacha id>": [card ids] })
 //   users           [ { user_id, the AppUserData fields, contact_id, decks, cards, card_have_history, stage_progress,
-//                   present, bonus (answered by the next login, then cleared), set_item_purchase, shop_purchase } ]
+//                   present, bonus (answered by the next login, then cleared), set_item_purchase, shop_purchase,
+//                   gallery_items (the gallery items got: bought, presents) } ]
 //   devices         { "<uuid>": user_id }: whom a device logs in as (an unseen device: the first user)
 //   tokens          { "<token>": { uuid, kind: access/refresh, expires } }
 //   takeover        [ { takeover_id (AppTransferID.MAX_DIGITS digits), user_id, used, local_data } ]

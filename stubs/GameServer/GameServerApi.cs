@@ -42,6 +42,8 @@ public partial class GameServer
 		RegisterCardHandlers();
 		// gacha, shop, jewel purchase (GameServerShopApi.cs)
 		RegisterShopHandlers();
+		// gallery top, character viewer (GameServerGalleryApi.cs)
+		RegisterGalleryHandlers();
 	}
 
 	// uuid, version => access_token, refresh_token, expires_in
