@@ -59,11 +59,12 @@ public partial class GameServer
 		}
 	}
 
-	// An error answer: result_code plus result.text.
+	// An error answer: result_code plus result.text (and the RESULT fields, when set).
 	public class ApiError : Exception
 	{
 		public string CODE;
 		public string TEXT;
+		public JsonObject RESULT;
 
 		public ApiError(string code, string text) : base(code + " " + text) { CODE = code; TEXT = text; }
 	}
@@ -269,9 +270,16 @@ public partial class GameServer
 			return new JsonObject {
 				["result_code"] = error.CODE,
 				["server_time"] = ServerTime(),
-				["result"] = new JsonObject { ["text"] = error.TEXT ?? string.Empty },
+				["result"] = Result(error),
 			};
 		}
+	}
+
+	private static JsonObject Result(ApiError error)
+	{
+		JsonObject result = error.RESULT ?? new JsonObject();
+		result["text"] = error.TEXT ?? string.Empty;
+		return result;
 	}
 
 	private void TakeNextError(string api_path)
