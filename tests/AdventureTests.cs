@@ -4,36 +4,36 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 // J12: the story player (TestAdventureScene → AppAdventureScene) on the server stand-in's scenario 1001
-// (bundle Scenario/scenario_1000), entered as the stage select enters it.
-public class AdventureTests : GameTest
+// (bundle Scenario/scenario_1000), the start scenario of stage 1-1 and the first chapter's special scenario.
+public class AdventureTests : StageTest
 {
 	private const int SCENARIO = 1001;
 	private const string TAP = "tap ___TapChecker";
 
-	// Logs in, saves the user's names as AppUserNameInputPopup does, and gives stage 101 the start scenario.
-	private dynamic Login(int start_adv)
+	// Logs in, saves the user's names (山田 太郎) in the Etc menu's name popup, then my page's Story button.
+	private void SaveNamesAndEnterStageSelect()
 	{
-		m_server.Data["master"]["stage"][0]["start_adv"] = start_adv;
-		m_game.Command("tap UIP_Title(Clone)/Tap");
-		m_game.Command("frames 100");
-		m_game.Invoke("AppLocalUserData", "SetUserName", "太郎", "山田");
-		return m_game.Invoke("AppStageSelectHelper", "GetInstance");
+		Tap("UIP_Title(Clone)/Tap", 100);
+		Dismiss();
+		Tap("UIP_Co_Tab/Etc", 60);
+		Dismiss();
+		Tap("main/Item_UserName/Button", 10);
+		m_game.Command("type UIP_UserNameInput(Clone)/FirstName 太郎");
+		m_game.Command("type UIP_UserNameInput(Clone)/LastName 山田");
+		Tap("UIP_UserNameInput(Clone)/ApplyButton", 10);
+		Tap("UIP_WinBtn_Blue(Clone)", 10);
+		Tap("UIP_Co_Tab/MyPage", 60);
+		Tap("MyPage/Story/Button", 60);
 	}
 
-	// Stage 101's start: what the stage select (AppStageSelectScene.OnStageSelect), the preparation
-	// (AppStagePreparationHelper.InitializeSetting) and its stage start (AppStagePreparationScene.OnSuccess) call;
+	// Stage 1-1 (the first chapter's second row; its start scenario is 1001), then the preparation's Start;
 	// answers what the game printed in the frames after (by 200 the first line is drawn).
-	private string StartStage(int start_adv, int frames = 200)
+	private string StartStage(int frames = 200)
 	{
-		dynamic helper = Login(start_adv);
-		foreach (dynamic stage in m_game.Invoke("AppMaster", "GetStages"))
-		{
-			if ((int)stage.GetId() == 101) helper.SetActiveData(stage);
-		}
-		helper.SetNextSceneName("GameScene");
-		helper.SetADVID(helper.GetStartADVID());
-		m_game.Invoke("aeSceneManager", "GetInstance").ChangeScene((string)helper.GetGameBeforeSceneName());
-		return m_game.Command("frames " + frames);
+		SaveNamesAndEnterStageSelect();
+		Tap("UIP_ChapterList(Clone)/Button");
+		Tap("__aeScrollObject/UIP_StageList(Clone)[1]/Animation/StartButton", 60);
+		return Tap("Start", frames);
 	}
 
 	// Taps the screen; answers what the game printed in the frames after.
@@ -58,7 +58,7 @@ public class AdventureTests : GameTest
 	[Fact]
 	public void FirstLinesShowTheSpeakerAndTheUsersNamesAndTapsGoOnLineByLine()
 	{
-		Assert.Contains("loaded scene 'TestAdventureScene'", StartStage(SCENARIO, 100));
+		Assert.Contains("loaded scene 'TestAdventureScene'", StartStage(100));
 		string screen = m_game.Screen();
 		Assert.Equal("ナギサ", Text(screen, "NameText"));
 		Assert.StartsWith("こんにちは", Text(screen, "MainText"));
@@ -76,7 +76,7 @@ public class AdventureTests : GameTest
 	[Fact]
 	public void TheChoiceBranchesToItsLabelAndTheEndGoesOnToTheStage()
 	{
-		StartStage(SCENARIO);
+		StartStage();
 		for (int i = 0; i < 5; i++) Tap();
 		string screen = m_game.Screen();
 		Assert.Contains("[text \"海\"]", screen);
@@ -95,7 +95,7 @@ public class AdventureTests : GameTest
 	[Fact]
 	public void TheLogListsTheLinesShownAndTheScreenTakesNoTapWhileItIsOpen()
 	{
-		StartStage(SCENARIO);
+		StartStage();
 		Tap();
 		Tap();
 		m_game.Command("tap UIP_ADV_Log(Clone)/ShowButton");
@@ -113,17 +113,17 @@ public class AdventureTests : GameTest
 	[Fact]
 	public void SkipEndsTheSpecialScenarioBackToTheStageSelectAndOnlyTheFirstPlayIsRecorded()
 	{
-		dynamic helper = Login(0);
+		// every drop of the first chapter's stages got: its special scenario opens (and the second chapter, listed first)
+		foreach (int stage in new[] { 101, 102, 103 })
+		{
+			m_server.GetUser(1)["stage_progress"][stage.ToString()] = new JsonObject { ["area_id"] = 1, ["stage_id"] = stage, ["comp_item"] = 1,
+				["drop_item_1"] = 1, ["drop_item_2"] = 1, ["drop_item_3"] = 1, ["drop_item_4"] = 1, ["status"] = 1 };
+		}
+		SaveNamesAndEnterStageSelect();
 		for (int play = 0; play < 2; play++)
 		{
-			// AppUIStageSelectHelper.OnSpecialStageSelect, then the button's scene change (the stage select shown
-			// released the helper: the one of now)
-			helper = m_game.Invoke("AppStageSelectHelper", "GetInstance");
-			helper.SetNextSceneName("UI_StageSelectScene");
-			helper.SetADVID(SCENARIO);
-			helper.SetSpecialSenarioID(SCENARIO);
-			m_game.Invoke("aeSceneManager", "GetInstance").ChangeScene("TestAdventureScene");
-			m_game.Command("frames 200");
+			Tap("UIP_ChapterList(Clone)[1]/Button");
+			Assert.Contains("loaded scene 'TestAdventureScene'", Tap("__StageSelectListSpecial/StartButton", 200));
 			for (int i = 0; i < play; i++) Tap();
 			m_game.Command("tap UIP_ADV_Skip(Clone)/Button");
 			Assert.Contains("loaded scene 'UI_StageSelectScene'", m_game.Command("frames 30"));
@@ -135,7 +135,8 @@ public class AdventureTests : GameTest
 	[Fact]
 	public void AScenarioTheServerLacksShowsTheErrorScenarioAndGoesOnToTheStage()
 	{
-		StartStage(SCENARIO + 1);
+		m_server.Data["master"]["stage"][0]["start_adv"] = SCENARIO + 1;
+		StartStage();
 		Assert.Equal("シナリオを読み込めませんでした。", Text(m_game.Screen(), "MainText"));
 		Assert.Contains("loaded scene 'GameScene'", Tap());
 	}

@@ -19,6 +19,7 @@ public class StageSelectTests : StageTest
 		Assert.DoesNotContain("灯台の下", stages);		// 103 opens when 102 is cleared
 		Assert.Matches("岩場の洞窟\"\\][^\\[]*Stamina(\\n.*)*?\\n *StageState\\n *New \\[sprite New\\]", stages);
 		Assert.Matches("はじまりの浜辺\"\\][^\\[]*Stamina(\\n.*)*?\\n *StageState\\n *Clear \\[sprite Clear\\]", stages);
+		Assert.Contains("StageTitle [label \"全アイテムコンプリートで\\nおまけシナリオ開放！\"]", stages);		// the special scenario: once all are complete
 	}
 
 	[Fact]
