@@ -5,6 +5,8 @@
 //   drag <x> <y> <x> <y>...  a touch that begins at the first point and moves a frame to each next one
 //   type <object path> <text> text into a UIInput
 //   slide <object path> <value> a slider's thumb dragged to value (0 to 1)
+//   gui [<label>]            presses the dev tools' GUI button of that label (OnGUI); without one, lists the buttons
+//   scene <name>             loads a scene of the table, as the first one (the dev tools' scenes, which no button opens)
 //   frames <n>               steps n frames
 //   screen                   prints the active objects with their label texts (a TextMesh's shown text too) and sprite names
 //   quit
@@ -133,6 +135,24 @@ public class Player
 		return slid;
 	}
 
+	// The GUI button of that label (drawn in the last frame's OnGUI) pressed in the next; without a label, the buttons.
+	public bool PressGUI(string label)
+	{
+		if (label == "")
+		{
+			foreach (string button in GUI.Buttons) Console.WriteLine("[gui \"" + button + "\"]");
+			return true;
+		}
+		if (!GUI.Buttons.Contains(label))
+		{
+			Console.WriteLine("Player: no GUI button '" + label + "'");
+			return false;
+		}
+		GUI.Press(label);
+		Engine.Step();
+		return true;
+	}
+
 	public string Screen()
 	{
 		StringBuilder text = new StringBuilder();
@@ -166,6 +186,8 @@ public class Player
 			case "drag": Drag(Points(line.Trim().Substring(4))); break;
 			case "type": Type(parts[1], parts.Length > 2 ? parts[2] : ""); break;
 			case "slide": Slide(parts[1], float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture)); break;
+			case "gui": PressGUI(line.Trim().Substring(3).Trim()); break;
+			case "scene": Start(parts[1]); break;
 			case "frames": Frames(int.Parse(parts[1])); break;
 			case "screen": Console.Write(Screen()); break;
 			case "quit": return false;

@@ -1,7 +1,8 @@
 // The Player's scene table: what Unity's build settings and scene files hold. Each scene name
 // the code loads maps to its *SceneSetting class; a scene whose UI Unity kept in the scene has a
 // view Scenes/<scene name>.json, placed under __aeUIRoot/__aeCamera2D/__aeAnchor/__aeUIPanel
-// where the scene helpers look for it.
+// where the scene helpers look for it; a setting object whose values Unity kept in the scene is the
+// view Scenes/<scene name>_Setting.json.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -38,6 +39,10 @@ public class SceneTable
 		// scene names that only the card top's and the gallery top's prefab data holds
 		new KeyValuePair<string, Type>("UI_CardSelectScene", typeof(AppCardSelectSceneSetting)),
 		new KeyValuePair<string, Type>("UI_GalleryCardCollectionScene", typeof(AppGalleryCardCollectionSceneSetting)),
+		// the dev tools' scenes (J33): names of the Player's, no code loads them
+		new KeyValuePair<string, Type>("ViewerScene", typeof(AppViewerSceneSetting)),
+		new KeyValuePair<string, Type>("GachaEffectTestScene", typeof(AppGachaEffectTestSceneSetting)),
+		new KeyValuePair<string, Type>("GachaUITestScene", typeof(AppGachaUITestSceneSetting)),
 	};
 
 	// Every scene name asked for, in order (the first scene included).
@@ -61,7 +66,9 @@ public class SceneTable
 			GameObject ui = (GameObject)UnityEngine.Object.Instantiate(view, panel);
 			ui.name = view.name;
 		}
-		new GameObject(setting.Name).AddComponent(setting);		// the scene's setting object, named after its class (AppGachaEffect finds it so)
+		GameObject setting_view = Resources.Load<GameObject>("Scenes/" + name + "_Setting");
+		if (setting_view != null) UnityEngine.Object.Instantiate(setting_view).name = setting_view.name;	// a setting object with the values Unity kept in the scene
+		else new GameObject(setting.Name).AddComponent(setting);		// the scene's setting object, named after its class (AppGachaEffect finds it so)
 		Console.WriteLine("Player: loaded scene '" + name + "'");
 	}
 

@@ -42,7 +42,7 @@ public partial class GameServer
 		return new JsonObject { ["gacha"] = Clone(Section("master")["gacha"]) };
 	}
 
-	// gacha_id, free, count => gacha_point, item [ { data (the card), is_new } ]: count draws (up to the gacha's limit_count)
+	// gacha_id, free, count => gacha_point, item [ { data (the card), is_new, card_id (its master, as TestGachaUICompornent reads it) } ]: count draws (up to the gacha's limit_count)
 	// for use_count gacha points each
 	private JsonObject GachaFree(Request request)
 	{
@@ -113,7 +113,7 @@ public partial class GameServer
 			List<JsonObject> cards = by_rarity[rarity];
 			int master_id = ToInt(cards[m_gacha_random.Next(cards.Count)]["id"]);
 			bool is_new = (user["card_have_history"] as JsonObject ?? new JsonObject())[master_id.ToString()] == null;
-			items.Add(new JsonObject { ["data"] = AddCard(user, master_id), ["is_new"] = is_new ? 1 : 0 });
+			items.Add(new JsonObject { ["data"] = AddCard(user, master_id), ["is_new"] = is_new ? 1 : 0, ["card_id"] = master_id });
 		}
 		return items;
 	}

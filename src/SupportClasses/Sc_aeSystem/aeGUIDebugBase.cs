@@ -43,7 +43,7 @@ public class aeGUIDebugBase : aeMonoBehaviourBase
 	/// </summary>
 	protected bool IsButtonPush( string text, Rect rect, int depth )
 	{
-		return false ;
+		return GUI.Button( rect, text ) ;
 	}
 
 	/// <summary>

@@ -29,6 +29,7 @@ namespace UnityEngine
 			Object cached;
 			if (m_cache.TryGetValue(key, out cached) && cached != null) return cached;
 			Object asset = Create(name, type);
+			if (asset is ScriptableObject && asset.name == "") asset.name = Path.GetFileName(name);	// a data asset is named after its file, as in Unity
 			if (asset != null) m_cache[key] = asset;
 			return asset;
 		}

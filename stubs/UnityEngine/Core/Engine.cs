@@ -524,10 +524,12 @@ namespace UnityEngine
 			{
 				if (behaviour.m_started) Send(behaviour, "LateUpdate", null, false);
 			}
+			GUI.BeginFrame();
 			foreach (MonoBehaviour behaviour in ActiveBehaviours())
 			{
 				if (behaviour.m_started) Send(behaviour, "OnGUI", null, false);
 			}
+			GUI.EndFrame();
 			Physics.MoveBodies(Time.deltaTime);
 			Physics.SendTriggers();
 			RunCoroutines(true);

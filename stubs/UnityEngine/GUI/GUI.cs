@@ -44,7 +44,7 @@ namespace UnityEngine
 	{
 		private static HashSet<string> s_pressed = new HashSet<string>();
 
-		// The labels of the buttons drawn so far (the Player and tests read them).
+		// The labels of the buttons drawn in the last frame's OnGUI (the Player reads them).
 		public static readonly List<string> Buttons = new List<string>();
 
 		public static GUISkin skin = new GUISkin();
@@ -54,6 +54,12 @@ namespace UnityEngine
 
 		// Presses a button on the next OnGUI that draws it.
 		public static void Press(string text) { s_pressed.Add(text); }
+
+		// The frame's OnGUI calls begin: the buttons are drawn anew.
+		internal static void BeginFrame() { Buttons.Clear(); }
+
+		// They end: a press no button took is gone, as a click is.
+		internal static void EndFrame() { s_pressed.Clear(); }
 
 		internal static bool Clicked(string text)
 		{

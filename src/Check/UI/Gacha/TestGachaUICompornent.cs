@@ -68,6 +68,7 @@ public class TestGachaUICompornent : aeGUIDebugBase, AppRequestFreeGacha.Respons
 			aeDebug.Log("cardID:" + item["card_id"]);
 			var card_data = item["data"];
 			AppUserCardManager.GetInstance().AddCardData(card_data);
+			cards[i] = AppUserCardManager.GetInstance().GetCardData((int)card_data["id"]);
 
 			m_get_card_list.Add( int.Parse( (string)item["card_id"] ) );
 		}
