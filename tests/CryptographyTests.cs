@@ -1,0 +1,42 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using Xunit;
+
+// The game's own cryptography helpers (JOBS.md §4) that no scene calls yet: AppEncryption, aeCryptography.aeAES, AppBase64Encode.
+public class CryptographyTests : IDisposable
+{
+	private readonly GameSession m_game = new GameSession();
+
+	public void Dispose() { m_game.Dispose(); }
+
+	[Fact]
+	public void AppEncryptionGivesTheTextBackOnlyForItsPassword()
+	{
+		string encrypted = m_game.Invoke("AppEncryption", "EncryptString", "水瀬 湊:WG0000000001", "pass");
+		Assert.NotEqual("水瀬 湊:WG0000000001", encrypted);
+		Assert.Equal("水瀬 湊:WG0000000001", (string)m_game.Invoke("AppEncryption", "DecryptString", encrypted, "pass"));
+		TargetInvocationException wrong = Assert.Throws<TargetInvocationException>(() => m_game.Invoke("AppEncryption", "DecryptString", encrypted, "other"));
+		Assert.IsAssignableFrom<CryptographicException>(wrong.InnerException);
+	}
+
+	[Fact]
+	public void AesPadsWithZerosToItsBlocksAndDecryptsThemBack()
+	{
+		byte[] data = Encoding.UTF8.GetBytes("water girl"), iv = new byte[16];
+		byte[] encrypted = m_game.Invoke("aeCryptography.aeAES", "Encrypt", data, "0123456789abcdef", iv, 128, 128, PaddingMode.Zeros, CipherMode.CBC);
+		Assert.Equal(16, encrypted.Length);
+		byte[] decrypted = m_game.Invoke("aeCryptography.aeAES", "Decrypt", encrypted, "0123456789abcdef", iv, 128, 128, PaddingMode.Zeros, CipherMode.CBC);
+		Assert.Equal(data.Concat(new byte[6]), decrypted);
+	}
+
+	[Fact]
+	public void Base64CarriesUtf8TextBothWays()
+	{
+		string base64 = m_game.Invoke("AppBase64Encode", "ToBase64", "水瀬");
+		Assert.Equal("5rC054Cs", base64);
+		Assert.Equal("水瀬", (string)m_game.Invoke("AppBase64Encode", "FromBase64", base64));
+	}
+}
