@@ -13,12 +13,12 @@ public class DevToolTests : GameTest
 	{
 		Assert.Contains("loaded scene 'ViewerScene'", m_game.Command("scene ViewerScene"));
 		m_game.Command("frames 100");
-		foreach (string label in new[] { "Model", "Idling", "C0_MOT_1", "C4_FAC_1" }) m_game.Command("gui " + label);
+		foreach (string label in new[] { "Model", "Idling", "C1_MOT_105", "C1_FACE_101" }) m_game.Command("gui " + label);
 		m_game.Command("frames 10");
 
-		dynamic clips = Find("C4_BDY_0").GetComponent("Animator").runtimeAnimatorController.clips;
-		Assert.Contains("C0_MOT_1", ((object[])clips).Select(pair => (string)((dynamic)pair).overrideClip.name));
-		Assert.NotNull(Find("C4_MOD_0").GetComponent("Animation").GetClip("C4_FAC_1"));
+		dynamic clips = Find("C1_MOD_201").GetComponent("Animator").runtimeAnimatorController.clips;
+		Assert.Contains("C1_MOT_105", ((object[])clips).Select(pair => (string)((dynamic)pair).overrideClip.name));
+		Assert.NotNull(Find("C1_MOD_0").GetComponent("Animation").GetClip("C1_FACE_101"));
 	}
 
 	[Fact]
