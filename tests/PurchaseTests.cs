@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
@@ -37,6 +38,26 @@ public class PurchaseTests : ShopTest
 	}
 
 	[Fact]
+	public void ClosingThePurchasePopupLeavesTheScreenUnderItTakingTaps()
+	{
+		m_server.Data["master"]["banner"][0]["command"] = "STONE()";
+		User["gacha_ticket"] = 0;
+		User["stone"] = 0;
+		EnterTab("Gacha");
+		Tap("UIP_JewelGacha(Clone)/JewelButton");
+		Tap("UIP_WinBtn_Red(Clone)", 60);
+		Tap("UIP_PurchasePopup(Clone)/Main/Button");
+		Assert.DoesNotContain("UIP_PurchasePopup(Clone)", m_game.Screen());
+		Tap("UIP_PointGacha(Clone)/1Button");
+		Tap("UIP_WinBtn_Blue(Clone)");
+		Tap("UIP_Co_Tab/MyPage", 100);
+
+		Tap("MyPage/Banner", 60);
+		Tap("UIP_PurchasePopup(Clone)/Main/Button");
+		Tap("UIP_Co_Tab/Gacha", 100);
+	}
+
+	[Fact]
 	public void APurchaseTheStoreLeavesUnpaidAddsNothing()
 	{
 		int stones = Stones;
@@ -51,10 +72,28 @@ public class PurchaseTests : ShopTest
 	}
 
 	[Fact]
+	public void AReceiptTheStoreDidNotSignLeftInTheDataFolderIsRefused()
+	{
+		int stones = Stones;
+		User["purchase_reservation"] = new JsonObject { ["0123abcd"] = "jp.watergirl.stone10" };
+		Directory.CreateDirectory(m_game.DataPath);
+		File.WriteAllText(Path.Combine(m_game.DataPath, "AndroidReceiptData"), RECEIPT);
+		File.WriteAllText(Path.Combine(m_game.DataPath, "AndroidSignatureData"), "abc");
+		OpenFromMyPage();
+		Assert.Contains("MainText [label \"購入途中の聖石があります。\"]", m_game.Screen());
+		Tap("UIP_WinBtn_Red(Clone)", 60);
+
+		Assert.Contains("MainText [label \"システムエラーが発生しました。\\n(E1002)\\n\\nタイトルへ戻ります。\"]", m_game.Screen());
+		Assert.Equal(stones, Stones);
+		Assert.Equal(stones, (int)m_game.Invoke("AppUser", "GetUser").GetAllStone());
+	}
+
+	[Fact]
 	public void APurchaseTheStoreCompletesAddsTheStonesTheServerGrantsOnce()
 	{
 		int stones = Stones + 10, presents = User["present"].AsArray().Count;
 		OpenFromMyPage();
+		m_server.SignReceiptForTest(RECEIPT, "signature");
 		m_game.Invoke("Soomla.Store.SoomlaStore", "CompleteNextPurchaseForTest", RECEIPT, "signature");
 		Tap("UIP_ScrollItem_2(Clone)/Button", 60);
 

@@ -7,7 +7,7 @@
 // Stones are bought in the store (master.stone_shop, by product_key): buy/request_purchase reserves a
 // purchase (users[].purchase_reservation { "<hash key>": product_key }), buy/purchase takes the store's
 // receipt and grants the stones (users[].shop_purchase [ { shop_id, buy_count } ], the receipts taken
-// are the server's own purchase_orders).
+// are the server's own purchase_orders); it takes only a receipt that a test's own call signed (SignReceiptForTest).
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -239,6 +239,18 @@ public partial class GameServer
 
 	private readonly Random m_hash_random = new Random(2);		// buy/request_purchase's hash keys, the same in every run
 
+	private readonly HashSet<string> m_signed_receipts = new HashSet<string>();		// receipt + "\n" + signature: what the store signed
+
+	// Test hook: the store signed this receipt with this signature. The real server checks the store's signature; the stand-in
+	// has no store key, so buy/purchase takes only the receipts a test's own call signed here (no data file or start signs one).
+	public void SignReceiptForTest(string receipt, string signature)
+	{
+		lock (m_lock)
+		{
+			m_signed_receipts.Add(receipt + "\n" + signature);
+		}
+	}
+
 	// => item [ { id, device_type, name, product_key, price, count, tier, text, available_count, bonus_category_id_1, bonus_item_id_1,
 	// bonus_count_1, display_start_date, display_end_date } ]: the stone shop's items on sale now
 	private JsonObject ShopPurchase(Request request)
@@ -264,16 +276,16 @@ public partial class GameServer
 	}
 
 	// receipt (the store's purchase data: { orderId, productId, developerPayload (the hash key, if the store gives it) }), signature
-	// => stone, free_stone, present, present_del: a signed receipt of a purchase the user reserved grants the item's count of stones
-	// and, while the user bought it fewer than available_count times, its bonus into the present box; a receipt taken before
-	// answers E0016
+	// => stone, free_stone, present, present_del: a receipt the store signed (SignReceiptForTest) of a purchase the user reserved
+	// grants the item's count of stones and, while the user bought it fewer than available_count times, its bonus into the present
+	// box; a receipt taken before answers E0016, any other receipt E1002
 	private JsonObject BuyPurchase(Request request)
 	{
 		JsonObject user = request.USER;
 		JsonObject receipt;
 		try { receipt = JsonNode.Parse(request.Get("receipt") ?? string.Empty) as JsonObject; }
 		catch (System.Text.Json.JsonException) { receipt = null; }
-		if (receipt == null || string.IsNullOrEmpty(request.Get("signature"))) throw new ApiError(BAD_REQUEST, "not a signed receipt");
+		if (receipt == null || !m_signed_receipts.Contains(request.Get("receipt") + "\n" + request.Get("signature"))) throw new ApiError(BAD_REQUEST, "not a receipt the store signed");
 		string order_id = (string)receipt["orderId"], product_id = (string)receipt["productId"], payload = (string)receipt["developerPayload"];
 		foreach (JsonNode taken in List("purchase_orders"))
 		{
