@@ -76,6 +76,27 @@ public class BattleTests : StageTest
 			+ "(\\n.*)*?\\n *Comp\\n *Icon(\\n.*)*?StageNumber \\[label \"1-2\"\\]", stages);
 	}
 
+	// Issue 15: the second battle of a run fetches its enemy again (the first one's result released the enemy assets).
+	[Fact]
+	public void TwoStagesInOneRunBothBringTheirEnemiesAndReachTheirResults()
+	{
+		StartFirstStage();
+		Tap("Start", 60);
+		Battle("UIP_Ga_Result(Clone)");
+		Result();
+		Dismiss();
+		m_game.Command("frames 200");
+
+		Tap("__aeScrollObject/UIP_StageList(Clone)/Animation/StartButton", 60);
+		Tap("Start", 60);
+		Assert.Equal(103, (int)m_server.GetUser(1)["stage_play"]["stage_id"]);
+		Assert.DoesNotContain("Exception", Battle("__AppEnemy(Clone)", false, 300));
+		Assert.NotEmpty(EnemyPoints());
+		Assert.DoesNotContain("Exception", Battle("UIP_Ga_Result(Clone)"));
+		Assert.Contains("loaded scene 'UI_StageSelectScene'", Result());
+		Assert.Equal(1, (int)m_server.GetUser(1)["stage_progress"]["103"]["status"]);
+	}
+
 	[Fact]
 	public void TheRouletteReadiesASkillThatAFlickOfItsWeaponRuns()
 	{

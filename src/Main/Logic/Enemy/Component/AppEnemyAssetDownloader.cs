@@ -138,6 +138,12 @@ public class AppEnemyAssetDownloader : aeObjectTask {
 
     private bool DownloadStatusCheck()
     {
+        // 見てくれのアセットがまだ来ていない（キャッシュからの取得は後のフレームで来る）
+        if (!m_flag.IsOn((int)eFlag.ModelDownloaded))
+        {
+            return false;
+        }
+
         if (!m_flag.IsOn((int)eFlag.FaceMotionDownloaded))
         {
             for (int i = 0; i < m_motion_data.FACE_ID_LIST.Length; i++)
