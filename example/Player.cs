@@ -1,8 +1,8 @@
 // The Player: does Unity's part and no more. It holds the scene table, loads the first scene,
 // steps frames and takes typed commands on standard input:
-//   tap <object path>        NGUI's press and click on that object (a part "name[n]": the n-th of that name)
+//   tap <object path>        NGUI's press and click on that object (a part "name[n]": the n-th of that name), its touch in Input
 //   touch <x> <y>            a touch at a screen point, through Input and UICamera
-//   drag <x> <y> <x> <y>...  a touch that begins at the first point and moves a frame to each next one
+//   drag <x> <y> <x> <y>...  a touch that begins at the first point and moves a frame to each next one (held on a point repeated)
 //   type <object path> <text> text into a UIInput
 //   slide <object path> <value> a slider's thumb dragged to value (0 to 1)
 //   gui [<label>]            presses the dev tools' GUI button of that label (OnGUI); without one, lists the buttons

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -112,6 +113,10 @@ public class BattleTests : StageTest
 		Assert.Equal("アタックアップ", ready.Groups[3].Value);
 		Assert.DoesNotContain("sprite Num1_", screen);		// no damage yet
 
+		// a tap on the readied weapon's button chooses it and leaves the skill readied (issue 15: it threw, with no touch in Input)
+		Assert.DoesNotContain("Exception", Tap("UIP_game_AttackBtn(Clone)/pos/Weapon1/Button", 10));
+		Assert.Matches("Weapon1\\n *Button\\n *SkillActive", m_game.Screen());
+
 		// a flick up from the weapon's button: the cut-in, then the skill is spent and hits an enemy (a damage number, with no shot)
 		float[] button = BattleUIPoint("UIP_game_AttackBtn(Clone)/pos/Weapon1/Button");
 		m_game.Command("drag " + button[0] + " " + button[1] + " " + button[0] + " " + (button[1] + 300));
@@ -140,11 +145,25 @@ public class BattleTests : StageTest
 		Assert.Equal(11, Bullets(1));
 	}
 
-	// The bullets a weapon's button shows (its Num digits: "1" the ones, "10" the tens).
+	// Issue 15: weapon 2 (ポイズン, a machine gun) fires while a finger is held still on the enemy (the touch Stationary).
+	[Fact]
+	public void AHeldTouchWithTheMachineGunThrowsItsBulletsAndDamagesTheEnemy()
+	{
+		StartFirstStage();
+		Tap("Start", 60);
+		Battle("__AppEnemy(Clone)", false);
+		Tap("UIP_game_AttackBtn(Clone)/pos/Weapon2/Button");
+		Assert.Equal(10, Bullets(2));
+
+		float[] enemy = EnemyPoints()[0];
+		m_game.Command("drag " + string.Concat(Enumerable.Repeat(enemy[0] + " " + enemy[1] + " ", 15)));
+		Assert.InRange(Bullets(2), 0, 9);
+		Assert.Matches("__AppDamageObject\\n *_AppAnchor\\n *0 \\[sprite Num", m_game.Screen());		// a damage number
+	}
+
+	// The bullets a weapon's button shows (its Num digits: "1" the ones, "10" the tens, without a sprite under ten).
 	private int Bullets(int weapon)
 	{
-		Match num = Regex.Match(m_game.Screen(), "Weapon" + weapon + "\\n *Button\\n( *SkillActive\\n)? *Num\\n *1 \\[sprite num_(\\d)\\]\\n *10 \\[sprite num_(\\d)\\]");
-		Assert.True(num.Success);
-		return int.Parse(num.Groups[3].Value) * 10 + int.Parse(num.Groups[2].Value);
+		return Number(m_game.Screen(), "Weapon" + weapon);
 	}
 }

@@ -27,12 +27,18 @@ public class UICamera : MonoBehaviour
 		if (go != null && go.activeInHierarchy) go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
 	}
 
-	// The Player's tap on an object: NGUI's press, release and click. False, and nothing is
-	// sent, when the object takes no input.
+	// The Player's tap on an object: NGUI's press, release and click, with the finger in Input at
+	// the object's place (through its UICamera), as on a phone. False, and nothing is sent, when
+	// the object takes no input.
 	public static bool Tap(GameObject target)
 	{
 		if (!TakesInput(target)) return false;
+		UICamera ui_camera = target.GetComponentInParent<UICamera>();
+		Camera camera = ui_camera == null ? null : ui_camera.GetComponent<Camera>();
+		Vector2 point = camera == null ? (Vector2)target.transform.position : (Vector2)camera.WorldToScreenPoint(target.transform.position);
+		Input.SetTapTouch(point, TouchPhase.Began);
 		Notify(target, "OnPress", true);
+		Input.SetTapTouch(point, TouchPhase.Ended);
 		Notify(target, "OnPress", false);
 		Notify(target, "OnClick", null);
 		return true;

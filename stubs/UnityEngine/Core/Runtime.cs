@@ -163,7 +163,7 @@ namespace UnityEngine
 	}
 
 	// Touches and the mouse come from the Player: a touch at a point begins on one frame and
-	// ends on the next.
+	// ends on the next; a drag moves it a point a frame (Stationary where it stays on its point).
 	public static class Input
 	{
 		private static List<Touch> s_touches = new List<Touch>();
@@ -192,6 +192,17 @@ namespace UnityEngine
 		// The Player's drag: a touch that begins at the first point, moves to each next one a frame and ends at the last.
 		public static void AddDrag(Vector2[] points) { s_pending.Enqueue(points); }
 
+		// The Player's tap: a finger on that point in that phase while NGUI's press and release reach the tapped object
+		// (no frame passes; the next frame drops it once Ended).
+		public static void SetTapTouch(Vector2 position, TouchPhase phase)
+		{
+			Touch touch = new Touch();
+			touch.position = position;
+			touch.phase = phase;
+			touch.tapCount = 1;
+			s_touches = new List<Touch>() { touch };
+		}
+
 		// The Player's key press for one frame.
 		public static void PressKey(KeyCode key) { s_keys.Add(key); }
 
@@ -207,9 +218,9 @@ namespace UnityEngine
 				moved.deltaPosition = Vector2.zero;
 				if (++s_stroke_point < s_stroke.Length)
 				{
-					moved.phase = TouchPhase.Moved;
 					moved.position = s_stroke[s_stroke_point];
 					moved.deltaPosition = moved.position - touch.position;
+					moved.phase = moved.deltaPosition.magnitude > 0f ? TouchPhase.Moved : TouchPhase.Stationary;	// held on the same point: Stationary, as in Unity
 				}
 				else
 				{
