@@ -41,7 +41,9 @@ public class EtcTests : GameTest
 		// a returning player: my page shows no popup and opens the footer at once
 		using (GameSession restarted = new GameSession(m_server.Url, "TitleScene", m_game.DataPath))
 		{
-			foreach (string line in new[] { "frames 5", "tap UIP_Title(Clone)/Tap", "frames 100", "tap UIP_Co_Tab/Etc", "frames 60", "tap main/Item_Option/Button", "frames 10" }) restarted.Command(line);
+			restarted.Command("frames 5");	// the title has loaded the saved options, before the Option panel opens
+			Assert.Equal(0.25f, (float)restarted.Invoke("aeSoundManager", "GetBGM").GetGroupVolumeRate());
+			foreach (string line in new[] { "tap UIP_Title(Clone)/Tap", "frames 100", "tap UIP_Co_Tab/Etc", "frames 60", "tap main/Item_Option/Button", "frames 10" }) restarted.Command(line);
 			Assert.Equal(0.25f, (float)restarted.Invoke("aeSoundManager", "GetBGM").GetGroupVolumeRate());
 		}
 	}
@@ -67,7 +69,9 @@ public class EtcTests : GameTest
 		StringWriter log = LogBundles();
 		OpenEtc();
 		Item("AllDownload");
-		Assert.Contains("Title [label \"ダウンロード完了\"]", Run(YES, "frames 60") + m_game.Screen());
+		// the progress counts the bundles in digit sprites: the one loading, of the listed ones
+		Assert.InRange(Number(Run(YES, "frames 1") + m_game.Screen(), "Count"), 1, Fetches(log).Length);
+		Assert.Contains("Title [label \"ダウンロード完了\"]", Run("frames 60") + m_game.Screen());
 		Assert.All(Fetches(log), count => Assert.Equal(1, count));
 	}
 
@@ -115,9 +119,20 @@ public class EtcTests : GameTest
 		Assert.Equal(before + added, presents.Count);
 		Assert.Equal(before + added, (int)m_game.Invoke("AppPresentDataList", "GetPresentList").Count);
 
+		Run(YES, "frames 30");
 		string output = Item("PresentCode") + m_game.Screen();
 		Assert.Contains("MainText [label \"この特典コードは既に使用されています。\"]", output);
 		Assert.Equal(before + added, presents.Count);
+	}
+
+	[Fact]
+	public void APresentCodeShowsItsTitleAndItems()
+	{
+		OpenEtc();
+		Run("type main/Item_PresentCode/Input WGSUMMER2015");
+		string screen = Item("PresentCode") + m_game.Screen();
+		Assert.Contains("Title [label \"" + m_server.Data["present_code"][0]["title"] + "\"]", screen);
+		Assert.Contains("MainText [label \"聖石 10個\\n【ナギサ】 1枚\"]", screen);
 	}
 
 	[Fact]

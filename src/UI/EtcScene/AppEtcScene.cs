@@ -373,7 +373,9 @@ public class AppEtcScene : aeSceneBase, AppRequestTransferCreate.ResponseTransfe
 				
 				break;
 			case eMainContents.PresentCode:
-				new AppRequestPresentCode().Request( button.transform.parent.GetComponentInChildren<UIInput>().value );
+				AppRequestPresentCode present_code_request = new AppRequestPresentCode();
+				present_code_request.SetSuccessCallBack( OnPresentCodeSuccess );
+				present_code_request.Request( button.transform.parent.GetComponentInChildren<UIInput>().value );
 				break;
 			case eMainContents.Tutorial:
 				m_tutorial_back_button.SetButtonEnabled( true ); //戻るボタンを十字ボタンで選択できるように
@@ -410,6 +412,24 @@ public class AppEtcScene : aeSceneBase, AppRequestTransferCreate.ResponseTransfe
 			default :
 				break;
 		}
+	}
+
+	/// <summary>
+	/// 特典コードが受け取れた時、タイトルとアイテムを通知する
+	/// </summary>
+	/// <param name="title">Title.</param>
+	/// <param name="items">Items.</param>
+	private void OnPresentCodeSuccess( string title, AppRequestPresentCode.CodeItem[] items )
+	{
+		string main_text = "";
+		for( int i = 0; i < items.Length; i++ )
+		{
+			main_text += ( i == 0 ? "" : "\n" ) + items[i].Name + " " + AppNumber.NumToCommaString( items[i].Count ) + items[i].Unit;
+		}
+		m_confirmation_popup.SetMainText( main_text );
+		m_confirmation_popup.SetTitleText( title );
+		m_confirmation_popup.SetButtonDelegate( HiddenWindow );
+		m_confirmation_popup.Show();
 	}
 
 	/// <summary>
