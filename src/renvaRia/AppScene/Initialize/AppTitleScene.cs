@@ -28,6 +28,7 @@ public class AppTitleScene : aeSceneBase, AppRequestLogin.ResponseLogin
 	public override void StartExecution()
 	{
 		base.StartExecution();
+		AppOptionHelper.Load(); //保存したオプション(音量)を反映
 		long handle_id = aeLayerManager.Regist( "__aeUIRoot", "__aeCamera2D", "__aeUIPanel" );
 		m_title_object = aeResource.Load<GameObject>( TITLE_PREFAB_PATH, true );
 		aeLayerManager.SetGameObjectToPanel( handle_id, m_title_object );
