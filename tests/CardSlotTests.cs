@@ -19,6 +19,8 @@ public class CardSlotTests : CardTest
 	{
 		int stones = (int)User["stone"] + (int)User["free_stone"];
 		var shop = m_server.Data["master"]["card_possession_shop"];
+		shop["price"] = 3;	// not the client's old constants (1 stone, 5 slots): the popup shows what the server sends
+		shop["count"] = 2;
 		CheckWithOneCardTooMany();
 		int possession = (int)User["card_possession_max"] + (int)shop["count"];
 		Tap("UIP_WinBtn_Red(Clone)");

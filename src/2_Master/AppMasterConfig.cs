@@ -41,6 +41,9 @@ public class AppMasterConfig : aeBase
 	private static int		m_max_gacha_point;							///< 上限 ガチャコイン
 	private static int		m_max_stamina;								///< 上限 スタミナ
 
+	private static int		m_card_possession_price;					///< カード所持枠追加 聖石の数
+	private static int		m_card_possession_add_count;				///< カード所持枠追加 追加される枠の数
+
 #region Time
 	/// <summary>
 	/// サーバ時間の設定.
@@ -148,5 +151,12 @@ public class AppMasterConfig : aeBase
 	public static int GetMaxContinueItemCount()		{ return m_max_continue_item_count; }
 	public static int GetMaxGachaItemCount()		{ return m_max_gacha_item_count; }
 	public static int GetMaxGachaPoint()			{ return m_max_gacha_point; }
+#endregion
+
+#region CardPossession
+	public static void SetCardPossessionShop( int price, int add_count )	{ m_card_possession_price = price; m_card_possession_add_count = add_count; }
+
+	public static int GetCardPossessionPrice()		{ return m_card_possession_price; }
+	public static int GetCardPossessionAddCount()	{ return m_card_possession_add_count; }
 #endregion
 }

@@ -15,7 +15,7 @@ public partial class GameServer
 	};
 	// the masters "login" answers (the rest of the masters are in the master data bundle)
 	private static readonly string[] LOGIN_MASTER_KEYS = {
-		"infomation", "gacha", "event", "banner", "area_bonus_info", "area", "stage", "wave_list", "gallery_sale",
+		"infomation", "gacha", "event", "banner", "area_bonus_info", "area", "stage", "wave_list", "gallery_sale", "card_possession_shop",
 	};
 	// what the client sends with "login" to be kept (scenario skip log, tutorial counts, download notice count)
 	private static readonly string[] LOGIN_SENT_KEYS = { "skip_info", "tutorial", "alldownload" };

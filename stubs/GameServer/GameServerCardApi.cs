@@ -3,7 +3,7 @@
 // data.json's users[].cards: { id, master_id, level, exp, expanded_count, protected }; the card
 // masters are master_bundle.cards and master_bundle.card_exp; the sell and synthesis values are
 // in config (cell_*, enhance_*), as "login" answers them to the client; the card slots' price and
-// count are the server's own master.card_possession_shop.
+// count are master.card_possession_shop, which "login" answers too.
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 

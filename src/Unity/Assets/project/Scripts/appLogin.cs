@@ -93,6 +93,9 @@ public class AppRequestLogin : aeHttpResponseBase
         AppMasterConfig.SetMaxGachaPoint( (int)data["max_gacha_point"] );
         AppMasterConfig.SetMaxStamina( (int)data["max_stamina"] );
 
+        //カード所持枠の追加(聖石の数、追加される枠の数)
+        AppMasterConfig.SetCardPossessionShop( (int)data["card_possession_shop"]["price"], (int)data["card_possession_shop"]["count"] );
+
         //ギャラリー追加情報
         if ( data.IsExistProperty( "gallery_default_items" ) ){
             AppMasterConfig.SetDefaultGalleryData( (string)data["gallery_default_items"] );

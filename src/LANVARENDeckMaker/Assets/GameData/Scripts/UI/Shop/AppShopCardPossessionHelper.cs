@@ -8,11 +8,6 @@ public class AppShopCardPossessionHelper : aeBase
     private const string CARD_POSSESSION_ADD_TITLE = "カード所持枠追加";
     private const string CARD_POSSESSION_ADD_MAIN_TEXT = "$item$$price$$unit$で\nカード所持枠を$add$枠\n追加しますか？\n\n所持$item$ $user_own$$unit$";
 
-    // 追加に使う聖石の数
-    private const int CARD_POSSESSION_PRICE = 1;
-    // 1回で追加される枠の数
-    private const int CARD_POSSESSION_ADD_COUNT = 5;
-
     private static AppPopUpWindow m_popup;
     private static AppShopCardPossession.AppRequestBuyCardPossession.SuccessCallBack m_on_success;
     private static System.Action m_on_error;
@@ -28,8 +23,8 @@ public class AppShopCardPossessionHelper : aeBase
         string main_text = CARD_POSSESSION_ADD_MAIN_TEXT
             .Replace("$item$", AppItemCategory.GetItemCategoryName(AppItemCategory.eItemCategoryID.Stone))
             .Replace("$unit$", AppItemCategory.GetItemCategoryUnitName(AppItemCategory.eItemCategoryID.Stone))
-            .Replace("$price$", CARD_POSSESSION_PRICE.ToString())
-            .Replace("$add$", CARD_POSSESSION_ADD_COUNT.ToString())
+            .Replace("$price$", AppMasterConfig.GetCardPossessionPrice().ToString())
+            .Replace("$add$", AppMasterConfig.GetCardPossessionAddCount().ToString())
             .Replace("$user_own$", AppNumber.NumToCommaString(AppUser.GetUser().GetAllStone()));
 
         if (m_popup == null)
@@ -83,12 +78,12 @@ public class AppShopCardPossessionHelper : aeBase
         window.SetButtonEnable(false);
 
         // 聖石が足りない時は追加をやめて、聖石の購入を勧める
-        if (AppUser.GetUser().GetAllStone() < CARD_POSSESSION_PRICE)
+        if (AppUser.GetUser().GetAllStone() < AppMasterConfig.GetCardPossessionPrice())
         {
             window.Hidden((AppPopUpWindow hidden) =>
             {
                 OnError();
-                AppStoneLessCheck.IsStoneLess(CARD_POSSESSION_PRICE);
+                AppStoneLessCheck.IsStoneLess(AppMasterConfig.GetCardPossessionPrice());
             });
             return;
         }
