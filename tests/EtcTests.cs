@@ -175,11 +175,14 @@ public class EtcTests : GameTest
 		Run("type UIP_UserNameInput(Clone)/FirstName 湊", "type UIP_UserNameInput(Clone)/LastName 水瀬", "tap UIP_UserNameInput(Clone)/ApplyButton", "frames 10");
 		Assert.Contains("MainText [label \"主人公の名称を保存しました\"]", m_game.Screen());
 
+		// a restart and a login keep them: the story and the name popup show them
 		using (GameSession restarted = new GameSession(m_server.Url, "TitleScene", m_game.DataPath))
 		{
+			foreach (string line in new[] { "frames 5", "tap UIP_Title(Clone)/Tap", "frames 100", "tap UIP_Co_Tab/Etc", "frames 60", "tap main/Item_UserName/Button", "frames 10" }) restarted.Command(line);
 			dynamic analyzed = restarted.New("nortaRel.AppAdvTextAnalyzer").Analyze("<familyname>さん、<firstname>って呼んでいい？");
 			string text = string.Concat(((IEnumerable<dynamic>)analyzed).Select(data => (string)data["text"]));
 			Assert.Equal("水瀬さん、湊って呼んでいい？\n", text);
+			Assert.Matches("FirstName\n *Label \\[label \"湊\"\\]\n *LastName\n *Label \\[label \"水瀬\"\\]", restarted.Screen());
 		}
 	}
 

@@ -77,6 +77,8 @@ public class AppLocalUserData : aeBase
 
     public static void SetContactID(string contact_id)
     {
+        // 保存済みの名前を消さないよう先にロード
+        Load();
         m_contact_id = contact_id;
         Save();
     }
