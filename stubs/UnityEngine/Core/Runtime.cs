@@ -312,7 +312,8 @@ namespace UnityEngine
 		public static int graphicsShaderLevel { get { return 30; } }
 		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
 		public static string deviceModel { get { return "Player"; } }
-		public static string deviceUniqueIdentifier { get { return "player-device"; } }
+		// one phone per data folder: the MD5 of its full path, the same at every start on that folder
+		public static string deviceUniqueIdentifier { get { return Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(Path.TrimEndingDirectorySeparator(Path.GetFullPath(Application.persistentDataPath))))); } }
 		public static bool SupportsRenderTextureFormat(RenderTextureFormat format) { return true; }
 	}
 
