@@ -160,11 +160,19 @@ public class EtcTests : GameTest
 	}
 
 	[Fact]
-	public void TitleOnTheTransferWindowGoesBackToTheTitle()
+	public void TitleOnTheTransferWindowGoesBackToTheTitleWhereTheLoginIsHeldUntilTheIdsCancel()
 	{
 		string id = IssueTransferId();
 		Assert.Contains("loaded scene 'TitleScene'", Run("tap UIP_TransferOutputPopup(Clone)/Main/RightBtn/UIP_WinBtn_Red(Clone)", "frames 60"));
 		Assert.Equal(id, (string)m_game.Invoke("AppTransferID", "GetID"));
+
+		// the server answers E0059 with the id: the transfer window shows it; its Cancel, then the title's tap logs in
+		string output = Run("tap UIP_Title(Clone)/Tap", "frames 60") + m_game.Screen();
+		Assert.Contains("UIP_TransferOutputPopup(Clone)", output);
+		Assert.Contains("Label [label \"" + id + "\"]", output);
+		Assert.DoesNotContain("loaded scene 'UI_MyPageScene'", output);
+		Run("tap UIP_TransferOutputPopup(Clone)/Main/Cancel/Button", "frames 10", YES, "frames 30");
+		Assert.Contains("loaded scene 'UI_MyPageScene'", Run("tap UIP_Title(Clone)/Tap", "frames 100"));
 	}
 
 	[Fact]

@@ -23,7 +23,7 @@ public class SaveDataTests : GameTest
 
 		using (GameSession restarted = Restart())
 		{
-			Assert.Equal((string)m_server.GetUser(1)["contact_id"], (string)restarted.Invoke("AppLocalUserData", "GetContactID"));
+			Assert.Equal((string)m_server.GetUser(2)["contact_id"], (string)restarted.Invoke("AppLocalUserData", "GetContactID"));
 			Assert.False((bool)restarted.Invoke("AppLocalUserData", "IsSaveName"));
 		}
 	}

@@ -21,7 +21,8 @@
 //   devices         { "<uuid>": user_id }: whom a device logs in as (an unseen device: the first user)
 //   tokens          { "<token>": { uuid, kind: access/refresh, expires } }
 //   takeover        [ { takeover_id (AppTransferID.MAX_DIGITS digits), user_id, used, local_data } ]
-//                   (takeover/create adds ids; takeover/cancel sets cancelled: 1)
+//                   (takeover/create adds ids; takeover/cancel sets cancelled: 1); while a user's id is neither used nor
+//                   cancelled, that user's calls but the takeover paths answer E0059 with result.takeover_id
 //   present_code    [ { code, title, items [ { category_id, item_id, count } ], used_by [user ids] } ]: "present/code"
 //   next_error      { "<api path>": { result_code, text } }: the next request to that path answers the error (SetNextError)
 using System;
@@ -252,6 +253,7 @@ public partial class GameServer
 			TakeNextError(api_path);
 			Request request = new Request { FORM = form };
 			if (route.AUTH) Authorize(request);
+			if (route.AUTH && !api_path.StartsWith("takeover/", StringComparison.Ordinal)) HoldIssuedTakeover(request.USER);
 
 			JsonObject fields = route.HANDLER(request) ?? new JsonObject();
 			JsonObject answer = new JsonObject { ["result_code"] = SUCCESS, ["server_time"] = ServerTime() };

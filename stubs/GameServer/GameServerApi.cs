@@ -272,6 +272,16 @@ public partial class GameServer
 		return null;
 	}
 
+	// E0059 with the id (result.takeover_id) while the user has an id issued that is neither used nor cancelled
+	private void HoldIssuedTakeover(JsonObject user)
+	{
+		foreach (JsonNode entry in List("takeover"))
+		{
+			if (ToInt(entry["user_id"]) != ToInt(user["user_id"]) || ToInt(entry["used"]) != 0 || ToInt(entry["cancelled"]) != 0) continue;
+			throw new ApiError("E0059", "takeover id issued") { RESULT = new JsonObject { ["takeover_id"] = Clone(entry["takeover_id"]) } };
+		}
+	}
+
 	private JsonObject FindTakeover(string takeover_id)
 	{
 		foreach (JsonNode entry in List("takeover"))

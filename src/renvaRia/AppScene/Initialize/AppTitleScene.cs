@@ -52,16 +52,18 @@ public class AppTitleScene : aeSceneBase, AppRequestLogin.ResponseLogin
 
 	/// <summary>
 	/// タップ.バージョン取得からログインを始める.
+	/// バージョン取得のエラーは知らされないので、ログインを始めるまではもう一度タップできる.
 	/// </summary>
 	private void OnTapButton( aeUIButtonComponent button )
 	{
 		if( m_is_requesting || m_transfer_window != null ) return;
-		m_is_requesting = true;
 		AppRequestAssetBundleVersion.Request( OnVersionReceived );
 	}
 
 	private void OnVersionReceived()
 	{
+		if( m_is_requesting ) return;
+		m_is_requesting = true;
 		AppRequestLogin request = new AppRequestLogin( this );
 		request.Request();
 	}
