@@ -413,9 +413,8 @@ public class AppMaster : aeBase {
 		{
 			int[] before_ids = AppAreaDataHelper.GetInstance().GetUnLockIDList();
 
-			int index = System.Array.FindIndex( m_stages, ( AppMasterStage st ) => { return st.GetReleaseId() == stage_id; } );
-
-			if( index != -1 )
+			for( int index = 0; index < m_stages.Length; index++ )
+			if( m_stages[ index ].GetReleaseId() == stage_id )
 			{
 				foreach( int key in m_stage_progresses.Keys )
 				{
@@ -434,6 +433,7 @@ public class AppMaster : aeBase {
 							}
 
 							m_stage_progresses[ key ][ i ].SetClearStatus( AppMasterStageProgress.eStageClearStatus.New );
+							before_ids = AppAreaDataHelper.GetInstance().GetUnLockIDList();
 						}
 					}
 				}
