@@ -108,7 +108,7 @@ public class aeGameObjectCache : aeBase
 	}
 	private void Remove(eTag tag)
 	{
-		if(m_caches==null){return;}
+		if(m_caches==null || !m_caches.ContainsKey(tag)){return;}
 		for (int i = 0; i < m_caches[tag].Length; i++) {
 			Initialize(tag , i, true);
 		}
