@@ -212,7 +212,7 @@ public class AppCardMaterialManager : aeObjectTask
 		// まずは途中まで作られたマテリアルがないか探す
 		for(int i = 0; i < m_chache[size].Count; ++i)
 		{
-			if(m_chache[size][i].GetTotalCount() < MAX_COUNT_IN_MATERIAL[(int)size])
+			if(m_chache[size][i].GetTotalCount() < MAX_COUNT_IN_MATERIAL[(int)size] && image_cache.Keys.Count > 0)
 			{
 				// 追加できなくなるか、持っているパーツがタリなくなるまで
 				do
