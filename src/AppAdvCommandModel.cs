@@ -277,12 +277,14 @@ namespace nortaRel
             if (!data.ContainsKey("name"))
             {
                 aeDebug.Error("CommandChara name key error");
+                CallBack(call_back);
                 return;
             }
 
             if (!m_model_table.ContainsKey(data["name"]))
             {
                 aeDebug.Error("CommandChara character is null -> " + data["name"]);
+                CallBack(call_back);
                 return;
             }
 

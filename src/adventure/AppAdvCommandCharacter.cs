@@ -194,12 +194,14 @@ namespace nortaRel
             if (data.ContainsKey("name") == false)
             {
                 aeDebug.Error("CommandChara name key error");
+                CallBack(call_back);
                 return;
             }
 
             if (m_character_table.ContainsKey(data["name"]) == false)
             {
                 aeDebug.Error("CommandChara character is null -> " + data["name"]);
+                CallBack(call_back);
                 return;
             }
 
