@@ -63,10 +63,10 @@ public class AppBannerImageAssetManager : aeObjectTask {
 					AssetBundle ab = AppAssetBundleManager.GetAssetBundle(m_download_list[i].PATH);
 					switch (m_download_list[i].TYPE) {
 					case eBannerType.Gacha:
-						m_gacha_image_cache.Add(m_download_list[i].ID_STRING, ab.mainAsset as Texture);
+						m_gacha_image_cache[m_download_list[i].ID_STRING] = ab.mainAsset as Texture;
 						break;
 					case eBannerType.Mypage:
-						m_mypage_image_cache.Add(m_download_list[i].ID_STRING, ab.mainAsset as Texture);
+						m_mypage_image_cache[m_download_list[i].ID_STRING] = ab.mainAsset as Texture;
 						break;
 					}
 					m_download_list.Remove(m_download_list[i]);
