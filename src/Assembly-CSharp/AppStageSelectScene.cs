@@ -424,6 +424,7 @@ public class AppStageSelectScene : aeSceneBase, AppRequestStaminaHealBase.Respon
 			}
 			else
 			{
+				m_scene_status = eSceneStatus.RewordPopUpInputWait;
 				ToStageSelectWait();
 			}
 		}
