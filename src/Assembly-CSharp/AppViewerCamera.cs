@@ -377,7 +377,7 @@ public class AppViewerCamera : MonoBehaviour
 		if (!IsControlRect(point)) { return; }
 		if (!ZOOM_FLAG) { return; }
 
-		Ray temp_ray = camera.ScreenPointToRay(point);
+		Ray temp_ray = camera.ScreenPointToRay(new Vector3(point.x * Screen.width / aeViewPort.GetDefaultScreenWidth(), point.y * Screen.height / aeViewPort.GetDefaultScreenHeight(), 0));
 		Vector3 temp_distance_vector = m_transform.forward;
 		temp_distance_vector.y = temp_ray.direction.y;
 
