@@ -84,7 +84,7 @@ public class AppAssetEffectController : aeBase
             {
                 if (m_effects[m_effect_id].GetPriority() > data.Priority) priority_id = m_effect_id;
             }
-            else if (m_effects[priority_id].GetPriority() > data.Priority) priority_id = m_effect_id;
+            else if (m_effects[m_effect_id].GetPriority() > m_effects[priority_id].GetPriority()) priority_id = m_effect_id;
 
             if (is_regist)
             {
