@@ -72,13 +72,17 @@ public class AppOptionHelper : aeBase
 
         // ロードしていない状態ということはデータは未設定
         string[] lines = aeFile.brireZoFile.Load(GetDataPath());
-        if (lines == null)
+        float bgm, se, voice;
+        bool scenario_skip;
+        if (lines == null || lines.Length < 4
+            || !float.TryParse(lines[0], out bgm) || !float.TryParse(lines[1], out se)
+            || !float.TryParse(lines[2], out voice) || !bool.TryParse(lines[3], out scenario_skip))
         {
             SetData(AppAssetSoundManager.GetBGM().GetGroupVolumeRate(), AppAssetSoundManager.GetSE().GetGroupVolumeRate(), AppAssetSoundManager.GetVoice().GetGroupVolumeRate(), false);
         }
         else
         {
-            SetData(float.Parse(lines[0]), float.Parse(lines[1]), float.Parse(lines[2]), bool.Parse(lines[3]));
+            SetData(bgm, se, voice, scenario_skip);
         }
 
         m_loaded = true;
