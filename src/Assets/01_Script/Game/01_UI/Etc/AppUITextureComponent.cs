@@ -228,8 +228,14 @@ public class AppUITextureComponent : UITexture {
                 {
                     AppGCVIcon.GetInstance().GetIcon(gcv_item_detail.GetIconID(), (tex) =>
                         {
+                            this.material = null;
                             this.mainTexture = tex;
                             this.uvRect = AppCardAssetManager.CalcImageUVRect(AppCardAssetManager.eCardSize.Icon);
+
+                            if (m_on_image_change != null)
+                            {
+                                m_on_image_change(this);
+                            }
                         });
                 }
                 break;
