@@ -12,6 +12,7 @@ public class AppAssetBundleAdd
 	private static List<string> m_asset_bundle_list = new List<string>();
 	private static bool m_is_loaded = false;
 	private static bool m_is_loading = false;
+	private static Action m_pending_action = null;
 
 	public static bool IsAddAsset()
 	{
@@ -63,6 +64,7 @@ public class AppAssetBundleAdd
 
 		if(m_is_loading)
 		{
+			m_pending_action += action;
 			return;
 		}
 		else
@@ -76,8 +78,13 @@ public class AppAssetBundleAdd
 				m_is_loaded = true;
 				m_is_loading = false;
 
+				Action pending = m_pending_action;
+				m_pending_action = null;
+
 				if(action != null)
 				{ action(); }
+				if(pending != null)
+				{ pending(); }
 			}
 		);
 	}
