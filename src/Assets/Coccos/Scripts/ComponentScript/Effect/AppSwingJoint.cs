@@ -64,6 +64,10 @@ public class AppSwingJoint : aeMonoBehaviourBase
 		}
 
         float time_sq = Time.deltaTime * Time.deltaTime;
+        if (time_sq <= 0.0f)
+        {
+            return;
+        }
 
         // 自分の角度を記憶
 		GetTransform().localRotation = m_default_rotation;
