@@ -25,10 +25,14 @@ public class AppFlickEvent : aeObjectTask
 			m_touch_stay = true;
 		}
 
+		if(m_touch_stay == true && aeTouch.GetCount() > 0)
+		{
+			m_end_pos = aeTouch.GetTouches()[0].position;
+		}
+
 		if(m_touch_stay == true && aeTouch.GetCount() == 0)
 		{
 			m_touch_stay = false;
-			m_end_pos = aeTouch.GetTouches()[0].position;
 			OnFlick();
 		}
 	}
