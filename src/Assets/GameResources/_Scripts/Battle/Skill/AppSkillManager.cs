@@ -744,7 +744,7 @@ public class AppSkillManager : aeObjectTask, AppSkillManagerInterface
             case AppSkillDataHelper.eSkillType.Sniper:      // スナイパー
                 break;
             case AppSkillDataHelper.eSkillType.Infinite:  // 無限
-                m_ammo_consumption = 1;
+                m_ammo_consumption = IsSkillActiveType(AppSkillDataHelper.eSkillType.CondensationBullets) ? 2 : 1;
                 break;
             case AppSkillDataHelper.eSkillType.CondensationBullets: // 消費弾数
                 m_ammo_consumption = 1;
