@@ -199,7 +199,7 @@ public class AppCardListCreator : aeObjectTask
             button_component.gameObject.AddComponent(m_details_component_type);
             created_object.SetActive(false);
 
-            GameObject[] created_objects = new GameObject[m_cards.Count <= CREATE_ON_START_COUNT_MAX ? m_cards.Count : CREATE_ON_START_COUNT_MAX];
+            GameObject[] created_objects = new GameObject[Math.Max(1, m_cards.Count <= CREATE_ON_START_COUNT_MAX ? m_cards.Count : CREATE_ON_START_COUNT_MAX)];
             created_objects[0] = created_object;
             created_objects[0].name = 0.ToString();
 
