@@ -110,7 +110,7 @@ public class AppCardListViewComponent : aeUIScrollViewComponent
         m_target = target;
         m_trans = transform;
         int length = target.GetTableItemCount(this);
-        m_row_count = length / LINE_COUNT;
+        m_row_count = (length + LINE_COUNT - 1) / LINE_COUNT;
 
         // TableViewData初期化.
         m_table_view_data = new TableViewData[length];
