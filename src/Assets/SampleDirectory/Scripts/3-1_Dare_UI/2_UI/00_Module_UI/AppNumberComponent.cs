@@ -847,6 +847,12 @@ public class AppNumberComponent : aeMonoBehaviourBase
 	public void SetCommaEnable( bool comma_enable )
 	{
 		COMMA_ENABLE = comma_enable;
+		if( comma_enable && m_comma == null && m_num_game_object != null )
+		{
+			m_comma = new UISprite[ 0 ];
+			m_common_comma = new UISprite[ 0 ];
+			ReCreateNumberObject();
+		}
 		m_flag.On( (int)eFlag.SetNumber );
 	}
 
@@ -855,10 +861,10 @@ public class AppNumberComponent : aeMonoBehaviourBase
 	/// </summary>
 	protected void ReCreateNumberObject()
 	{
-		int comma = (MAX_DIGITS -1) / 3;
+		int comma = MAX_DIGITS / 3;
 		if( m_num_game_object.Length != MAX_DIGITS ||
-			comma != m_comma.Length || 
-			comma != m_common_comma.Length )
+			( COMMA_ENABLE && ( comma != m_comma.Length || 
+			comma != m_common_comma.Length ) ) )
 		{
 			if( m_num_game_object.Length > MAX_DIGITS )
 			{
@@ -869,20 +875,20 @@ public class AppNumberComponent : aeMonoBehaviourBase
 				AddDeficiencyNum();
 			}
 			
-			if( m_comma.Length > comma )
+			if( COMMA_ENABLE && m_comma.Length > comma )
 			{
 				DeleteOverSupplyComma( m_comma, comma );
 			}
-			else if( m_comma.Length < comma )
+			else if( COMMA_ENABLE && m_comma.Length < comma )
 			{
 				AddDeficiencyComma( m_comma, COMMA_FRONT_NAME, comma);
 			}
 
-			if( m_common_comma.Length > comma )
+			if( COMMA_ENABLE && m_common_comma.Length > comma )
 			{
 				DeleteOverSupplyComma( m_common_comma, comma );
 			}
-			else if( m_common_comma.Length < comma )
+			else if( COMMA_ENABLE && m_common_comma.Length < comma )
 			{
 				AddDeficiencyComma( m_common_comma, COMMON_COMMA_FRONT_NAME, comma);
 			}
@@ -901,6 +907,14 @@ public class AppNumberComponent : aeMonoBehaviourBase
 		for( int i = m_num_game_object.Length; i < MAX_DIGITS; ++i )
 		{
 			CreateEmptySprite( "0".PadLeft( (i + 1), '0' ) );
+		}
+
+		if( USE_COMMON_NUMBER == true )
+		{
+			for( int i = m_common_num_game_object.Length; i < MAX_DIGITS; ++i )
+			{
+				CreateEmptySprite( "_0".PadRight( (i + 2), '0' ) );
+			}
 		}
 	}
 
