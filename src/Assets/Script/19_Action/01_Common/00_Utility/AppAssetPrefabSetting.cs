@@ -101,14 +101,14 @@ public class AppAssetPrefabSetting
 			BoxCollider box_collider = obj.AddComponent<BoxCollider>();
 			box_collider.isTrigger = bool.Parse(GetComponentData(list, "IsTrigger"));
 			box_collider.center = new Vector3() {
-				x = float.Parse(GetComponentData(list, "CenterX")),
-				y = float.Parse(GetComponentData(list, "CenterY")),
-				z = float.Parse(GetComponentData(list, "CenterZ"))
+				x = float.Parse(GetComponentData(list, "CenterX"), System.Globalization.CultureInfo.InvariantCulture),
+				y = float.Parse(GetComponentData(list, "CenterY"), System.Globalization.CultureInfo.InvariantCulture),
+				z = float.Parse(GetComponentData(list, "CenterZ"), System.Globalization.CultureInfo.InvariantCulture)
 			};
 			box_collider.size = new Vector3() {
-				x = float.Parse(GetComponentData(list, "SizeX")),
-				y = float.Parse(GetComponentData(list, "SizeY")),
-				z = float.Parse(GetComponentData(list, "SizeZ"))
+				x = float.Parse(GetComponentData(list, "SizeX"), System.Globalization.CultureInfo.InvariantCulture),
+				y = float.Parse(GetComponentData(list, "SizeY"), System.Globalization.CultureInfo.InvariantCulture),
+				z = float.Parse(GetComponentData(list, "SizeZ"), System.Globalization.CultureInfo.InvariantCulture)
 			};
 		}
 	}
@@ -143,8 +143,8 @@ public class AppAssetPrefabSetting
 				AppHeadLookController.BendingData data = new AppHeadLookController.BendingData();
 				data.firstTransform = GetObject(objects, GetComponentsData(list, "FirstTransform")[i]).transform;
 				data.lastTransform = GetObject(objects, GetComponentsData(list, "LastTransform")[i]).transform;
-				data.maxAngleDifference = float.Parse(GetComponentsData(list, "MaxAngleDifference")[i]);
-				data.maxBendingAngle = float.Parse(GetComponentsData(list, "MaxBendingAngle")[i]);
+				data.maxAngleDifference = float.Parse(GetComponentsData(list, "MaxAngleDifference")[i], System.Globalization.CultureInfo.InvariantCulture);
+				data.maxBendingAngle = float.Parse(GetComponentsData(list, "MaxBendingAngle")[i], System.Globalization.CultureInfo.InvariantCulture);
 				bending_list.Add(data);
 			}
 			component.bendingData = bending_list.ToArray();
@@ -161,12 +161,12 @@ public class AppAssetPrefabSetting
 	{
 		if (list[1] == "AppSwingJoint") {
 			var component = obj.AddComponent<AppSwingJoint>();
-			component.BONE_AXIS.x = float.Parse(GetComponentData(list, "BoneAxisX"));
-			component.BONE_AXIS.y = float.Parse(GetComponentData(list, "BoneAxisY"));
-			component.BONE_AXIS.z = float.Parse(GetComponentData(list, "BoneAxisZ"));
-			component.BONE_RADIUS = float.Parse(GetComponentData(list, "BoneRadius"));
-			component.SPRING = float.Parse(GetComponentData(list, "Spring"));
-			component.DAMPER = float.Parse(GetComponentData(list, "Damper"));
+			component.BONE_AXIS.x = float.Parse(GetComponentData(list, "BoneAxisX"), System.Globalization.CultureInfo.InvariantCulture);
+			component.BONE_AXIS.y = float.Parse(GetComponentData(list, "BoneAxisY"), System.Globalization.CultureInfo.InvariantCulture);
+			component.BONE_AXIS.z = float.Parse(GetComponentData(list, "BoneAxisZ"), System.Globalization.CultureInfo.InvariantCulture);
+			component.BONE_RADIUS = float.Parse(GetComponentData(list, "BoneRadius"), System.Globalization.CultureInfo.InvariantCulture);
+			component.SPRING = float.Parse(GetComponentData(list, "Spring"), System.Globalization.CultureInfo.InvariantCulture);
+			component.DAMPER = float.Parse(GetComponentData(list, "Damper"), System.Globalization.CultureInfo.InvariantCulture);
 		}
 	}
 	private static void SetUVAnimeComponent(GameObject root_obj, string[] list)
@@ -192,13 +192,13 @@ public class AppAssetPrefabSetting
 			string pos_z = GetComponentData(list, "PosZ");
 			if (pos_x != string.Empty && pos_y != string.Empty && pos_z != string.Empty) {
 				Vector3 create_target_pos = Vector3.zero;
-				float.TryParse(pos_x, out create_target_pos.x);
-				float.TryParse(pos_y, out create_target_pos.y);
-				float.TryParse(pos_z, out create_target_pos.z);
+				float.TryParse(pos_x, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out create_target_pos.x);
+				float.TryParse(pos_y, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out create_target_pos.y);
+				float.TryParse(pos_z, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out create_target_pos.z);
 				component.transform.localPosition = create_target_pos;
 			}
-			component.OFFSET_CELL.x = float.Parse(GetComponentData(list, "OffsetX"));
-			component.OFFSET_CELL.y = float.Parse(GetComponentData(list, "OffsetY"));
+			component.OFFSET_CELL.x = float.Parse(GetComponentData(list, "OffsetX"), System.Globalization.CultureInfo.InvariantCulture);
+			component.OFFSET_CELL.y = float.Parse(GetComponentData(list, "OffsetY"), System.Globalization.CultureInfo.InvariantCulture);
 			component.SetDefPos();
 		}
 	}
@@ -262,9 +262,9 @@ public class AppAssetPrefabSetting
 			string left_pos_z = GetComponentData(list, "LeftEyePosZ");
 			Vector3 left_pos = Vector3.zero;
 			if (left_pos_x != string.Empty && left_pos_y != string.Empty && left_pos_z != string.Empty) {
-				float.TryParse(left_pos_x, out left_pos.x);
-				float.TryParse(left_pos_y, out left_pos.y);
-				float.TryParse(left_pos_z, out left_pos.z);
+				float.TryParse(left_pos_x, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out left_pos.x);
+				float.TryParse(left_pos_y, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out left_pos.y);
+				float.TryParse(left_pos_z, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out left_pos.z);
 			}
 			component.EYE_TRANSFORM.left = GetEyeTransform(root_obj, objects, left_eye_transform, left_pos);
 		}
@@ -275,9 +275,9 @@ public class AppAssetPrefabSetting
 			string right_pos_z = GetComponentData(list, "RightEyePosZ");
 			Vector3 right_pos = Vector3.zero;
 			if (right_pos_x != string.Empty && right_pos_y != string.Empty && right_pos_z != string.Empty) {
-				float.TryParse(right_pos_x, out right_pos.x);
-				float.TryParse(right_pos_y, out right_pos.y);
-				float.TryParse(right_pos_z, out right_pos.z);
+				float.TryParse(right_pos_x, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out right_pos.x);
+				float.TryParse(right_pos_y, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out right_pos.y);
+				float.TryParse(right_pos_z, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out right_pos.z);
 			}
 			component.EYE_TRANSFORM.right = GetEyeTransform(root_obj, objects, right_eye_transform, right_pos);
 		}
