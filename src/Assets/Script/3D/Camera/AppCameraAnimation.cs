@@ -95,8 +95,8 @@ public class AppCameraAnimation : aeMonoBehaviourBase {
 		float height_diff = move_target_pos.y - start_position.y;
 		
 		// 角度の違い。
-		float start_rot_angle = (Mathf.Atan2(start_position.x, start_position.z) * 180) / Mathf.PI;
-		float end_rot_angle = (Mathf.Atan2(move_target_pos.x, move_target_pos.z) * 180) / Mathf.PI;
+		float start_rot_angle = (Mathf.Atan2(start_position.x - rotate_target_pos.x, start_position.z - rotate_target_pos.z) * 180) / Mathf.PI;
+		float end_rot_angle = (Mathf.Atan2(move_target_pos.x - rotate_target_pos.x, move_target_pos.z - rotate_target_pos.z) * 180) / Mathf.PI;
 		float angle_diff = ConvertRotateAngle(end_rot_angle - start_rot_angle);
 		
 		// 角度の補間のマージン。
@@ -119,7 +119,7 @@ public class AppCameraAnimation : aeMonoBehaviourBase {
 			float delta = (float)(++sum) / (float)move_frame;
 			
 			// 座標指定。
-			Vector3 pos = Quaternion.Euler(0f, start_rot_angle + (delta * angle_diff), 0f) * Vector3.forward * (start_distance + (start_to_end * delta));
+			Vector3 pos = rotate_target_pos + Quaternion.Euler(0f, start_rot_angle + (delta * angle_diff), 0f) * Vector3.forward * (start_distance + (start_to_end * delta));
 			pos.y = start_position.y + (height_diff * delta);
 			trans.position = pos;
 			
@@ -153,5 +153,6 @@ public class AppCameraAnimation : aeMonoBehaviourBase {
 	public void StopAnimation()
 	{
 		StopAllCoroutines();
+		m_Moving = false;
 	}
 }
