@@ -15,6 +15,9 @@ public class AppDropItemManager : aeObjectTask
 	/// <summary>ドロップ演出するアイテムのオブジェクト。 </summary>
 	private List<AppDropItemObject> m_drop_item_objects = null;
 
+	/// <summary>ドロップ演出ごとのゲームオブジェクト。 </summary>
+	private List<GameObject> m_drop_game_objects = null;
+
 	/// <summary>ドロップしたアイテム。 </summary>
 	private List<AppMasterDropItem> m_drop_items = null;
 
@@ -37,6 +40,7 @@ public class AppDropItemManager : aeObjectTask
 		m_game_object.SetActive(false);
 
 		m_drop_item_objects = new List<AppDropItemObject>();
+		m_drop_game_objects = new List<GameObject>();
 		m_drop_items = new List<AppMasterDropItem>();
 	}
 
@@ -144,16 +148,18 @@ public class AppDropItemManager : aeObjectTask
 		// ドロップ演出開始。
 		AppDropItemObject drop_object = new AppDropItemObject();
 		
-		m_game_object.SetActive(true);
+		GameObject drop_game_object = aeGameObject.Copy<GameObject>(m_game_object);
+		drop_game_object.SetActive(true);
 		Transform pcTransform;
 		
-		pcTransform = m_game_object.transform;
+		pcTransform = drop_game_object.transform;
 		pcTransform.position = drop_pos;
 		pcTransform.rotation = drop_rotation;
 		
-		drop_object.Create(drop_index, drop_item, m_game_object, screen_pos);
+		drop_object.Create(drop_index, drop_item, drop_game_object, screen_pos);
 
 		m_drop_item_objects.Add(drop_object);
+		m_drop_game_objects.Add(drop_game_object);
 	}
 
 	/// <summary>
@@ -171,6 +177,8 @@ public class AppDropItemManager : aeObjectTask
 				m_item_objects[m_drop_item_objects[i].GetDropIndex() - 1].SetActive(true);
 				m_frame_objects[m_drop_item_objects[i].GetDropIndex() - 1].SetActive(false);
 				m_drop_item_objects[i].Dispose();
+				GameObject.Destroy(m_drop_game_objects[i]);
+				m_drop_game_objects.RemoveAt(i);
 				m_drop_item_objects.RemoveAt(i);
 				aeSoundManager.GetSE().Play(aeSoundFileName.eList.se_game_boxset);
 			}
@@ -213,8 +221,10 @@ public class AppDropItemManager : aeObjectTask
 		for (int i = 0; i < m_drop_item_objects.Count; i++)
 		{
 			m_drop_item_objects[i].Dispose();
+			GameObject.Destroy(m_drop_game_objects[i]);
 		}
 		m_drop_item_objects.Clear();
+		m_drop_game_objects.Clear();
 	}
 
 	/// <summary>
