@@ -74,8 +74,8 @@ public class AppAnimationEffectComponent : aeMonoBehaviourBase
 		string name = GetGameObject().name;
 
 		// (clone)を取る
-		if( name.IndexOf( "(clone)" ) >= 0 )
-			name = name.Remove( name.IndexOf( "(clone)" ) );
+		if( name.IndexOf( "(clone)", System.StringComparison.OrdinalIgnoreCase ) >= 0 )
+			name = name.Remove( name.IndexOf( "(clone)", System.StringComparison.OrdinalIgnoreCase ) );
 
 		return name;
 	}
