@@ -177,6 +177,8 @@ public class AppBubleManager : aeObjectTask {
 		
 		switch( m_weapon_manager.GetThrowMode() ){
 		case AppBubleData.eTHROU_MODE.DIRECT_TO_TAP_POINT:
+			m_standby_buble.SetMoveStartPos( pos );
+			m_standby_buble.PosUpdateModeChange( AppBaseBuble.eBubleStatus.Throw );
 			TouchRelease( pos );
 			break;
 		case AppBubleData.eTHROU_MODE.DIRECT_FROM_TAP_POINT:
@@ -355,6 +357,7 @@ public class AppBubleManager : aeObjectTask {
 	{
 		base.Dispose ();
 
+		DeleteALLBuble();
 		m_weapon_manager = null;
 		m_dont_input_on_press_buttons = null;
 		m_camera_transform = null;
@@ -363,7 +366,6 @@ public class AppBubleManager : aeObjectTask {
 		m_throw_buble_prefab = null;
 		m_throw_bubles = null;
 		// ==========================
-		DeleteALLBuble();
 		
 		if( m_game_object != null ){
 			aeGameObject.Delete( m_game_object );
