@@ -642,7 +642,7 @@ public class AppViewerSceneSetting : aeSceneSettingBase
 		{
 			if ( item.Key.Tab != m_motion_type ) continue;
 
-			GUI.skin.button.fontSize = Screen.width/4 / ( item.Key.Motion.Length-1 );
+			GUI.skin.button.fontSize = Screen.width/4 / Mathf.Max( 1, item.Key.Motion.Length-1 );
 			if ( GUILayout.Button( item.Key.Motion,
 			                       GUILayout.Width(Screen.width/4),
 			                       GUILayout.Height(Screen.height/20 ) ) )
@@ -661,7 +661,7 @@ public class AppViewerSceneSetting : aeSceneSettingBase
 				{
 					string face_name = item.Value.Face[i];
 
-					GUI.skin.button.fontSize = Screen.width/4 / ( face_name.Length-1 );
+					GUI.skin.button.fontSize = Screen.width/4 / Mathf.Max( 1, face_name.Length-1 );
 					if ( GUILayout.Button( face_name, GUILayout.Width(Screen.width/4), GUILayout.Height(Screen.height/20 ) ) )
 					{
 						switch ( item.Key.Type )
