@@ -323,7 +323,7 @@ public class aeGameObject
 	}
 	public static Vector3 GetWorldPosition(GameObject obj)
 	{
-		return obj.transform!=null ? GetWorldPosition(obj.transform) : Vector3.zero;
+		return obj!=null ? GetWorldPosition(obj.transform) : Vector3.zero;
 	}
 	public static Vector3 GetWorldPosition(Transform tf)
 	{
@@ -335,7 +335,7 @@ public class aeGameObject
 	}
 	public static void SetWorldPosition(GameObject obj, Vector3 position)
 	{
-		if(obj.transform!=null){
+		if(obj!=null){
 			SetWorldPosition(obj.transform , position);
 		}
 	}
@@ -352,7 +352,7 @@ public class aeGameObject
 	}
 	public static Vector3 GetLocalPosition(GameObject obj)
 	{
-		return obj.transform!=null ? GetLocalPosition(obj.transform) : Vector3.zero;
+		return obj!=null ? GetLocalPosition(obj.transform) : Vector3.zero;
 	}
 	public static Vector3 GetLocalPosition(Transform tf)
 	{
@@ -364,7 +364,7 @@ public class aeGameObject
 	}
 	public static void SetLocalPosition(GameObject obj, Vector3 position)
 	{
-		if(obj.transform!=null){
+		if(obj!=null){
 			SetLocalPosition(obj.transform , position);
 		}
 	}
@@ -381,7 +381,7 @@ public class aeGameObject
 	}
 	public static Quaternion GetWorldRotation(GameObject obj)
 	{
-		return obj.transform!=null ? GetWorldRotation(obj.transform) : new Quaternion();
+		return obj!=null ? GetWorldRotation(obj.transform) : new Quaternion();
 	}
 	public static Quaternion GetWorldRotation(Transform tf)
 	{
@@ -393,7 +393,7 @@ public class aeGameObject
 	}
 	public static void SetWorldRotation(GameObject obj, Quaternion rotation)
 	{
-		if(obj.transform!=null){
+		if(obj!=null){
 			SetWorldRotation(obj.transform , rotation);
 		}
 	}
@@ -409,7 +409,7 @@ public class aeGameObject
 	}
 	public static Quaternion GetLocalRotation(GameObject obj)
 	{
-		return obj.transform!=null ? GetLocalRotation(obj.transform) : new Quaternion();
+		return obj!=null ? GetLocalRotation(obj.transform) : new Quaternion();
 	}
 	public static Quaternion GetLocalRotation(Transform tf)
 	{
@@ -421,7 +421,7 @@ public class aeGameObject
 	}
 	public static void SetLocalRotation(GameObject obj, Quaternion rotation)
 	{
-		if(obj.transform!=null){
+		if(obj!=null){
 			SetLocalRotation(obj.transform , rotation);
 		}
 	}
@@ -438,7 +438,7 @@ public class aeGameObject
 	}
 	public static Vector3 GetWorldEulerAngles(GameObject obj)
 	{
-		return obj.transform!=null ? GetWorldEulerAngles(obj.transform) : Vector3.zero;
+		return obj!=null ? GetWorldEulerAngles(obj.transform) : Vector3.zero;
 	}
 	public static Vector3 GetWorldEulerAngles(Transform tf)
 	{
@@ -450,7 +450,7 @@ public class aeGameObject
 	}
 	public static void SetWorldEulerAngles(GameObject obj, Vector3 rotate)
 	{
-		if(obj.transform!=null){
+		if(obj!=null){
 			SetWorldEulerAngles(obj.transform , rotate);
 		}
 	}
@@ -467,7 +467,7 @@ public class aeGameObject
 	}
 	public static Vector3 GetLocalEulerAngles(GameObject obj)
 	{
-		return obj.transform!=null ? GetLocalEulerAngles(obj.transform) : Vector3.zero;
+		return obj!=null ? GetLocalEulerAngles(obj.transform) : Vector3.zero;
 	}
 	public static Vector3 GetLocalEulerAngles(Transform tf)
 	{
@@ -479,7 +479,7 @@ public class aeGameObject
 	}
 	public static void SetLocalEulerAngles(GameObject obj, Vector3 rotate)
 	{
-		if(obj.transform!=null){
+		if(obj!=null){
 			SetLocalEulerAngles(obj.transform , rotate);
 		}
 	}
@@ -496,7 +496,7 @@ public class aeGameObject
 	}
 	public static Vector3 GetLocalScale(GameObject obj)
 	{
-		return obj.transform!=null ? GetLocalScale(obj.transform) : Vector3.zero;
+		return obj!=null ? GetLocalScale(obj.transform) : Vector3.zero;
 	}
 	public static Vector3 GetLocalScale(Transform tf)
 	{
@@ -508,7 +508,7 @@ public class aeGameObject
 	}
 	public static void SetLocalScale(GameObject obj, Vector3 scale)
 	{
-		if(obj.transform!=null){
+		if(obj!=null){
 			SetLocalScale(obj.transform , scale);
 		}
 	}
