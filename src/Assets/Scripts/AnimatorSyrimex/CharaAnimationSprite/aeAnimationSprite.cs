@@ -345,6 +345,9 @@ namespace aeAnimationSprite{
 			{
 				m_animation_state_list	= null;
 			}
+			//	アニメーションスプライトとウィジェットの解放
+			m_animation_sprite_list	= null;
+			m_widgets	= null;
 			//	終了時のコールバック解放
 			m_on_play_end = null;
 		}
