@@ -11,7 +11,7 @@ public class AppTweenAlpha : aeMonoBehaviourBase
 	private	UIRect[]	m_rect_list;
 	private	UIWidget[]	m_widget_list;
 	
-	private	float		m_original_alpha;
+	private	float		m_original_alpha	= -1f;
 	private	int			m_frame_count;
 	
 	void	Awake()
