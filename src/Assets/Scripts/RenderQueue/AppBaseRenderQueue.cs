@@ -158,8 +158,8 @@ public class AppBaseRenderQueue : aeMonoBehaviourBase
                 }
                 break;
             case eObjectType.UI:
-                m_ui_data.Value.depth = render_queue;
-                SETTING_RENDER_QUEUE = m_ui_data.Key + render_queue;
+                SETTING_RENDER_QUEUE = m_def_render_queue[0] + render_queue;
+                m_ui_data.Value.depth = SETTING_RENDER_QUEUE - m_ui_data.Key;
                 m_set_render_queue[0] = SETTING_RENDER_QUEUE;
                 break;
         }
