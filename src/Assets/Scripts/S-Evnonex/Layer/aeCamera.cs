@@ -152,6 +152,11 @@ namespace aeLayerSystem
 			// Panelリストから外す.
 			m_panels.Remove(panel_name);
 
+			// 他のPanelが残っている場合はカメラを残す.
+			if( HasPanel() ){
+				return true;
+			}
+
 
 
 			//使っていているAnchorがあれば削除.
@@ -165,11 +170,20 @@ namespace aeLayerSystem
 			if (m_camera != null)
 			{
 				m_camera.Dispose();
+				m_camera = null;
 			}
 
 			base.Dispose();
 
 			return true;
+		}
+
+		//---------------------------------------------------
+		//	Panelが残っているか.
+		//---------------------------------------------------
+		public bool HasPanel()
+		{
+			return m_panels.Count > 0;
 		}
 
 		//===================================================

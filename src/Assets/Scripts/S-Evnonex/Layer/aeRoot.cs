@@ -93,6 +93,11 @@ namespace aeLayerSystem
 				return false;
 			}
 
+			// 他のPanelが残っている場合はカメラを残す.
+			if( m_cameras[camera_name].HasPanel() ){
+				return true;
+			}
+
 			m_cameras.Remove(camera_name);
 
 			return true;
