@@ -192,8 +192,18 @@ namespace aeLayerSystem
 			}
 
 
-			//使っているRootをDictionaryから外す.
-			m_roots.Remove(registed_names[(int)eRegist.Root]);
+			//使っているRootを他のハンドルが使っていなければDictionaryから外す.
+			bool root_shared = false;
+			foreach( long h_id in m_handles.Keys ){
+				if( h_id!=handle_id && GetRegistedNames(h_id)[(int)eRegist.Root]==registed_names[(int)eRegist.Root] ){
+					root_shared = true;
+					break;
+				}
+			}
+			if( !root_shared ){
+				m_roots[registed_names[(int)eRegist.Root]].Dispose();
+				m_roots.Remove(registed_names[(int)eRegist.Root]);
+			}
 
 
 			//ハンドルを削除.
