@@ -117,6 +117,9 @@ public class AppAttachmentHelper
 			return;
 		}
 		
+		// 管理リスト登録（ロード中も未完了として扱う）
+		m_using_attachment_list.Add(name, new List<AppAttachmentModel>());
+		
 		aeCoroutine.Execution(
 			CallCreateAttachment(
 				time_zone, name, target ));
