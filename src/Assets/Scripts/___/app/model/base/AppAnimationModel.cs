@@ -267,6 +267,10 @@ public class AppAnimationModel : AppBaseModel
 	/// <returns>アニメーションクリップ</returns>
 	private AnimationClip GetAnimationClip( string name )
 	{
+		if (m_motion_controller == null)
+		{
+			return null;
+		}
 		return AppAnimationAsset.GetAnimation( eAnimationAssetType.Body, m_modeltype, name );
 	}
 	
