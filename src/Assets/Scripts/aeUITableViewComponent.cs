@@ -192,7 +192,7 @@ public class aeUITableViewComponent : aeUIScrollViewComponent
                             if (max_row_height < size.y)
                                 max_row_height = (Int32)size.y;
 
-                            if (((i % LINE_COUNT) + 1) == LINE_COUNT)
+                            if ((((i % LINE_COUNT) + 1) == LINE_COUNT) || (i == table_item_count - 1))
                             {
                                 if (max_row_width < row_width)
                                     max_row_width = row_width;
@@ -218,7 +218,7 @@ public class aeUITableViewComponent : aeUIScrollViewComponent
                             if (max_row_width < size.x)
                                 max_row_width = (Int32)size.x;
 
-                            if (((i % LINE_COUNT) + 1) == LINE_COUNT)
+                            if ((((i % LINE_COUNT) + 1) == LINE_COUNT) || (i == table_item_count - 1))
                             {
                                 if (max_row_height < row_height)
                                     max_row_height = row_height;
@@ -507,6 +507,8 @@ public class aeUITableViewComponent : aeUIScrollViewComponent
     private void CompleteFront()
     {
         int length = m_target.GetTableItemCount(this);
+        if (length == 0)
+            return;
         if (m_table_view_data[m_view_first_index].IsInBounds(m_view_bounds) == false)
         {
             do
@@ -534,6 +536,8 @@ public class aeUITableViewComponent : aeUIScrollViewComponent
     private void CompleteBack()
     {
         int length = m_target.GetTableItemCount(this);
+        if (length == 0)
+            return;
         if (m_table_view_data[m_view_last_index].IsInBounds(m_view_bounds) == false)
         {
             do
@@ -649,6 +653,7 @@ public class aeUITableViewComponent : aeUIScrollViewComponent
         
         if (m_view_last_index >= table_item_count)
             m_view_last_index = table_item_count - 1;
+        m_row_count = (int)Mathf.Ceil((float)table_item_count / LINE_COUNT);
         UpdateViewRect();
         
         InitializeTableArea();

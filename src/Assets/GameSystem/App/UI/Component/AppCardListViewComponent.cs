@@ -534,6 +534,7 @@ public class AppCardListViewComponent : aeUIScrollViewComponent
             m_view_last_index = item_count - 1;
         }
 
+        m_row_count = (item_count + LINE_COUNT - 1) / LINE_COUNT;
         UpdateViewRect();
         InitializeTableArea();
 
