@@ -24,6 +24,7 @@ public class AppLocalUserData : aeBase
 	//----------------------------------
     public static void SetContract()
     {
+        Load();
         m_is_contract = true;
         Save();
     }
@@ -51,6 +52,7 @@ public class AppLocalUserData : aeBase
 
     public static void SetUserName(string first_name, string last_name)
     {
+        Load();
         m_user_first_name = first_name;
         m_user_last_name = last_name;
         Save();
