@@ -48,6 +48,7 @@ namespace brireZo
 			{
 				if(m_bold_label != null)
 				{
+					RemoveShadowLabelInChild(m_bold_label);
 					Destroy(m_bold_label.gameObject);
 					m_bold_label = null;
 				}
@@ -214,6 +215,7 @@ namespace brireZo
 				{
 					for(int i = 0; i < m_border_labels.Length; ++i)
 					{
+						RemoveShadowLabelInChild(m_border_labels[i]);
 						m_request_label_list.Remove(m_border_labels[i]);
 						Destroy(m_border_labels[i].gameObject);
 						m_border_labels[i] = null;
