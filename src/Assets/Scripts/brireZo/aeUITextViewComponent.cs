@@ -582,7 +582,7 @@ namespace brireZo
 				}
 			}
 			
-			if (max_line_width == 0f)
+			if (max_line_width < posX)
 			{
 				max_line_width = posX;
 			}
