@@ -153,7 +153,7 @@ public class aeCoroutine : aeMonoBehaviourBase
       // オブジェクトがnullの場合、新しいオブジェクトを作成する
       if ( m_object == null )
       {
-        Create( "__aeCoroutine" );
+        SetGameObject( aeGameObject.Create( "__aeCoroutine" ) );
       }
       SetCoroutine( routine, auto_del );
       is_run = true;
