@@ -52,7 +52,7 @@ namespace aeCryptography
 
       if ( length == -1 )
       {
-        length = buf.Length;
+        length = buf.Length - start;
       }
       else if ( start + length > buf.Length )
       {
@@ -77,6 +77,7 @@ namespace aeCryptography
     /// <param name="buf">byte配列</param>
     private void SaveOfBinary( string file_name, byte[] buf, int start = 0, int length = -1 )
     {
+      buf = (byte[])buf.Clone();
       uint[] crc32 = new uint[length];
 
       for ( int i = 0; i < length; i++ )
