@@ -32,7 +32,7 @@ namespace aeFile
       List<byte> buf = new List<byte>();
 
       //IO系
-      FileStream fs = new FileStream( file_name, FileMode.Open, FileAccess.ReadWrite );
+      FileStream fs = new FileStream( file_name, FileMode.Open, FileAccess.Read );
       BinaryReader br = new BinaryReader( fs );
 
       fs.Seek( 0, SeekOrigin.Begin );
@@ -54,8 +54,9 @@ namespace aeFile
     public static void Save( string file_name, byte[] data, int address )
     {
       //IO系
-      FileStream fs = new FileStream( file_name, FileMode.Create, FileAccess.ReadWrite );
+      FileStream fs = new FileStream( file_name, address == 0 ? FileMode.Create : FileMode.OpenOrCreate, FileAccess.ReadWrite );
       BinaryWriter bw = new BinaryWriter( fs );
+      fs.Seek( address, SeekOrigin.Begin );
 
       //byteをそのまま書き込む
       bw.Write( data );
