@@ -42,6 +42,8 @@ public class aeObjectTaskManager : aeBase
   private eRegistInfo[] m_task_regist_info_array = null;
   /// <summary>これから削除するタスク</summary>
   private aeObjectTask m_delete_task = null;
+  /// <summary>実行処理中のタスクの登録ID</summary>
+  private int m_exec_task_id = ERROR;
 
   /// <summary>登録可能最大タスク数</summary>
   private int m_max_task_count = DEFAULT_TASK_MAX_COUNT;
@@ -320,7 +322,7 @@ public class aeObjectTaskManager : aeBase
       return false;
     }
 
-    if ( m_task_array[task_id] == null )
+    if ( m_task_array[task_id] == null || m_task_regist_info_array[task_id] != eRegistInfo.Regist )
     {
       return false;
     }
@@ -378,6 +380,13 @@ public class aeObjectTaskManager : aeBase
 
     m_task_array[prev_task_id].SetNextTaskId( next_task_id );
     m_task_array[next_task_id].SetPrevTaskId( prev_task_id );
+    m_task_regist_info_array[task_id] = eRegistInfo.Deleting;
+
+    //実行処理中のタスクなら、実行位置を一つ前のタスクに戻す
+    if ( task_id == m_exec_task_id )
+    {
+      m_exec_task_id = prev_task_id;
+    }
 
     //登録解除の最初のタスク
     if ( m_delete_task == null )
@@ -540,14 +549,16 @@ public class aeObjectTaskManager : aeBase
   {
     //プライオリティ順に登録されているので、先頭から順に実行していく
     int now_task_id = FIRST_TASK_ID;
+    m_exec_task_id = FIRST_TASK_ID;
 
     while ( true )
     {
-      now_task_id = m_task_array[now_task_id].GetNextTaskId();
+      now_task_id = m_task_array[m_exec_task_id].GetNextTaskId();
       if ( now_task_id == LAST_TASK_ID )
       {
         break;
       }
+      m_exec_task_id = now_task_id;
       aeObjectTask task = m_task_array[now_task_id];
 
       //初期化していない場合
@@ -789,5 +800,6 @@ public class aeObjectTaskManager : aeBase
   {
     NonRegist,  //空いている
     Regist,     //使われている
+    Deleting,   //登録解除予約中
   }
 }
