@@ -46,13 +46,16 @@ public class AppBubleWarnningUIShow : aeBase
 	{
 		if( m_flag.IsOn( (int)eFlag.Showing ) == true )
 		{
-			GameObject game_object = m_ui_object.GetGameObject();
+			GameObject game_object = ( m_ui_object != null ) ? m_ui_object.GetGameObject() : null;
 			if( game_object != null && game_object.animation.isPlaying == true )
 			{
 				return;
 			}
 			m_flag.Off( (int)eFlag.Showing );
-			game_object.SetActive( false );
+			if( game_object != null )
+			{
+				game_object.SetActive( false );
+			}
 		}
 	}
 }

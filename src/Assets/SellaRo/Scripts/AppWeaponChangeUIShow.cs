@@ -61,7 +61,11 @@ public class AppWeaponChangeUIShow : aeBase
 				return;
 			}
 			m_flag.Off( (int)eFlag.Showing );
-			m_ui_object.GetGameObject().SetActive( false );
+			GameObject game_object = m_ui_object.GetGameObject();
+			if( game_object != null )
+			{
+				game_object.SetActive( false );
+			}
 		}
 	}
 }
