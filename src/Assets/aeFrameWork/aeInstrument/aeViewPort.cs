@@ -34,7 +34,7 @@ public class aeViewPort : aeBase
 			#endif
 		}
 
-		if ( m_aspcects != null )
+		if ( m_aspcects != null && m_aspcects.Length > 0 )
 		{
 			var height = aeUnityEngine.aeScreen.GetHeight();
 			int index = 0;
