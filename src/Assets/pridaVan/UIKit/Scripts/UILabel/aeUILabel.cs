@@ -304,6 +304,7 @@ namespace brireZo
 			Font font = m_text_mesh.font;
 			Texture fontTexture = (font != null) ? font.material.mainTexture : null;
 			m_fix_material = MaterialManager.GetMaterial(fontTexture, m_mesh_renderer.sharedMaterial.shader);
+			if(m_fix_material == null) m_fix_material = m_original_material;
 			m_text_mesh.color = fix_color;
 			if(IsFixColor()){
 				m_mesh_renderer.sharedMaterial = m_fix_material;
