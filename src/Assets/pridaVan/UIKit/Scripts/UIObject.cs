@@ -117,6 +117,7 @@ public class aeUIObject : aeBase{
 	//一時停止
 	public void Pause(){
 		if( m_pause_level >= aeObjectTaskManager.GetInstance().GetPause() ) return;
+		if( m_flag.IsOn((int)eFlag.Pause) ) return;
 		
 		//当たり判定
 		if( m_collider_list != null ) {
