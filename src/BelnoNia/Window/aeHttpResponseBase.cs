@@ -133,8 +133,8 @@ public class aeHttpResponseBase
     public virtual void OnSuccess(aeJson.aeJsonData data)
     {
         // @note 通信時間取得
-        AppDateChangeCheck.CheckCurrentServerTime((string)data["server_time"]);
         if( data.IsExistProperty("server_time") ) {
+            AppDateChangeCheck.CheckCurrentServerTime((string)data["server_time"]);
             AppMasterConfig.SetServerTime((string)data["server_time"]);
         }
 
@@ -184,6 +184,7 @@ public class aeHttpResponseBase
         	case "E0010":
         	case "E0011":
         	case "E0012":
+        	case "E0013":
         	case "E0014":
 			case "E0015":
 			case "E0016":
@@ -218,6 +219,7 @@ public class aeHttpResponseBase
         	case "E0050":
         	case "E0051":
         	case "E0052":
+        	case "E0053":
         	case "E0068":
 			case "E0069":
 			case "E0070":
