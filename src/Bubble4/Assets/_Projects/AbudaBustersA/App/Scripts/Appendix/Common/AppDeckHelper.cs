@@ -683,7 +683,7 @@ public class AppDeckHelper : aeBase
 
         } while (index < exp_list.Length);
 
-        return exp_list[index].GetLevel();
+        return exp_list[Math.Min(index, exp_list.Length - 1)].GetLevel();
     }
 
     /// <summary>
