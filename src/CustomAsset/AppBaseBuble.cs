@@ -75,6 +75,8 @@ public class AppBaseBuble : aeMonoBehaviourBase
 
     protected float m_across = -1;
 
+    protected float m_radius = -1;
+
     public void Initialize(AppBubleData.Param setting, GameObject original)
     {
         m_buble_setting = setting;
@@ -413,11 +415,11 @@ public class AppBaseBuble : aeMonoBehaviourBase
 
     public float GetRadius()
     {
-        if (m_across == -1)
+        if (m_radius == -1)
         {
-            m_across = this.GetTransform().localScale.x * m_collider.radius;
+            m_radius = this.GetTransform().localScale.x * m_collider.radius;
         }
-        return m_across;
+        return m_radius;
     }
 
     public Vector2 GetMoveStartPos()
