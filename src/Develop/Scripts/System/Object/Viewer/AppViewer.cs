@@ -436,8 +436,8 @@ public class AppViewer : aeObjectTask
 		AppAnimationAsset.DownloadAndCacheAnimation( eAnimationAssetType.Body, "Character", body, null );
 		AppAnimationAsset.DownloadAndCacheAnimation( eAnimationAssetType.Face, "Character", face, null );
 
-		// ロード中なら1フレーム待つ
-		if( AppAssetBundleManager.IsRun() )
+		// ロード中なら終わるまで待つ
+		while( AppAssetBundleManager.IsRun() )
 		{
 			yield return null;
 		}
