@@ -9,7 +9,7 @@ namespace aeSound
 		private const string GROUP_OBJECT_NAME = "__aeBGM";
 		private const float  MASTER_VOLUME_RATE = 1.0f;
 
-		long[]               m_handle;        // チャンネル分のハンドルIDを持っている
+		long[]               m_handle = new long[CHANNEL_MAX];        // チャンネル分のハンドルIDを持っている
 
 		#region public メンバ関数定義
 		// BGMグループ作成
@@ -32,7 +32,7 @@ namespace aeSound
 		// 再生
 		public long Play(string name)
 		{
-			return base.Play(GetSoundDataSet(name, MASTER_VOLUME_RATE, m_group_volume_rate, Vector3.zero, null, null));
+			return m_handle[0] = base.Play(GetSoundDataSet(name, MASTER_VOLUME_RATE, m_group_volume_rate, Vector3.zero, null, null));
 		}
 		// フェードイン
 		public long FadeIn(aeSoundFileName.eList name, float time)
@@ -43,7 +43,7 @@ namespace aeSound
 		// フェードイン
 		public long FadeIn(string name, float time)
 		{
-			return base.FadeIn(GetSoundDataSet(name, MASTER_VOLUME_RATE, m_group_volume_rate, Vector3.zero, null, null), time);
+			return m_handle[0] = base.FadeIn(GetSoundDataSet(name, MASTER_VOLUME_RATE, m_group_volume_rate, Vector3.zero, null, null), time);
 		}
 
 		// フェードアウト
@@ -68,7 +68,7 @@ namespace aeSound
 		} 
 		// 再生済なら
 		public long ChangePlay(string name, float time ) {
-			return base.ChangePlay(1, GetSoundDataSet(name, MASTER_VOLUME_RATE, m_group_volume_rate, Vector3.zero, null, null), time);
+			return m_handle[0] = base.ChangePlay(m_handle[0], GetSoundDataSet(name, MASTER_VOLUME_RATE, m_group_volume_rate, Vector3.zero, null, null), time);
 		} 
 		#endregion	// end of public メンバ関数定義
 	}
