@@ -60,6 +60,7 @@ public class aeObjectTask : aeBase
 	aeSpeedRate.eType m_speed_type = aeSpeedRate.eType.Anything;
 	eTaskStatus m_now_status = eTaskStatus.Load;
 	eTaskStatus m_old_status = eTaskStatus.Load;
+	eTaskStatus m_resume_status = eTaskStatus.Load;
 
 //**********************************************************
 // ?[Wbh
@@ -433,6 +434,7 @@ public class aeObjectTask : aeBase
 //--------------------------------------
 	public void Pause()
 	{
+		if(!m_flg.IsOn((int)eTaskFlg.IsPause)) m_resume_status = m_now_status;
 		m_flg.On((int)eTaskFlg.IsPause);
 		SetStatus(eTaskStatus.Pause);
 	}
@@ -442,8 +444,9 @@ public class aeObjectTask : aeBase
 //--------------------------------------
 	public void Resume()
 	{
+		if(!m_flg.IsOn((int)eTaskFlg.IsPause)) return;
 		m_flg.Off((int)eTaskFlg.IsPause);
-		SetStatus(m_old_status);
+		SetStatus(m_resume_status);
 	}
 
 //**********************************************************
