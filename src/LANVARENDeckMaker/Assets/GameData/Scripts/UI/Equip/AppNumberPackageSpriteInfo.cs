@@ -170,6 +170,7 @@ public class AppNumberPackageSpriteInfo : AppNumberSpriteInfo
         if (texture == null) return;
 
         if (m_numberJson == null) return;
+        if (!(m_numberJson[NUMBER_UV_W] is int) || !(m_numberJson[NUMBER_UV_H] is int)) return;
 
         int texW = texture.width;
         m_numberSize.x = (int)m_numberJson[NUMBER_UV_W];
