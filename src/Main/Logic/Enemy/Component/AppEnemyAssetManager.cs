@@ -31,6 +31,8 @@ public class AppEnemyAssetManager : aeObjectTask {
     // ダウンロード済みのアセットバンドルリスト
     Dictionary<string, AppEnemyAssetDownloader> m_asset_bundle_cache = null;
     Dictionary<string, AnimatorOverrideController> m_controller_cache = null;
+    // ダウンロード中に追加で要求されたコールバック
+    Dictionary<string, OnDownloadEndDelegate> m_waiting_callbacks = new Dictionary<string, OnDownloadEndDelegate>();
     AppEnemyMotionMasterScriptable m_motion_master;
     AppEnemyTutorialDataScriptable m_tutorial_title_master;
     
@@ -135,7 +137,14 @@ public class AppEnemyAssetManager : aeObjectTask {
                 {
                     return motion_data.ID == id;
                 });
-            AppEnemyAssetDownloader downloader = new AppEnemyAssetDownloader(id, back_id, data, on_download_end);
+            AppEnemyAssetDownloader downloader = new AppEnemyAssetDownloader(id, back_id, data, (string loaded_name) =>
+                {
+                    if (on_download_end != null)
+                    {
+                        on_download_end(loaded_name);
+                    }
+                    CallWaitingCallbacks(name, loaded_name);
+                });
             m_asset_bundle_cache.Add(name, downloader);
 
             if (downloader.DownLoadCheck())
@@ -148,6 +157,11 @@ public class AppEnemyAssetManager : aeObjectTask {
             }
         }
         
+        else if (!m_asset_bundle_cache[name].HasLoaded() && on_download_end != null)
+        {
+            m_waiting_callbacks[name] = m_waiting_callbacks.ContainsKey(name) ? m_waiting_callbacks[name] + on_download_end : on_download_end;
+        }
+
        if (m_asset_bundle_cache[name].HasLoaded())
         {
             if (on_download_end != null)
@@ -303,7 +317,10 @@ public class AppEnemyAssetManager : aeObjectTask {
                 return motion_data.ID == id;
             });
 
-            AppEnemyAssetDownloader downloader = new AppEnemyAssetDownloader(name, data, null);
+            AppEnemyAssetDownloader downloader = new AppEnemyAssetDownloader(name, data, (string loaded_name) =>
+            {
+                CallWaitingCallbacks(name, loaded_name);
+            });
             m_asset_bundle_cache.Add(name, downloader);
 
             downloader.DownLoadCheck();
@@ -314,6 +331,16 @@ public class AppEnemyAssetManager : aeObjectTask {
             return false;
         }
         return true;
+    }
+
+    private void CallWaitingCallbacks(string key, string loaded_name)
+    {
+        OnDownloadEndDelegate waiting;
+        if (m_waiting_callbacks.TryGetValue(key, out waiting))
+        {
+            m_waiting_callbacks.Remove(key);
+            waiting(loaded_name);
+        }
     }
 
     public string GetEnemyTutorialTiltle(int enemy_id)
@@ -337,6 +364,7 @@ public class AppEnemyAssetManager : aeObjectTask {
             }
             m_asset_bundle_cache.Clear();
         }
+        m_waiting_callbacks.Clear();
 
         if (m_controller_cache != null)
         {
