@@ -222,7 +222,7 @@ public class AppEnemyComponent : aeMonoBehaviourBase
     /// </summary>
     public void SubtractionAlpha(float diff_alpha)
     {
-        foreach (Material material in m_skinned_mesh_renderer.sharedMaterials)
+        foreach (Material material in m_skinned_mesh_renderer.materials)
         {
             Color color = material.GetColor("_MainColor");
             color.a -= diff_alpha;
@@ -250,6 +250,10 @@ public class AppEnemyComponent : aeMonoBehaviourBase
     {
         List<string> name_list = new List<string>();
 
+        if (m_uv_animation == null)
+        {
+            return;
+        }
         foreach (AnimationState state in m_uv_animation)
         {
             name_list.Add(state.name);
