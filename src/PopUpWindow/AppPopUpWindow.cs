@@ -227,7 +227,7 @@ public class AppPopUpWindow : aeBase
 		{
 			m_button_tiype[index] = button_type;
 		}
-		if (m_buttons != null && m_buttons[index] != null)
+		if (m_buttons != null && index > -1 && index < m_buttons.Length && m_buttons[index] != null)
 		{
 			SetButtonStatus(index);
 		}
