@@ -92,6 +92,7 @@ namespace nortaRel
 
             title_label.text = title_text;
 
+            m_animation_ended_flg = false;
             m_title_object.SetActive(true);
             AppAnimationHelper.GetInstance().SetCallBackOnAnimationEnd(m_title_object, OnAnimationEnded);
 
