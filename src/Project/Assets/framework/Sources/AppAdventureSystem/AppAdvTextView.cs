@@ -147,7 +147,7 @@ namespace nortaRel
 					int r = int.Parse( (string)data["color_r"] );
 					int g = int.Parse( (string)data["color_g"] );
 					int b = int.Parse( (string)data["color_b"] );
-					m_main_text_view.SetTextColor( new Color( (float)r, (float)g, (float)b ) );
+					m_main_text_view.SetTextColor( new Color( r / 255f, g / 255f, b / 255f ) );
 					break;
 				case AppAdvTextAnalyzer.eTextType.ColorEnd:
 					m_main_text_view.SetTextColor( default_color );
