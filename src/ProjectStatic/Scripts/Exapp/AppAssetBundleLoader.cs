@@ -504,7 +504,9 @@ public class AppAssetBundleLoader {
 				data.SetURL(bundle_name);
 				//アセットバンドルとファイル名不一致のためアセットバンドルの名前をURLから取得して作成する
 				bundle_name = bundle_name.Remove(bundle_name.LastIndexOf('.'));
-				bundle.name = bundle_name;
+				if(bundle) {
+					bundle.name = bundle_name;
+				}
 
 				//アセットバンドルのダウンロードが完了したらコールバックする
 				if(callback != null) {
