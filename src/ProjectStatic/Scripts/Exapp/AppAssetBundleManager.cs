@@ -293,10 +293,14 @@ public class AppAssetBundleManager {
 		switch(data.TYPE) {
 		//通常
 		case eDownloadType.Normal:
-			AppAssetBundleLoader.DownloadAssetBundleAndRelease(data.ID, data.URL, data.VERSION, false, data.CALLBACK);
+			AppAssetBundleLoader.DownloadAssetBundleAndRelease(data.ID, data.URL, data.VERSION, false, delegate(AssetBundle bundle) {
+				if(data.CALLBACK != null) { data.CALLBACK(bundle); }
+			});
 			break;
 		case eDownloadType.Cache:
-			AppAssetBundleCache.DownloadAssetBundleAndCache(data.ID, data.URL, data.VERSION, data.CALLBACK);
+			AppAssetBundleCache.DownloadAssetBundleAndCache(data.ID, data.URL, data.VERSION, delegate(AssetBundle bundle) {
+				if(data.CALLBACK != null) { data.CALLBACK(bundle); }
+			});
 			break;
 		}
 
@@ -430,6 +434,9 @@ public class AppAssetBundleManager {
 			if(type == AppAssetBundleManager.eDownloadType.Cache) {
 				if(AppAssetBundleLoader.GetDownloadState(id) == AppAssetBundleLoader.eDownloadState.Success && callback != null){
 					callback( GetAssetBundle(path) );
+				}
+				else if(AppAssetBundleLoader.GetDownloadState(id) != AppAssetBundleLoader.eDownloadState.Success) {
+					AddRequestData(id, type, path, version, show_progress, callback);
 				}
 			}
 		}
