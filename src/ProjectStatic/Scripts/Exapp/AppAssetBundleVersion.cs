@@ -43,6 +43,9 @@ public class AppAssetBundleVersion {
 	//Jsonを解析してバージョンを設定
 	//*****************************************
 	public static void ApplyVersion(aeJsonData json) {
+		//まだ読み込んでなかったら読み込む
+		Load();
+
 		aeJsonData data = json["asset_ver"]["data"];
 		m_latest_version = (int)json["asset_ver"]["main_revision"];
 
