@@ -222,8 +222,15 @@ namespace aeAnimationSystem
 
 			for( int i = 0; i < commands.Length; i ++ )
 			{
-				if( m_command_flag[ flag_no ].Check( i ) == true )
+				if( m_command_flag[ flag_no ].Check( bit_no ) == true )
 				{
+					bit_no ++ ;
+					if( bit_no >= FLAG_BIT_MAX )
+					{
+						// フラグを次のフィールドに.
+						flag_no ++ ;
+						bit_no		= 0 ;
+					}
 					continue ;
 				}
 
@@ -300,7 +307,7 @@ namespace aeAnimationSystem
 					}
 
 					// 実行した命令をフラグに保存.
-					m_command_flag[ flag_no ].On( i ) ;
+					m_command_flag[ flag_no ].On( bit_no ) ;
 				}
 				else
 				{
@@ -308,7 +315,7 @@ namespace aeAnimationSystem
 				}
 
 				bit_no ++ ;
-				if( bit_no > FLAG_BIT_MAX )
+				if( bit_no >= FLAG_BIT_MAX )
 				{
 					// フラグを次のフィールドに.
 					flag_no ++ ;
@@ -344,6 +351,13 @@ namespace aeAnimationSystem
 
 			float	vibration_x		= m_random.Range( -m_shake_power.x, m_shake_power.x ) ;
 			float	vibration_y		= m_random.Range( -m_shake_power.y, m_shake_power.y ) ;
+
+			if( m_shake_timer <= 0.0f )
+			{
+				// 終了時は元の位置に戻す.
+				vibration_x		= 0.0f ;
+				vibration_y		= 0.0f ;
+			}
 			
 			if( m_anchor_transform != null )
 			{
