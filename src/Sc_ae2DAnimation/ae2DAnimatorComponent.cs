@@ -176,6 +176,11 @@ public class ae2DAnimatorComponent : aeMonoBehaviourBase
 					m_animations[ m_animator_index ].info[ i ].play	= true ;
 					m_component[ m_animations[ m_animator_index ].info[ i ].obj ].Play( m_animations[ m_animator_index ].info[ i ].select ) ;
 				}
+				else
+				{
+					// まだ開始前なので再生継続.
+					work_end	= false ;
+				}
 			}
 			
 			if( m_animations[ m_animator_index ].info[ i ].play == true )
@@ -233,6 +238,6 @@ public class ae2DAnimatorComponent : aeMonoBehaviourBase
 	/// <returns>再生完了しているか。</returns>
 	public bool IsPlayEnd()
 	{
-		return m_play ;
+		return !m_play ;
 	}
 }
