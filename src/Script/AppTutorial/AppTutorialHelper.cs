@@ -24,6 +24,11 @@ public class AppTutorialHelper : aeObjectTask {
 	private Dictionary<AppEntityTutorialData.TutorialData, AppTutorial.AppTutorialPopupWindow> m_popup_list;
 
 	/// <summary>
+	/// チュートリアルを閉じたときに実行されるコールバックのリスト
+	/// </summary>
+	private Dictionary<AppEntityTutorialData.TutorialData, AppTutorial.AppTutorialPopupWindow.EndCallback> m_callback_list;
+
+	/// <summary>
 	/// ハンドルID
 	/// </summary>
 	private long m_handle_id;
@@ -41,6 +46,7 @@ public class AppTutorialHelper : aeObjectTask {
 	{
 		aeObjectTaskManager.GetInstance().RegistTask(this, 100);
 		m_popup_list = new Dictionary<AppEntityTutorialData.TutorialData, AppTutorial.AppTutorialPopupWindow>();
+		m_callback_list = new Dictionary<AppEntityTutorialData.TutorialData, AppTutorial.AppTutorialPopupWindow.EndCallback>();
 		m_image_prefab = aeResource.Load<GameObject>(IMAGE_PREFAB_PATH);
 		m_resource_load = Resources.LoadAsync(TUTORIAL_CHARACTER_PREFAB_PATH, typeof(GameObject));
 		m_table_view_prefab = aeResource.Load<GameObject>(TABLE_VIEW_PATH);
@@ -207,8 +213,15 @@ public class AppTutorialHelper : aeObjectTask {
 
 		SetOtherUIActive(false);
 		
+		m_callback_list[data] = callback;
 		if (m_popup_list.ContainsKey(data) == false) {
-			AppTutorial.AppTutorialPopupWindow window = new AppTutorial.AppTutorialPopupWindow(data, m_handle_id, m_resource_load, texture_list, m_image_prefab, m_table_view_prefab, callback);
+			AppTutorial.AppTutorialPopupWindow window = new AppTutorial.AppTutorialPopupWindow(data, m_handle_id, m_resource_load, texture_list, m_image_prefab, m_table_view_prefab, delegate(){
+				AppTutorial.AppTutorialPopupWindow.EndCallback current = m_callback_list[data];
+				if(current != null)
+				{
+					current();
+				}
+			});
 			m_popup_list.Add(data, window);
 		} else {
 			if(m_popup_list[data].HasLoaded()){
