@@ -124,6 +124,7 @@ public class AppPresentDataList : aeBase {
 		}
 		
 		if( save_list.Count == 0 ){
+			DeleteAllPresent();
 			return;
 		}
 
