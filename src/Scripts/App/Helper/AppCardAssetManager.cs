@@ -171,7 +171,9 @@ public class AppCardAssetManager : aeObjectTask {
                     AddCache( id, size, asset_bundle );
 
                     while ( m_load_end_call_backs[ size ][ id ].Count > 0 ){
-                        m_load_end_call_backs[ size ][ id ][ 0 ]( m_image_cache[ size ][ id ], size, id );
+                        if ( m_load_end_call_backs[ size ][ id ][ 0 ] != null ) {
+                            m_load_end_call_backs[ size ][ id ][ 0 ]( m_image_cache[ size ][ id ], size, id );
+                        }
                         m_load_end_call_backs[ size ][ id ].RemoveAt( 0 );
                     }
                 } );
@@ -181,7 +183,7 @@ public class AppCardAssetManager : aeObjectTask {
 
                 if ( !m_load_end_call_backs[ size ].ContainsKey( id ) ) {
                     m_load_end_call_backs[ size ].Add( id, new List<OnLoadEndDelegate> { on_load_end } );
-                } else if( m_load_end_call_backs[ size ][ id ].Count <= 0 ){
+                } else {
                     m_load_end_call_backs[ size ][ id ].Add( on_load_end );
                 }
                 break;
@@ -261,6 +263,10 @@ public class AppCardAssetManager : aeObjectTask {
                             if ( loading.Value.SIZES.GetEntity() == 0 ) {
                                     m_loading_list[ loading.Value ] = true;
                             }
+
+                            foreach ( eCardSize size in Enum.GetValues( typeof( eCardSize ) ) ) {
+                                CallLoadEndCallBacks( loading.Value.ID, size );
+                            }
                         }
 
                     } );
@@ -281,15 +287,27 @@ public class AppCardAssetManager : aeObjectTask {
                 if ( card_size == eCardSize.Full || card_size == eCardSize.List ) {                    
                     if ( key.SIZES.IsOn( (int)card_size ) ) {
                         return key;
-                    } else {
-                        return null;
                     }
+                } else if ( !key.SIZES.IsOn( (int)eCardSize.Full ) && !key.SIZES.IsOn( (int)eCardSize.List ) && !m_loading_list[ key ] ) {
+                    return key;
                 }
-                return key;
             }          
         }
             
         return null;
+    }
+
+    private void CallLoadEndCallBacks( int id, eCardSize size ) {
+        if ( !m_load_end_call_backs[ size ].ContainsKey( id ) || !m_image_cache[ size ].ContainsKey( id ) ) {
+            return;
+        }
+        while ( m_load_end_call_backs[ size ][ id ].Count > 0 ) {
+            OnLoadEndDelegate call_back = m_load_end_call_backs[ size ][ id ][ 0 ];
+            m_load_end_call_backs[ size ][ id ].RemoveAt( 0 );
+            if ( call_back != null ) {
+                call_back( m_image_cache[ size ][ id ], size, id );
+            }
+        }
     }
         
     private void AddCache( stLoadingData loaded, AssetBundle asset_bundle ) {
