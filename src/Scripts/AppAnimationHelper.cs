@@ -93,6 +93,7 @@ public class AppAnimationHelper : aeObjectTask
 				// アニメーションが終了していれば
 				if( !m_animation_list[index].IsPlaying() )
 				{
+					m_animation_list[index].SetStatus( eAnimationState.PlayEnd );
 					m_animation_list[index].CallBack();
 					SortForDelete( index );
 				}
@@ -281,7 +282,8 @@ public class AppAnimationHelper : aeObjectTask
 	// 指定GameObjectのAnimationを再生中の番地を返す
 	private int GetPlayingIndex( GameObject game_object )
 	{
-		return Array.FindIndex( m_animation_list, tas => tas.GetStatus() == eAnimationState.Playing &&
+		return Array.FindIndex( m_animation_list, tas => ( tas.GetStatus() == eAnimationState.Playing ||
+														   tas.GetStatus() == eAnimationState.PlayOverWrite ) &&
 														 tas.GetGameObject() == game_object );
 	}
 
