@@ -104,6 +104,7 @@ public class AppStageSelectHelper : AppBaseUISceneHelper
 	public string GetGameBeforeSceneName()
 	{
 		var start_adv_id = GetStartADVID();
+		m_skip_flag = false;
 		if (start_adv_id == 0)
 		{
 			return "GameScene";
