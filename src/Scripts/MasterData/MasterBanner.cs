@@ -29,7 +29,7 @@ public class AppMasterBanner : aeBase
 
 		string command = (string)json["command"];
 		int	 index = command.IndexOf( '(' );
-		m_command_string = command.Substring(0, index );
+		m_command_string = index < 0 ? command : command.Substring(0, index );
 		m_command_argument = command.Replace(m_command_string,string.Empty).Replace("(",string.Empty).Replace(")",string.Empty).Trim();
 
 		DateTime server_time		= AppMasterConfig.GetServerTime();
