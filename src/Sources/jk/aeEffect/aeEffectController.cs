@@ -178,7 +178,7 @@ namespace aeEffect
                     else
                     {
                         // 以降の削除リスト追加時
-                        if( m_effects[remove_index].GetPriority() > data.GetPriority() )
+                        if( m_effects[m_effect_id].GetPriority() > m_effects[remove_index].GetPriority() )
                         {
                             remove_index = m_effect_id ;
                         }
