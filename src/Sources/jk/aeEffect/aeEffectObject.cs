@@ -277,6 +277,12 @@ namespace aeEffect
 
             if( m_object != null )
             {
+                // 再生速度を元に戻す
+                if( m_particle_speeds != null && m_animation_speeds != null )
+                {
+                    SetPlaySpeed( 1.0f ) ;
+                }
+
                 // 非表示にする
                 aeGameObject.SetActive( m_object, false ) ;
 
