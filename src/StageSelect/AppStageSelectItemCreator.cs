@@ -904,7 +904,7 @@ public class AppStageSelectItemCreator : aeMonoBehaviourBase , aeTableViewDataIn
             anim_parent = anim.transform.parent.gameObject;
         }
 
-        while( anim != null && anim.isPlaying )
+        while( anim != null )
         {
             if( !anim.isPlaying )
             {
@@ -976,7 +976,9 @@ public class AppStageSelectItemCreator : aeMonoBehaviourBase , aeTableViewDataIn
             object_.SetActive( true );
             m_table_view.AddViewObject( this.m_list[ find_index ] );
             this.m_new_stage_animation_object_list[ pair.Key ].animation.PlayQueued( AppStageSelectItemCreator.NEW_OPEN_ANIMATION_CLIP_NAME , QueueMode.CompleteOthers );
-            return this.m_new_stage_animation_object_list[ pair.Key ].animation;
+            Animation next_anim = this.m_new_stage_animation_object_list[ pair.Key ].animation;
+            this.m_new_stage_animation_object_list.Remove( pair.Key );
+            return next_anim;
         }
         return null;
     }
