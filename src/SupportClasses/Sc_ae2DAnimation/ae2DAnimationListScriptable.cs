@@ -128,7 +128,7 @@ namespace aeAnimationSystem
 			{
 				return ANIMATIONS[ index ].length ;
 			}
-			return ( SEQUENCES[ index ].GetLength() > ANIMATIONS[ index ].length ) ? ANIMATIONS[ index ].length : SEQUENCES[ index ].GetLength() ;
+			return ( SEQUENCES[ index ].GetLength() > ANIMATIONS[ index ].length ) ? SEQUENCES[ index ].GetLength() : ANIMATIONS[ index ].length ;
 		}
 	}
 }
