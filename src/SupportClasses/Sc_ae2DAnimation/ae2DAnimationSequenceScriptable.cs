@@ -98,7 +98,7 @@ public class ae2DAnimationSequenceScriptable : aeScriptableBase
 		{
 			SEQUENCES			= aeUtillity.ArrayMerge<ae2DAnimationSequenceCommand>( new ae2DAnimationSequenceCommand[]{ ae2DAnimationSequenceCommand.Clone( src ) }, SEQUENCES ) ;
 		}
-		else if( index == SEQUENCES.Length - 1 )
+		else if( index == SEQUENCES.Length )
 		{
 			SEQUENCES			= aeUtillity.ArrayMerge<ae2DAnimationSequenceCommand>( SEQUENCES, new ae2DAnimationSequenceCommand[]{ ae2DAnimationSequenceCommand.Clone( src ) } ) ;
 		}
