@@ -143,7 +143,10 @@ public class aeDevice : aeBase
 	public void GetDeviceTokenRetry()
 	{
 		//Android用処理
-		m_device_token	= m_sns_instance.Call<string>( "getDeviceToken" );
+		if( m_sns_instance != null )
+		{
+			m_device_token	= m_sns_instance.Call<string>( "getDeviceToken" );
+		}
 	}
 	
 	public bool IsDeviceTokenActive()
@@ -167,6 +170,10 @@ public class aeDevice : aeBase
 			AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity").Call<AndroidJavaObject>("getApplicationContext") ;
 			
 			//初回アクセス時
+			if( m_sns_instance == null )
+			{
+				return ;
+			}
 			m_sns_instance.Call( "restart", "YOUR_SENDER_ID" ) ;
 			
 			aeDebug.Log( "!!!!!!!!!!!!!!!!!!!!!!!!!!!!! createToken success !!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!" ) ;
