@@ -102,12 +102,12 @@ public class AppDebugDraw
     /// </summary>
     public static UnityEngine.GameObject DrawFont( string _name, string _font ){
         
-        if( FontList[_name] == null ){
+        if( (FontList[_name] as UnityEngine.GameObject) == null ){
             var	fontObject			= new UnityEngine.GameObject();
             var fontDraw			= fontObject.AddComponent<UnityEngine.GUIText>();
             fontDraw.color			= UnityEngine.Color.black;
             fontObject.transform.localPosition	= new UnityEngine.Vector3( 0, 0.5f, 0 );
-            FontList.Add( _name, fontObject );
+            FontList[_name] = fontObject;
         }
         var obj                 = FontList[_name] as UnityEngine.GameObject;
         var draw                = obj.GetComponent<UnityEngine.GUIText>();
@@ -119,7 +119,7 @@ public class AppDebugDraw
     /// </summary>
     public static UnityEngine.GameObject DrawFontPlus( string _name, string _font ){
         
-        if( FontList[_name] == null ){
+        if( (FontList[_name] as UnityEngine.GameObject) == null ){
             return DrawFont( _name, _font );
         }
         var obj                 = FontList[_name] as UnityEngine.GameObject;
