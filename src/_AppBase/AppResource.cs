@@ -87,10 +87,6 @@ public class AppResource:aeBase
 			//リソースは　objects[i]
 			if(Instance().m_caches[(int)cash_type].ContainsKey(cashPass) == false ){
 				AddCach( cashPass, obj, cash_type );
-				
-			//キーが存在した場合は、読み込んだリソースを破棄
-			}else{
-				Resources.UnloadAsset( obj );
 			}
 		}
 		
