@@ -156,7 +156,7 @@ namespace nortaRel
                 par = AppEasing.GetValue(type, par);
 
                 now_pos = start_pos + (end_pos - start_pos) * par;
-                now_rot = start_rot + (end_rot - start_rot) * par;
+                now_rot = start_rot + new Vector3(Mathf.DeltaAngle(start_rot.x, end_rot.x), Mathf.DeltaAngle(start_rot.y, end_rot.y), Mathf.DeltaAngle(start_rot.z, end_rot.z)) * par;
 
                 aeGameObject.SetWorldPosition(m_camera, now_pos);
                 aeGameObject.SetWorldRotation(m_camera, Quaternion.Euler(now_rot));
