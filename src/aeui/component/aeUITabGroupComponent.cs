@@ -337,6 +337,7 @@ public class aeUITabGroupComponent : aeMonoBehaviourBase, aeUIComponent {
 		}
 
 		// ここまで来たら全てのエフェクトが終わっているので、終了設定を行う
+		m_active_data = m_active_target; // 現在有効なグループデータの更新
 
 		m_tab_status = eTabStatus.None; // 切り替え中終了
 		if( m_on_tab_cange_end != null ){ m_on_tab_cange_end( this ); } // コールバック発行
