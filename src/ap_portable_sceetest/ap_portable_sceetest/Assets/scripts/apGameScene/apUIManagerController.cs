@@ -212,7 +212,7 @@ public class AppUIManagerController : aeObjectTask
 	 */	
 	public void SetActiveUIObject( AppGameSceneSetting.eGameUI ui_type, bool active )
 	{
-		if ( m_game_ui_object[(int)ui_type] == null ) {
+		if ( m_game_ui_object == null || m_game_ui_object[(int)ui_type] == null ) {
 			CreateUIObject( ui_type );
 		}
 		
