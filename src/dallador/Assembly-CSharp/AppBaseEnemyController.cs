@@ -184,12 +184,12 @@ public class AppBaseEnemyController : aeBase
         {
             damage = 0;
         }
-        if (m_now_hp >= 0)
+        if (m_now_hp > 0)
         {
             m_now_hp -= damage;
             OnDamageEffect();
             m_enemy.PlayReaction();
-            if (m_now_hp >= 0)
+            if (m_now_hp > 0)
             {
                 OnDamageAction();
             }
