@@ -238,6 +238,7 @@ public class AppUIMyPageBannerComponent : aeMonoBehaviourBase
 		else
 		{
 			m_banner_label.target = Vector3.zero;
+			m_banner_label.Begin();
 		}
 	}
 	
