@@ -119,7 +119,9 @@ public class aeMaterial
 					tex = materials[ m1 ].materials[ m2 ].mainTexture;
 				}
 
-				materials[ m1 ].material = material;
+				UnityEngine.Material[] mats = materials[ m1 ].materials;
+				mats[ m2 ] = material;
+				materials[ m1 ].materials = mats;
 				materials[ m1 ].materials[ m2 ].mainTexture = tex;
 			}
 		}
