@@ -95,10 +95,12 @@ public class aeMesh : aeMonoBehaviourBase
 		Vector3[] vertices = new Vector3[ m_mesh.vertices.Length ];
 		if( m_mesh_type == eMeshType.Skin ) {
 			vertices = ApplyBoneWeights( vertices );
+		} else {
+			vertices = m_mesh.vertices;
 		}
 
 		for( int i = 0; i < vertices.Length; ++ i ) {
-			vertices[ i ] = transform.InverseTransformPoint( vertices[ i ] );
+			if( m_mesh_type == eMeshType.Skin )	vertices[ i ] = transform.InverseTransformPoint( vertices[ i ] );
 			vertices[ i ] = transform.rotation * vertices[ i ];
 			vertices[ i ] += transform.position;
 		}
