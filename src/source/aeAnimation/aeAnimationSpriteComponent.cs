@@ -108,6 +108,7 @@ public class aeAnimationSpriteComponent : aeMonoBehaviourBase
             if ((m_now_animation_index + 1) >= max && false == ANIMATION_SPRITE_DATA.LOOP)
             {
                 m_is_animation_end = true;
+                return;
             }
             
             // 今のアニメの次のインデックスに変更
@@ -162,6 +163,7 @@ public class aeAnimationSpriteComponent : aeMonoBehaviourBase
             TARGET_UI_SPRITE.atlas = ANIMATION_SPRITE_DATA.ATLAS;
         }
 
+        m_is_animation_end = false;
         SetSegment(0);
     }
 
