@@ -102,6 +102,8 @@ public class aeUIAnimationComponent : aeMonoBehaviourBase, aeUIComponent
                 animation.Stop();
             }
 
+            m_flag.Off((int)eFlag.IsPlaying);
+            m_call_back = null;
             aeGameObject.SetActive( gameObject, m_active_status );
         }
     }
