@@ -77,6 +77,40 @@ public class BattleTests : StageTest
 			+ "(\\n.*)*?\\n *Comp\\n *Icon(\\n.*)*?StageNumber \\[label \"1-2\"\\]", stages);
 	}
 
+	// Clearing a stage opens every stage that names it as its release, and the stage select's list shows each of them.
+	[Fact]
+	public void ClearingAStageOpensEveryStageThatItReleases()
+	{
+		JsonNode second = ((JsonArray)m_server.Data["master"]["stage"]).First(stage => (int)stage["id"] == 201);
+		second["area_id"] = 1;
+		second["release_id"] = 102;		// as 103 has
+		StartFirstStage();
+		Tap("Start", 60);
+		Battle("UIP_Ga_Result(Clone)");
+		Result();
+		Dismiss();
+		m_game.Command("frames 300");
+		string stages = m_game.Screen();
+		Assert.Contains("StageTitle [label \"灯台の下\"]", stages);
+		Assert.Contains("StageTitle [label \"夕暮れの港\"]", stages);
+	}
+
+	// The first wave's two enemies both drop an item: the two drops fly at once, each on its own object.
+	[Fact]
+	public void TwoItemsDroppedTogetherEachShowTheirOwnDrop()
+	{
+		StartFirstStage();
+		Tap("Start", 60);
+		int most = 0;
+		for (int frames = 0; frames < 600; frames += 5)
+		{
+			Battle("UIP_Ga_Result(Clone)", true, 5);
+			string screen = m_game.Screen();
+			most = System.Math.Max(most, Regex.Matches(screen, "^UIP_DropItem\\(Clone\\)", RegexOptions.Multiline).Count);
+		}
+		Assert.Equal(2, most);
+	}
+
 	// Issue 15: the second battle of a run fetches its enemy again (the first one's result released the enemy assets).
 	[Fact]
 	public void TwoStagesInOneRunBothBringTheirEnemiesAndReachTheirResults()

@@ -63,6 +63,19 @@ public class EtcTests : GameTest
 		lock (log) return listed.Select(bundle => Regex.Matches(log.ToString(), "GET AssetBundle/Android/\\d+/" + bundle + "\\.ab ").Count).ToArray();
 	}
 
+	// A cut-off options file (one line of its four) leaves the defaults, and the title still logs in.
+	[Fact]
+	public void ACutOffOptionsFileLeavesTheDefaultsAndTheTitleStillLogsIn()
+	{
+		File.WriteAllText(Path.Combine(m_game.DataPath, "OptionSetting.txt"), "0.25\n");
+		using (GameSession restarted = new GameSession(m_server.Url, "TitleScene", m_game.DataPath))
+		{
+			string output = restarted.StartOutput + restarted.Command("frames 5") + restarted.Command("tap UIP_Title(Clone)/Tap") + restarted.Command("frames 100");
+			Assert.DoesNotContain("Exception", output);
+			Assert.Contains("loaded scene 'UI_MyPageScene'", output);
+		}
+	}
+
 	[Fact]
 	public void AllDownloadFetchesEachListedBundleTheGameHasNot()
 	{

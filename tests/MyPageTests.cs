@@ -61,6 +61,16 @@ public class MyPageTests : GameTest
 		Assert.Contains("loaded scene 'UI_GachaScene'", m_game.Command("frames 60"));
 	}
 
+	// A banner whose command takes no argument (no parentheses) is read at the login and runs as well.
+	[Fact]
+	public void ABannerCommandWithoutArgumentsRunsToo()
+	{
+		m_server.Data["master"]["banner"][0]["command"] = "SHOP";
+		EnterMyPage();
+		m_game.Command("tap MyPage/Banner");
+		Assert.Contains("loaded scene 'UI_ShopScene'", m_game.Command("frames 60"));
+	}
+
 	[Fact]
 	public void NewNoticeOpensInTheWebPopupThenEachLoginBonusShows()
 	{
@@ -134,12 +144,15 @@ public class MyPageTests : GameTest
 		Assert.Equal(2, user["present"].AsArray().Count);
 	}
 
-	[Fact]
-	public void AnErrorOnMyPageShowsItsTextAndLeadsBackToTheTitle()
+	[Theory]
+	[InlineData("E0010")]
+	[InlineData("E0013")]
+	[InlineData("E0053")]
+	public void AnErrorOnMyPageShowsItsTextAndLeadsBackToTheTitle(string code)
 	{
-		m_server.SetNextError("present/reacquire", "E0010");
+		m_server.SetNextError("present/reacquire", code);
 		OpenPresents();
-		Assert.Contains("MainText [label \"システムエラーが発生しました。\\n(E0010)\\n\\nタイトルへ戻ります。\"]", m_game.Screen());
+		Assert.Contains("MainText [label \"システムエラーが発生しました。\\n(" + code + ")\\n\\nタイトルへ戻ります。\"]", m_game.Screen());
 
 		m_game.Command("tap UIP_WinBtn_Red(Clone)");
 		string output = m_game.Command("frames 100");

@@ -41,6 +41,16 @@ public class SynthesisTests : CardTest
 		Assert.Contains("loaded scene 'UI_CardSynthesisTopScene'", Tap("Back/Button", 60));
 	}
 
+	// A base card with the exp table's last row of exp: the synthesis top shows its level after the materials.
+	[Fact]
+	public void ABaseCardAtTheExpTablesLastRowShowsItsLevel()
+	{
+		Card(101)["exp"] = (int)m_server.Data["master_bundle"]["card_exp"].AsArray().Last()["exp"];
+		string output = PickBaseAndMaterials(101, 106);
+		Assert.DoesNotContain("Exception", output);
+		Assert.Equal((int)Master(101)["level_max"], Digits(Block(m_game.Screen(), "BaseInfo/NewLevel")));
+	}
+
 	[Fact]
 	public void ASynthesisThatCostsMoreThanTheUserHasIsNotSent()
 	{
