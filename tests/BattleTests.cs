@@ -111,7 +111,7 @@ public class BattleTests : StageTest
 		Assert.Equal(2, most);
 	}
 
-	// Issue 15: the second battle of a run fetches its enemy again (the first one's result released the enemy assets).
+	// The second battle of a run fetches its enemy again (the first one's result released the enemy assets).
 	[Fact]
 	public void TwoStagesInOneRunBothBringTheirEnemiesAndReachTheirResults()
 	{
@@ -147,7 +147,7 @@ public class BattleTests : StageTest
 		Assert.Equal("アタックアップ", ready.Groups[3].Value);
 		Assert.DoesNotContain("sprite Num1_", screen);		// no damage yet
 
-		// a tap on the readied weapon's button chooses it and leaves the skill readied (issue 15: it threw, with no touch in Input)
+		// a tap on the readied weapon's button chooses it and leaves the skill readied (the skill reads the touch in Input)
 		Assert.DoesNotContain("Exception", Tap("UIP_game_AttackBtn(Clone)/pos/Weapon1/Button", 10));
 		Assert.Matches("Weapon1\\n *Button\\n *SkillActive", m_game.Screen());
 
@@ -179,7 +179,7 @@ public class BattleTests : StageTest
 		Assert.Equal(11, Bullets(1));
 	}
 
-	// Issue 15: weapon 2 (ポイズン, a machine gun) fires while a finger is held still on the enemy (the touch Stationary).
+	// Weapon 2 (ポイズン, a machine gun) fires while a finger is held still on the enemy (the touch Stationary).
 	[Fact]
 	public void AHeldTouchWithTheMachineGunThrowsItsBulletsAndDamagesTheEnemy()
 	{

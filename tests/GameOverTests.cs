@@ -77,7 +77,7 @@ public class GameOverTests : StageTest
 		Assert.DoesNotContain("UIP_game_GameOver(Clone)", m_game.Screen());
 	}
 
-	// The jewel purchase is issue 6's: this asserts only that the continue opens it.
+	// The jewel purchase has its own tests (PurchaseTests): this asserts only that the continue opens it.
 	[Fact]
 	public void WithoutTicketsOrStonesTheContinueOpensTheJewelPurchase()
 	{
