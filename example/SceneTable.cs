@@ -39,7 +39,7 @@ public class SceneTable
 		// scene names that only the card top's and the gallery top's prefab data holds
 		new KeyValuePair<string, Type>("UI_CardSelectScene", typeof(AppCardSelectSceneSetting)),
 		new KeyValuePair<string, Type>("UI_GalleryCardCollectionScene", typeof(AppGalleryCardCollectionSceneSetting)),
-		// the dev tools' scenes (J33): names of the Player's, no code loads them
+		// the dev tools' scenes: names of the Player's, no code loads them
 		new KeyValuePair<string, Type>("ViewerScene", typeof(AppViewerSceneSetting)),
 		new KeyValuePair<string, Type>("GachaEffectTestScene", typeof(AppGachaEffectTestSceneSetting)),
 		new KeyValuePair<string, Type>("GachaUITestScene", typeof(AppGachaUITestSceneSetting)),

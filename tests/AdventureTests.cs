@@ -3,7 +3,7 @@ using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// J12: the story player (TestAdventureScene → AppAdventureScene) on the server stand-in's scenario 1001
+// The story player (TestAdventureScene → AppAdventureScene) on the server stand-in's scenario 1001
 // (bundle Scenario/scenario_1000), the start scenario of stage 1-1 and the first chapter's special scenario.
 public class AdventureTests : StageTest
 {

@@ -3,7 +3,7 @@ using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// J8-J9: the preparation's Start, the battle and its result.
+// The preparation's Start, the battle and its result.
 public class BattleTests : StageTest
 {
 	[Fact]

@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-// J16 card list, J17 card details, J18 sort.
+// The card list, the card details, the sort.
 public class CardListTests : CardTest
 {
 	[Fact]

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J21 card slots full: AppCardOverCheck, the check that the stage select (J7) and the gacha (J25) make before a card
+// Card slots full: AppCardOverCheck, the check that the stage select and the gacha make before a card
 // can come; until those scenes run, the test asks it on the card top as they ask it, and taps its popups.
 public class CardSlotTests : CardTest
 {

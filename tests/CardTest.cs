@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 
-// A test of the card screens (J13-J21, J23): from the title through my page and the footer's Card tab.
+// A test of the card screens (card top to card slots, and the picture book): from the title through my page and the footer's Card tab.
 public abstract class CardTest : GameTest
 {
 	// Logs in, closes what the first visit of my page opens and goes to the card top by the footer;

@@ -5,7 +5,7 @@ using System.Security.Cryptography;
 using System.Text;
 using Xunit;
 
-// The game's own cryptography helpers (JOBS.md §4) that no scene calls yet: AppEncryption, aeCryptography.aeAES, AppBase64Encode.
+// The game's own cryptography helpers that no scene calls: AppEncryption, aeCryptography.aeAES, AppBase64Encode.
 public class CryptographyTests : IDisposable
 {
 	private readonly GameSession m_game = new GameSession();

@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-// J13 card top, J14 deck edit, J15 deck card pick.
+// The card top, the deck edit, the deck card pick.
 public class DeckTests : CardTest
 {
 	private static readonly string[] SLOTS = { "Left", "Center", "Right" };

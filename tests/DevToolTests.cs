@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
-// J33 dev tools: the viewer (ViewerScene), the gacha effect tester (GachaEffectTestScene) and the gacha UI tester
+// The dev tools: the viewer (ViewerScene), the gacha effect tester (GachaEffectTestScene) and the gacha UI tester
 // (GachaUITestScene, TestGachaUICompornent), loaded through the Player's scene table; their OnGUI buttons pressed by label.
 public class DevToolTests : GameTest
 {

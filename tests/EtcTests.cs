@@ -5,7 +5,7 @@ using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// J28 Etc menu (options, tutorial list, downloads, present code, links), J29 transfer ID, J30 user name: the footer's Etc tab.
+// The Etc menu (options, tutorial list, downloads, present code, links), the transfer ID, the user name: the footer's Etc tab.
 public class EtcTests : GameTest
 {
 	private const string YES = "tap UIP_WinBtn_Red(Clone)";

@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
-// J25 gacha: the gacha list (UI_GachaScene from the footer's Gacha tab), the draw effect (UI_GachaEffectScene) and the
+// The gacha: the gacha list (UI_GachaScene from the footer's Gacha tab), the draw effect (UI_GachaEffectScene) and the
 // list of the cards won (UI_GachaGetListScene).
 public class GachaTests : ShopTest
 {

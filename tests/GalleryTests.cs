@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
-// J22 gallery top (UI_GalleryTopScene from the footer's Gallery tab) and J24 character viewer (UI_GalleryCharacterViewer from
+// The gallery top (UI_GalleryTopScene from the footer's Gallery tab) and the character viewer (UI_GalleryCharacterViewer from
 // the gallery top's CharacterViewer button): the dress-up lists, purchases, time of day, weekly costume slots, screenshots.
 public class GalleryTests : ShopTest
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Text.Json.Nodes;
 using Xunit;
 
-// J10-J11: the battle's pause and give-up, the game over and its continue.
+// The battle's pause and give-up, the game over and its continue.
 public class GameOverTests : StageTest
 {
 	[Fact]

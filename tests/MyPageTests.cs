@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
-// J3 my page, J4 notices and login bonus, J5 news, J6 presents, J31 tutorials, J32 system popups: my page after the login and what opens from it.
+// My page, its notices and login bonus, the news, the presents, the tutorials, the system popups: my page after the login and what opens from it.
 public class MyPageTests : GameTest
 {
 	// Taps the title; answers what the game printed up to my page.
@@ -31,7 +31,7 @@ public class MyPageTests : GameTest
 		return tutorials;
 	}
 
-	// From my page to the presents (J6); answers what the game printed.
+	// From my page to the presents; answers what the game printed.
 	private string OpenPresents()
 	{
 		EnterMyPage();

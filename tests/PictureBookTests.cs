@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-// J23 picture book (UI_GalleryCardCollectionScene, the gallery top's CardCollection button) and its narrow-down filter.
+// The picture book (UI_GalleryCardCollectionScene, the gallery top's CardCollection button) and its narrow-down filter.
 public class PictureBookTests : CardTest
 {
 	[Fact]

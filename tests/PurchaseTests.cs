@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
-// J27 jewel purchase (AppOpenPurchasePopup, UIP_PurchasePopup): from my page's STONE banner or where stones are short; the
+// The jewel purchase (AppOpenPurchasePopup, UIP_PurchasePopup): from my page's STONE banner or where stones are short; the
 // store stand-in answers unpaid unless the test's own call completes the purchase.
 public class PurchaseTests : ShopTest
 {

@@ -5,7 +5,7 @@ using System.Security.Cryptography;
 using System.Text;
 using Xunit;
 
-// The game's saved files (JOBS.md §4), each read back by a fresh start on the same data folder: AppLocalUserData (UserData.txt),
+// The game's saved files, each read back by a fresh start on the same data folder: AppLocalUserData (UserData.txt),
 // AppTransferID (__transfer_id), AppDevice's device data (aeCryptography.aeCRC32File, named by aeHash.aeMD5).
 public class SaveDataTests : GameTest
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 
-// The scenario parsers (JOBS.md §4) on the server's scenario 1001: nortaRel.AppAdvScenario loads it as the story player does
+// The scenario parsers on the server's scenario 1001: nortaRel.AppAdvScenario loads it as the story player does
 // and cuts it into blocks (AppAdvBlockData: comments skipped, $: labels, *: commands by AppAdvCommandAnalyzer, 【name】:mouth
 // by AppAdvNameAnalyzer, text tags by AppAdvTextAnalyzer).
 public class ScenarioParserTests : GameTest

@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
-// J19 sell cards: the sell top and the sell select list.
+// Selling cards: the sell top and the sell select list.
 public class SellTests : CardTest
 {
 	private static readonly string[] SELL_VALUE_KEYS = { null, "cell_rarity_n_value", "cell_rarity_r_value", "cell_rarity_sr_value" };

@@ -1,7 +1,7 @@
 using System.Linq;
 using System.Text.Json.Nodes;
 
-// A test of the gacha, the shop and the jewel purchase (J25-J27): from the title through my page and the footer's tabs.
+// A test of the gacha, the shop and the jewel purchase: from the title through my page and the footer's tabs.
 public abstract class ShopTest : CardTest
 {
 	// Logs in, closes what the first visit of my page opens, goes to that tab of the footer (Gacha, Shop) and closes its

@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
-// J26 shop (UI_ShopScene from the footer's Shop tab): heal and continue tickets and set items bought with stones.
+// The shop (UI_ShopScene from the footer's Shop tab): heal and continue tickets and set items bought with stones.
 public class ShopTests : ShopTest
 {
 	private JsonNode ShopItem(string master_key, int id) { return m_server.Data["master"][master_key].AsArray().First(item => (int)item["id"] == id); }

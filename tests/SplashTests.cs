@@ -2,7 +2,7 @@ using Xunit;
 
 public class SplashTests
 {
-	// J1: the Player loads SplashScene, the splash view shows its sprite, and after the splash
+	// The Player loads SplashScene, the splash view shows its sprite, and after the splash
 	// time the scene change asks for TitleScene.
 	[Fact]
 	public void SplashShowsItsSpriteThenAsksForTheTitle()

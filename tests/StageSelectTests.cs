@@ -1,7 +1,7 @@
 using System.Text.Json.Nodes;
 using Xunit;
 
-// J7: the stage select from my page's Story button, and the stamina heal when a stage needs more stamina than is left.
+// The stage select from my page's Story button, and the stamina heal when a stage needs more stamina than is left.
 public class StageSelectTests : StageTest
 {
 	[Fact]

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
-// A test of the stages (J7-J11): from the title through my page's Story button to the stage select.
+// A test of the stages (stage select to game over): from the title through my page's Story button to the stage select.
 public abstract class StageTest : GameTest
 {
 	// The user's stamina from now on (its recovery counted from the server's clock now).

@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
-// J20 card synthesis: the synthesis top, the base and material lists, the result.
+// Card synthesis: the synthesis top, the base and material lists, the result.
 public class SynthesisTests : CardTest
 {
 	// From the card top to the synthesis top with the base card and the materials picked; answers what the game printed.

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
-// J2: the title's tap logs in against the game-server stand-in; errors show aeHttpResponseBase's texts.
+// The title's tap logs in against the game-server stand-in; errors show aeHttpResponseBase's texts.
 public class TitleTests : GameTest
 {
 	[Fact]

@@ -402,10 +402,10 @@ public class AppCharacterViewerScene : aeSceneBase
 			m_character = null;
 		}
 
-        // #342 BGMを止めないと修了時にゲームBGMが重複して流れてしまう
+        // BGMを止めないと修了時にゲームBGMが重複して流れてしまう
 		aeSoundManager.GetBGM().Stop();
 
-        // #347 絵設定画面のボイスに戻す
+        // 絵設定画面のボイスに戻す
         AppMyPageSound.Play();
 	}
 	#endregion
