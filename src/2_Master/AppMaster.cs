@@ -363,9 +363,9 @@ public class AppMaster : aeBase {
 		{
 			List<int> new_drop_item = new List<int>();
 
-			for( int profess = (int)AppMasterStageProgress.eDropItemProcessID.ONE; profess <= (int)AppMasterStageProgress.eDropItemProcessID.FOUR; profess++ )
+			for( int i = (int)AppMasterStageProgress.eDropItemProcessID.ONE; i <= (int)AppMasterStageProgress.eDropItemProcessID.FOUR; i++ )
 			{
-				string key = profess.ToString();
+				string key = i.ToString();
 				if( data["drop_items"].IsExistProperty( key ) )
 				{
 					switch( key )
@@ -569,10 +569,9 @@ public class AppMaster : aeBase {
 	{
 		if( m_gacha == null ) return;
 
-		int m_gacha_length = m_gacha.Length;
-		for( int profess = 0; profess < m_gacha_length; profess++ )
+		for( int i = 0; i < m_gacha.Length; i++ )
 		{
-			m_gacha[ profess ].Dispose();
+			m_gacha[ i ].Dispose();
 		}
 		
 		m_gacha = null;
@@ -586,9 +585,9 @@ public class AppMaster : aeBase {
 	{
 		ReleaseEvents();
 		m_events = new AppMasterEvent[ data["event"].GetCount() ];
-		for( int profess = 0; profess < m_events.Length; profess++ )
+		for( int i = 0; i < m_events.Length; i++ )
 		{
-			m_events[ profess ] = new AppMasterEvent( data["event"][ profess ] );
+			m_events[ i ] = new AppMasterEvent( data["event"][ i ] );
 		}
 	}
 	/// <summary>
@@ -606,10 +605,9 @@ public class AppMaster : aeBase {
 	{
 		if( m_events == null ) return;
 
-		int m_events_length = m_events.Length;
-		for( int profess = 0; profess < m_events_length; profess++ )
+		for( int i = 0; i < m_events.Length; i++ )
 		{
-			m_events[ profess ].Dispose();
+			m_events[ i ].Dispose();
 		}
 		
 		m_events = null;
@@ -701,10 +699,9 @@ public class AppMaster : aeBase {
 	{
 		if( m_infomation == null ) return;
 
-		int m_infomation_length = m_infomation.Length;
-		for( int profess = 0; profess < m_infomation_length; profess++ )
+		for( int i = 0; i < m_infomation.Length; i++ )
 		{
-			m_infomation[ profess ].Dispose();
+			m_infomation[ i ].Dispose();
 		}
 		
 		m_infomation = null;
