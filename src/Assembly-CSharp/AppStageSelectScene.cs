@@ -512,12 +512,12 @@ public class AppStageSelectScene : aeSceneBase, AppRequestStaminaHealBase.Respon
 	{
 		m_stage_select_helper.StartAreaOpenAnimation(m_reword_popup_data_list[0].AREA_ID);
 		m_scene_status = eSceneStatus.NewChapterOpenWait;
-		m_flag.Off(0);
+		m_flag.Off((int)eFlag.HasNewOpenStage);
 	}
 
 	private void ToStageSelectWait()
 	{
-		if (m_flag.IsOn(1))
+		if (m_flag.IsOn((int)eFlag.IsTutorial))
 		{
 			AppTutorialHelper.Show(AppTutorialDataHelper.eTutorialType.Complete, 0, null, ShowStageSelectList);
 		}
@@ -538,10 +538,10 @@ public class AppStageSelectScene : aeSceneBase, AppRequestStaminaHealBase.Respon
 		}
 		m_scene_status = eSceneStatus.StageSelectWait;
 		aeLayerManager.SetUICameraActive(m_handle_id, false);
-		if (m_flag.IsOn(0))
+		if (m_flag.IsOn((int)eFlag.HasNewOpenStage))
 		{
 			m_stage_select_helper.StartInsertAnimation(OnInsertEnd);
-			m_flag.Off(0);
+			m_flag.Off((int)eFlag.HasNewOpenStage);
 		}
 		else
 		{
@@ -551,11 +551,11 @@ public class AppStageSelectScene : aeSceneBase, AppRequestStaminaHealBase.Respon
 
 	private void OnInsertEnd()
 	{
-		if (m_flag.IsOn(1))
+		if (m_flag.IsOn((int)eFlag.IsTutorial))
 		{
 			m_scene_status = eSceneStatus.Summary5ShowWait;
 			m_mypage_timer = 0.0f;
-			m_flag.Off(1);
+			m_flag.Off((int)eFlag.IsTutorial);
 		}
 		else
 		{
@@ -568,7 +568,7 @@ public class AppStageSelectScene : aeSceneBase, AppRequestStaminaHealBase.Respon
 	private void Summary5ShowWait()
 	{
 		m_mypage_timer += aeUnityEngine.aeTime.GetDeltaTime();
-		if (m_mypage_timer > 1.0f)
+		if (m_mypage_timer > WAIT_TIME)
 		{
 			m_scene_status = eSceneStatus.Summary5Wait;
 			AppTutorialHelper.Show(AppTutorialDataHelper.eTutorialType.Summary5, 0, null, OnSummary5Ended);
@@ -817,7 +817,7 @@ public class AppStageSelectScene : aeSceneBase, AppRequestStaminaHealBase.Respon
 		m_new_stage_id.Add(stage_id);
 		if (m_new_stage_id.Count > 0)
 		{
-			m_flag.On(0);
+			m_flag.On((int)eFlag.HasNewOpenStage);
 		}
 	}
 
@@ -828,6 +828,6 @@ public class AppStageSelectScene : aeSceneBase, AppRequestStaminaHealBase.Respon
 
 	public static void SetIsTutorial()
 	{
-		m_flag.On(1);
+		m_flag.On((int)eFlag.IsTutorial);
 	}
 }

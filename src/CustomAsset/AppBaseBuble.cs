@@ -116,7 +116,7 @@ public class AppBaseBuble : aeMonoBehaviourBase
 
         const float COLLIDER_LENGTH = 2f;
 
-        m_collider.radius = 0.5f * scale;
+        m_collider.radius = DEFAULT_RADIUS * scale;
         m_collider.direction = 2;
         m_collider.height = COLLIDER_LENGTH;
 

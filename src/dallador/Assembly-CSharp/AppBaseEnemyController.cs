@@ -137,31 +137,31 @@ public class AppBaseEnemyController : aeBase
                 OnAttackRizeAction();
                 break;
             case AppBaseEnemyController.eEnemyStatus.AttackRizeWait:
-                if (!m_flag.IsOn(4))
+                if (!m_flag.IsOn((int)eFlag.Stop))
                 {
                     OnAttackRizeWait(upper_value);
                 }
                 break;
             case AppBaseEnemyController.eEnemyStatus.AttackAction:
-                if (!m_flag.IsOn(4))
+                if (!m_flag.IsOn((int)eFlag.Stop))
                 {
                     OnAttackAction();
                 }
                 break;
             case AppBaseEnemyController.eEnemyStatus.AttackWait:
-                if (!m_flag.IsOn(4))
+                if (!m_flag.IsOn((int)eFlag.Stop))
                 {
                     OnAttackWait();
                 }
                 break;
             case AppBaseEnemyController.eEnemyStatus.DisApper:
-                if (!m_flag.IsOn(4))
+                if (!m_flag.IsOn((int)eFlag.Stop))
                 {
                     OnDisApper();
                 }
                 break;
             case AppBaseEnemyController.eEnemyStatus.DisApperPon:
-                if (!m_flag.IsOn(4))
+                if (!m_flag.IsOn((int)eFlag.Stop))
                 {
                     OnDisApperPon();
                 }
@@ -248,7 +248,7 @@ public class AppBaseEnemyController : aeBase
             aeGameObject.Delete(m_gauge_ui_object);
             m_gauge_ui_object = null;
         }
-        m_flag.Off(1);
+        m_flag.Off((int)eFlag.Active);
         m_status = AppBaseEnemyController.eEnemyStatus.Die;
         m_manager_interface.DeleteOnEnemyActiveEvent(new AppEnemyManager.OnEnemyActiveDelegate(OnOtherEnemyActive));
         m_manager_interface.OnEnemyDie(this, aeEffectFileName.eList.EnemyDisappears2, m_dead_position);
@@ -294,13 +294,13 @@ public class AppBaseEnemyController : aeBase
                 }
                 break;
             case AppEnemyData.EnemyAppearType.ListEnemyAppered:
-                if (m_die_index_list != null && !m_flag.IsOn(3))
+                if (m_die_index_list != null && !m_flag.IsOn((int)eFlag.ApperedChecked))
                 {
                     if (!m_manager_interface.IsListEnemyAppered(m_die_index_list))
                     {
                         return;
                     }
-                    m_flag.On(3);
+                    m_flag.On((int)eFlag.ApperedChecked);
                 }
                 m_standby_timer += aeUnityEngine.aeTime.GetDeltaTime();
                 if (m_standby_timer >= m_master_wave_data.GetRequirementTime())
@@ -318,14 +318,14 @@ public class AppBaseEnemyController : aeBase
                 m_status = AppBaseEnemyController.eEnemyStatus.ApperAction;
                 break;
             case AppEnemyData.EnemyAppearType.ListEnemyDieAndTime:
-                if (!m_flag.IsOn(6))
+                if (!m_flag.IsOn((int)eFlag.ListEnemyDied))
                 {
                     if (m_die_index_list != null && !m_manager_interface.IsListEnemyDie(m_die_index_list))
                     {
                         m_standby_timer = 0f;
                         return;
                     }
-                    m_flag.On(6);
+                    m_flag.On((int)eFlag.ListEnemyDied);
                 }
                 m_standby_timer += aeUnityEngine.aeTime.GetDeltaTime();
                 if (m_standby_timer >= m_master_wave_data.GetRequirementTime())
@@ -344,7 +344,7 @@ public class AppBaseEnemyController : aeBase
 
     protected virtual void OnApperAction()
     {
-        m_flag.On(2);
+        m_flag.On((int)eFlag.Appered);
     }
 
     protected virtual void OnApperWait()
@@ -360,7 +360,7 @@ public class AppBaseEnemyController : aeBase
     {
         aeSoundManager.GetSE().Play(aeSoundFileName.eList.se_game_enemy);
         m_status = AppBaseEnemyController.eEnemyStatus.AttackRizeWait;
-        m_flag.On(1);
+        m_flag.On((int)eFlag.Active);
         int animation = m_master_wave_data.GetAnimation();
         if (animation != 0)
         {
@@ -370,14 +370,14 @@ public class AppBaseEnemyController : aeBase
                 Animation moveAnimationComponent = m_enemy.GetMoveAnimationComponent();
                 moveAnimationComponent.AddClip(animationClip, animationClip.name);
                 m_playing_move_animation_state = moveAnimationComponent.PlayQueued(animationClip.name, QueueMode.PlayNow);
-                m_flag.On(0);
+                m_flag.On((int)eFlag.ControllAnimation);
             }
         }
         m_manager_interface.RegistrAction(delegate
         {
             m_enemy.GetGameObject().SetActive(true);
             m_enemy.PlayIdling();
-            if (m_flag.IsOn(4))
+            if (m_flag.IsOn((int)eFlag.Stop))
             {
                 m_enemy.Pause();
             }
@@ -388,7 +388,7 @@ public class AppBaseEnemyController : aeBase
 
     protected virtual void OnAttackRizeWait(float upper_value)
     {
-        if (m_flag.IsOn(0))
+        if (m_flag.IsOn((int)eFlag.ControllAnimation))
         {
             if (m_playing_move_animation_state.normalizedTime > 1f)
             {
@@ -523,7 +523,7 @@ public class AppBaseEnemyController : aeBase
             m_playing_move_animation_state.enabled = true;
         }
         m_status = AppBaseEnemyController.eEnemyStatus.NockBack;
-        if (m_flag.IsOn(0))
+        if (m_flag.IsOn((int)eFlag.ControllAnimation))
         {
             StartNockBackAnimation();
         }
@@ -538,7 +538,7 @@ public class AppBaseEnemyController : aeBase
         if (m_master_data.GetKnockBack() > 0f)
         {
             m_knock_back_count = 0;
-            m_delta_knock_back_value = m_nockback_margin * knock_back_value * m_skill_manager.GetNockBackMargin() / 3f;
+            m_delta_knock_back_value = m_nockback_margin * knock_back_value * m_skill_manager.GetNockBackMargin() / NOCK_BACK_FRAME_COUNT;
             m_status = AppBaseEnemyController.eEnemyStatus.NockBack;
             m_enemy.PlayReaction();
         }
@@ -547,7 +547,7 @@ public class AppBaseEnemyController : aeBase
     protected virtual void StartNockBackProgram()
     {
         m_knock_back_count = 0;
-        m_delta_knock_back_value = m_nockback_margin * m_master_data.GetKnockBack() * m_skill_manager.GetNockBackMargin() / 3f;
+        m_delta_knock_back_value = m_nockback_margin * m_master_data.GetKnockBack() * m_skill_manager.GetNockBackMargin() / NOCK_BACK_FRAME_COUNT;
         m_status = AppBaseEnemyController.eEnemyStatus.NockBack;
     }
 
@@ -567,7 +567,7 @@ public class AppBaseEnemyController : aeBase
         Vector3 localPosition = transform.localPosition;
         localPosition.y -= m_delta_knock_back_value;
         transform.localPosition = localPosition;
-        if (++m_knock_back_count >= 3)
+        if (++m_knock_back_count >= NOCK_BACK_FRAME_COUNT)
         {
             m_status = ((transform.localPosition.y > 7.5f) ? AppBaseEnemyController.eEnemyStatus.AttackAction : AppBaseEnemyController.eEnemyStatus.AttackRizeWait);
         }
@@ -578,7 +578,7 @@ public class AppBaseEnemyController : aeBase
         AppBaseEnemyController.eEnemyStatus oldstat = m_status;
         int count = 0;
         m_playing_move_animation_state.speed *= -1f;
-        while (count < 3)
+        while (count < NOCK_BACK_FRAME_COUNT)
         {
             if (m_now_hp <= 0)
             {
@@ -606,7 +606,7 @@ public class AppBaseEnemyController : aeBase
 
     public virtual void Resume()
     {
-        if (!m_flag.IsOn(4))
+        if (!m_flag.IsOn((int)eFlag.Stop))
         {
             if (m_playing_move_animation_state != null)
             {
@@ -660,18 +660,18 @@ public class AppBaseEnemyController : aeBase
 
     public bool GetActive()
     {
-        return m_flag.IsOn(1);
+        return m_flag.IsOn((int)eFlag.Active);
     }
 
     public void SetActive(bool active)
     {
         if (active)
         {
-            m_flag.On(1);
+            m_flag.On((int)eFlag.Active);
         }
         else
         {
-            m_flag.Off(1);
+            m_flag.Off((int)eFlag.Active);
         }
     }
 
@@ -725,7 +725,7 @@ public class AppBaseEnemyController : aeBase
     {
         Vector3 position = m_master_wave_data.GetPosition();
         position.z = distance - position.z;
-        position.y += -23f;
+        position.y += Y_GAP;
         Transform transform = m_enemy.GetTransform();
         transform.localPosition = position;
         transform.localEulerAngles = AppEnemyManager.ENEMY_ROTATION;
@@ -830,7 +830,7 @@ public class AppBaseEnemyController : aeBase
     public virtual void OnAttackEnd()
     {
         Release();
-        m_flag.Off(1);
+        m_flag.Off((int)eFlag.Active);
         m_status = AppBaseEnemyController.eEnemyStatus.Die;
     }
 
@@ -876,7 +876,7 @@ public class AppBaseEnemyController : aeBase
 
     public bool IsAppered()
     {
-        return m_flag.IsOn(2);
+        return m_flag.IsOn((int)eFlag.Appered);
     }
 
     public void SetSkillManagerInterface(AppSkillManagerInterface skill_manager)
@@ -908,7 +908,7 @@ public class AppBaseEnemyController : aeBase
     {
         if (stop)
         {
-            m_flag.On(4);
+            m_flag.On((int)eFlag.Stop);
             if (pause)
             {
                 Pause();
@@ -916,7 +916,7 @@ public class AppBaseEnemyController : aeBase
         }
         else
         {
-            m_flag.Off(4);
+            m_flag.Off((int)eFlag.Stop);
             if (pause)
             {
                 Resume();
@@ -933,11 +933,11 @@ public class AppBaseEnemyController : aeBase
     {
         if (stop)
         {
-            m_flag.On(5);
+            m_flag.On((int)eFlag.EffectStop);
         }
         else
         {
-            m_flag.Off(5);
+            m_flag.Off((int)eFlag.EffectStop);
         }
     }
 
@@ -951,7 +951,7 @@ public class AppBaseEnemyController : aeBase
         {
             if (m_now_hp <= 0)
             {
-                m_flag.On(2);
+                m_flag.On((int)eFlag.Appered);
                 m_status = AppBaseEnemyController.eEnemyStatus.Die;
             }
             else
@@ -974,8 +974,8 @@ public class AppBaseEnemyController : aeBase
                 case AppBaseEnemyController.eEnemyStatus.DisApper:
                 case AppBaseEnemyController.eEnemyStatus.HitStop:
                 case AppBaseEnemyController.eEnemyStatus.NockBack:
-                    m_flag.Off(2);
-                    m_flag.Off(3);
+                    m_flag.Off((int)eFlag.Appered);
+                    m_flag.Off((int)eFlag.ApperedChecked);
                     m_status = AppBaseEnemyController.eEnemyStatus.Standby;
                     switch (GetRequement())
                     {
@@ -996,7 +996,7 @@ public class AppBaseEnemyController : aeBase
                     break;
                 case AppBaseEnemyController.eEnemyStatus.DieWait:
                 case AppBaseEnemyController.eEnemyStatus.Die:
-                    m_flag.On(2);
+                    m_flag.On((int)eFlag.Appered);
                     m_status = AppBaseEnemyController.eEnemyStatus.Die;
                     break;
                 case AppBaseEnemyController.eEnemyStatus.Standby:

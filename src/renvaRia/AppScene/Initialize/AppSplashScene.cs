@@ -49,7 +49,7 @@ public class AppSplashScene : aeSceneBase
 	public override void Execution()
 	{
 		base.Execution();
-		if (!this.m_has_advertisement_show_ended && UnityEngine.Time.time > this.m_show_start_time + 0.5f)
+		if (!this.m_has_advertisement_show_ended && UnityEngine.Time.time > this.m_show_start_time + SHOW_ADVERTISEMENT_TIME)
 		{
 			if (this.m_ad_compo != null)
 			{
@@ -60,7 +60,7 @@ public class AppSplashScene : aeSceneBase
 			}
 			this.m_has_advertisement_show_ended = true;
 		}
-		if (UnityEngine.Time.time > this.m_show_start_time + 3f)
+		if (UnityEngine.Time.time > this.m_show_start_time + SPLASH_SHOW_TIME)
 		{
 			this.m_show_start_time = UnityEngine.Time.time;
 			if (this.m_splash_id < this.SPLASH_LIST.Length)

@@ -14,20 +14,20 @@ public class AppCardPictureBookComponent : AppCardDetailsComponent
             return;
         }
 
-        if (m_flag.IsOn(0))
+        if (m_flag.IsOn((int)eFlag.Pressing))
         {
             if (aeInput.aeTouch.GetCount() == 0)
             {
-                m_flag.Off(0);
+                m_flag.Off((int)eFlag.Pressing);
                 return;
             }
 
             m_press_timer += aeUnityEngine.aeTime.GetDeltaTime();
-            if (m_press_timer > 1f)
+            if (m_press_timer > LONG_PUSH_TIME)
             {
                 m_press_timer = 0;
                 ShowWindow();
-                m_flag.Off(0);
+                m_flag.Off((int)eFlag.Pressing);
             }
         }
         else
