@@ -118,9 +118,8 @@ public class AppBubleJoint : MonoBehaviour
 
     public void ReSize(float _size)
     {
-        foreach (SpringJoint j in m_SpringJointList)
+        foreach (SpringJoint joint in m_SpringJointList)
         {
-            SpringJoint joint = (SpringJoint)j;
             joint.connectedAnchor = Vector3.Normalize(joint.connectedAnchor) * _size;
 
             joint.rigidbody.AddForce(joint.transform.up);

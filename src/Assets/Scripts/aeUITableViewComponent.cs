@@ -153,12 +153,12 @@ public class aeUITableViewComponent : aeUIScrollViewComponent
         Int32 table_item_count = m_target.GetTableItemCount(this);
 
         Int32 width = (movement == Movement.Vertical)
-            ? (Int32)SPACING_SIZE.x * ((Int32)LINE_COUNT - 1) + (RIGHT_DIFFERENCE + LEFT_DIFFERENCE)
-                : (Int32)SPACING_SIZE.x * ((Int32)m_row_count - 1) + (RIGHT_DIFFERENCE + LEFT_DIFFERENCE);
+            ? (Int32)SPACING_SIZE.x * (LINE_COUNT - 1) + (RIGHT_DIFFERENCE + LEFT_DIFFERENCE)
+                : (Int32)SPACING_SIZE.x * (m_row_count - 1) + (RIGHT_DIFFERENCE + LEFT_DIFFERENCE);
         
         Int32 height =  (movement == Movement.Vertical)
-            ? (Int32)SPACING_SIZE.y * ((Int32)m_row_count - 1) + (TOP_DIFFERENCE + DOWN_DIFFERENCE)
-                : (Int32)SPACING_SIZE.y * ((Int32)LINE_COUNT - 1) + (TOP_DIFFERENCE + DOWN_DIFFERENCE);
+            ? (Int32)SPACING_SIZE.y * (m_row_count - 1) + (TOP_DIFFERENCE + DOWN_DIFFERENCE)
+                : (Int32)SPACING_SIZE.y * (LINE_COUNT - 1) + (TOP_DIFFERENCE + DOWN_DIFFERENCE);
 
         switch (ITEM_RECT_TYPE)
         {
@@ -344,7 +344,7 @@ public class aeUITableViewComponent : aeUIScrollViewComponent
                         break;
 
                     Vector2 row_size = Vector2.zero;
-                    Int32 row_count = (Int32)(m_table_view_data.Length / LINE_COUNT) + 1;
+                    Int32 row_count = m_table_view_data.Length / LINE_COUNT + 1;
                     Int32 inc_itr = 0;
                     if (movement == Movement.Vertical)
                     {
@@ -525,7 +525,7 @@ public class aeUITableViewComponent : aeUIScrollViewComponent
                 AddObject(m_view_last_index);
             } while (m_table_view_data[m_view_first_index].IsInBounds(m_view_bounds) == false);
 
-            int n = m_view_last_index + (int)BUFFER_COUNT + 1;
+            int n = m_view_last_index + BUFFER_COUNT + 1;
             if (n >= length)
                 n = length - 1;
             for (int i = m_view_last_index; i <= n; ++i)
@@ -554,7 +554,7 @@ public class aeUITableViewComponent : aeUIScrollViewComponent
                 AddObject(m_view_first_index);
             } while (m_table_view_data[m_view_last_index].IsInBounds(m_view_bounds) == false);
 
-            int n = m_view_first_index - (int)BUFFER_COUNT - 1;
+            int n = m_view_first_index - BUFFER_COUNT - 1;
             if (n < 0)
                 n = 0;
             for (int i = m_view_first_index; i >= n; --i)

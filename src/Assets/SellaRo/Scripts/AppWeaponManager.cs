@@ -105,7 +105,7 @@ public class AppWeaponManager : aeObjectTask, AppWeaponManagerInterface
 		
 		m_nock_backs = new float[ cards.Length ];
 
-		m_original_ball = (GameObject)aeResource.Load<GameObject>( AppBubleData.BUBLE_NAME, true );
+		m_original_ball = aeResource.Load<GameObject>( AppBubleData.BUBLE_NAME, true );
 		m_original_ball.SetActive( false );
 		
 		// ユーザーのセッティングを入れる

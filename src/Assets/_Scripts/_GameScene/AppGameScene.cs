@@ -987,7 +987,7 @@ public class AppGameScene : aeSceneBase,
 		//ゲームオーバーBGM
 		if (m_stage_boss_bgm_handle_id != -1)
 		{
-			aeSoundManager.GetBGM().Stop((long)m_stage_boss_bgm_handle_id);
+			aeSoundManager.GetBGM().Stop(m_stage_boss_bgm_handle_id);
 			m_stage_boss_bgm_handle_id = -1;
 		}
 		aeSoundManager.GetBGM().Stop();

@@ -102,7 +102,7 @@ public class AppGalleryBuble : aeObjectTask
 		m_flag = new aeFlag();
 		m_buble_instance_chache = new List<GameObject>();
 		m_flying_buble = new List<AppGalleryBubleComponent>();
-		m_throw_buble_prefab 	= (GameObject)aeResource.Load<GameObject>( THROW_BUBLE_PREFAB_PATH);
+		m_throw_buble_prefab 	= aeResource.Load<GameObject>( THROW_BUBLE_PREFAB_PATH);
 		m_setting 				= aeResource.Load<AppBubleData>( BUBLE_SETTING);
 	}
 

@@ -180,7 +180,7 @@ public class AppGachaScene : aeSceneBase, AppRequestFreeGacha.ResponseFreeGacha 
 
                 //ユーザーが保有しているフリーガチャポイント表示
                 UILabel label_compo = user_point.GetComponent<UILabel>();
-                label_compo.text = "" + AppNumber.NumToCommaString( (int)AppUser.GetUser().GetFreeGachaPoint() );
+                label_compo.text = "" + AppNumber.NumToCommaString( AppUser.GetUser().GetFreeGachaPoint() );
 
                 //所持フリーガチャポイントからガチャを引ける回数を算出
                 int max = AppUser.GetUser().GetFreeGachaPoint() / m_gacha_data[i].GetUseCount();

@@ -49,7 +49,7 @@ public class aeUIManager : aeObjectTask
 
 		// 門番の番兵を作る
 		m_ui_object_list = new aeUIObject[ max_ui_num ]; // リストを設定された個数分確保
-		for( int i = 0; i < ( int )m_ui_object_list.Length; i++ ) // 確保個数だけ
+		for( int i = 0; i < m_ui_object_list.Length; i++ ) // 確保個数だけ
 		{
 			m_ui_object_list[ i ] = new aeUIObject(); // 実体作成
 		}

@@ -189,7 +189,7 @@ public class AppCardListViewComponent : aeUIScrollViewComponent
 
         if (drag == null)
         {
-            drag = m_scroll_object.AddComponent<UIDragScrollView>() as UIDragScrollView;
+            drag = m_scroll_object.AddComponent<UIDragScrollView>();
         }
 
         drag.scrollView = this;

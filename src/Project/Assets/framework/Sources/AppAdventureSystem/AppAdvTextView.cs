@@ -63,23 +63,23 @@ namespace nortaRel
 
             //次へタップ
             m_next_tap_object =
-                (GameObject)item_table_compo.GetObjectFromKey( "Tap" );
+                item_table_compo.GetObjectFromKey( "Tap" );
             m_next_tap_object.SetActive( false );
 
             //ネームベース取得
-			m_name_base = (GameObject)item_table_compo.GetObjectFromKey( "NameBase" );
+			m_name_base = item_table_compo.GetObjectFromKey( "NameBase" );
 			
 			//ネームテキスト取得
 			GameObject name_text_object =
-				(GameObject)item_table_compo.GetObjectFromKey( "NameText" );
+				item_table_compo.GetObjectFromKey( "NameText" );
 			m_name_text_compo = name_text_object.GetComponent<aeUITextViewComponent>();
 			SetNameTextViewActive( false );
 			
 			//メインテキスト取得
 			GameObject main_text_object =
-				(GameObject)item_table_compo.GetObjectFromKey( "MainText" );
+				item_table_compo.GetObjectFromKey( "MainText" );
 			m_main_text_view = new aeUITextView( main_text_object );
-			m_main_text_view.SetTextViewDelegate( ( aeUITextViewDelegate)this );
+			m_main_text_view.SetTextViewDelegate( this );
 
             m_layer_id = aeLayerManager.Regist("__aeUIRoot", "__aeCamera2D", "__aeUIPanel");
             aeLayerManager.SetGameObjectToPanel(m_layer_id, m_text_window);
