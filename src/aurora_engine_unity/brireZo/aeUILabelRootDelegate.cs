@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace brireZo
+namespace aeText
 {
 	public interface aeUILabelRootDelegate
 	{

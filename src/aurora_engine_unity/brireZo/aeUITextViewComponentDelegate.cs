@@ -1,4 +1,4 @@
-namespace brireZo
+namespace aeText
 {
 	public interface aeUITextViewComponentDelegate
 	{

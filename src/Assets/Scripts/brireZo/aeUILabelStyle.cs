@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace brireZo
+namespace aeText
 {
 	public class aeUILabelStyle : MonoBehaviour, aeUILabelRootDelegate
 	{

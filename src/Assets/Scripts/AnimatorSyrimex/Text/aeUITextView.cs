@@ -1,6 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using brireZo;
+using aeText;
 
 public class aeUITextView : aeBase, aeUITextViewComponentDelegate{
 	public enum eAnchor{
@@ -266,7 +266,7 @@ public class aeUITextView : aeBase, aeUITextViewComponentDelegate{
 	// アンカー位置設定
 	public	void		SetAnchor( eAnchor anchor )
 	{
-		m_textViewComponent.ANCHOR = (brireZo.aeUITextViewComponent.eAnchor)m_anchor_conv_table[anchor];
+		m_textViewComponent.ANCHOR = (aeText.aeUITextViewComponent.eAnchor)m_anchor_conv_table[anchor];
 	}
 
 	// デプス値を設定

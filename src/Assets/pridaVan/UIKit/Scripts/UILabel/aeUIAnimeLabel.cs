@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-namespace brireZo
+namespace aeText
 {
 	public class aeUIAnimeLabel : aeUILabel
 	{

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace brireZo 
+namespace aeText 
 {
 	/// <summary>
 	/// 文字列描画のための抽象クラス

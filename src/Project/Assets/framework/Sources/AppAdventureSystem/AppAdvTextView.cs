@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace nortaRel
 {
-	using brireZo;
+	using aeText;
 	using aeUnityEngine;
 
 	//ADVテキスト

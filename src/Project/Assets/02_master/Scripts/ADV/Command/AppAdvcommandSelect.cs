@@ -156,8 +156,8 @@ namespace nortaRel
                 game_object.GetComponent<aeUIButtonComponent>().RegistrButtonActionEvent(OnButtonDown);
 
                 // Text
-                game_object.GetComponentInChildren<brireZo.aeUITextViewComponent>().SetText(select_data.text);
-                game_object.GetComponentInChildren<brireZo.aeUITextViewComponent>().DrawAll();
+                game_object.GetComponentInChildren<aeText.aeUITextViewComponent>().SetText(select_data.text);
+                game_object.GetComponentInChildren<aeText.aeUITextViewComponent>().DrawAll();
 
                 // Keep
                 m_select_object_list.Add(game_object);
