@@ -41,7 +41,7 @@ public class AppPresentDataList : aeBase {
 				continue;
 			}
 			
-			present_list.Add( new AppPresentData( int.Parse( split_param[ 0 ] ), int.Parse( split_param[ 1 ] ), int.Parse( split_param[ 2 ] ), int.Parse( split_param[ 3 ] ), split_param[ 4 ], split_param[ 5 ] ) );
+			present_list.Add( new AppPresentData( int.Parse( split_param[ 0 ] ), int.Parse( split_param[ 1 ] ), int.Parse( split_param[ 2 ] ), int.Parse( split_param[ 3 ] ), System.Uri.UnescapeDataString( split_param[ 4 ] ), split_param[ 5 ] ) );
 		}
 		
 		return present_list;
@@ -185,7 +185,7 @@ public class AppPresentDataList : aeBase {
 						  present.GetCategoryID() + ":" +
 						  present.GetItemID() + ":" +
 						  present.GetCount() + ":" +
-						  present.GetNote() + ":" +
+						  System.Uri.EscapeDataString( present.GetNote() ?? string.Empty ) + ":" +	// 区切りの ':' ',' を含んでもよいように
 						  present.GetDate() + ',' );
 		}
 
