@@ -135,18 +135,18 @@ public class aeSceneManager : aeBase
 
 	private void ChangeSceneMain( string name, bool sync, string scene_change_effect_name )
 	{
-		AppHeaderUI.GetInstance().SetButtonActive(false);
-		AppFooterUI.GetInstance().SetButtonActive(false);
-		
-		SetUIRootActive(false);
-		aeLayerManager.SetRootActive( m_layer_id, true );
-
 		string now_scene_name = aeUnityEngine.aeApplication.GetLoadedLevelName();
 		if( name == now_scene_name ) 
 		{
 			aeDebug.Warning( "ChangeScene Warning!! -> Now Scene == Next Scene" );
 			return;
 		}
+
+		AppHeaderUI.GetInstance().SetButtonActive(false);
+		AppFooterUI.GetInstance().SetButtonActive(false);
+		
+		SetUIRootActive(false);
+		aeLayerManager.SetRootActive( m_layer_id, true );
 
 		if( AppDateChangeCheck.IsDateChanged()
 		&& false == AppSceneList.IsForceTransitionScenePair( name, now_scene_name ) )
