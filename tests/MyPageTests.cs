@@ -144,6 +144,26 @@ public class MyPageTests : GameTest
 		Assert.Equal(2, user["present"].AsArray().Count);
 	}
 
+	// A change to the scene already loaded is refused, and leaves the footer's tabs working.
+	[Fact]
+	public void AChangeToTheSceneAlreadyLoadedLeavesTheFooterWorking()
+	{
+		EnterMyPage();
+		m_game.Invoke("aeSceneManager", "GetInstance").ChangeScene("UI_MyPageScene");
+		m_game.Command("frames 10");
+		m_game.Command("tap UIP_Co_Tab/Card");
+		Assert.Contains("loaded scene 'UI_CardTopScene'", m_game.Command("frames 60"));
+	}
+
+	// The saved present list is records of ':' fields ending in ','; a note holding both keeps its present and its text.
+	[Fact]
+	public void APresentNoteHoldingTheSavedListsSeparatorsKeepsItsText()
+	{
+		m_server.GetUser(1)["present"][1]["text"] = "はじめまして: 水瀬 湊さん, ようこそ";
+		OpenPresents();
+		Assert.Contains("Note [label \"はじめまして: 水瀬 湊さん, ようこそ\"]", m_game.Screen());
+	}
+
 	[Theory]
 	[InlineData("E0010")]
 	[InlineData("E0013")]
