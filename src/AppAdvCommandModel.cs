@@ -85,7 +85,8 @@ namespace nortaRel
             Vector3 rot = GetRotation(data);
 
             AppModelAsset.DownloadAndCacheModel(model_type, file_name, null);
-            while (AppModelAsset.GetDownloadState(model_type, file_name) != AppAssetBundleLoader.eDownloadState.Success)
+            while (AppModelAsset.GetDownloadState(model_type, file_name) != AppAssetBundleLoader.eDownloadState.Success
+                && AppModelAsset.GetDownloadState(model_type, file_name) != AppAssetBundleLoader.eDownloadState.Failure)
             {
                 yield return null;
             }
