@@ -51,4 +51,13 @@ public class SaveDataTests : GameTest
 
 		using (GameSession restarted = Restart()) Assert.Equal(uiid, (string)restarted.Invoke("AppDevice", "Get").UIID);
 	}
+
+	// Data saved masked from an offset reads back whole when loaded from that offset.
+	[Fact]
+	public void DataSavedMaskedFromAnOffsetReadsBackWhole()
+	{
+		byte[] data = Encoding.UTF8.GetBytes("WG0000000001:水瀬 湊");
+		m_game.New("aeCryptography.aeCRC32File").Save("offset.dat", data, 4, -1);
+		using (GameSession restarted = Restart()) Assert.Equal(data, (byte[])restarted.New("aeCryptography.aeCRC32File").Load("offset.dat", 4));
+	}
 }

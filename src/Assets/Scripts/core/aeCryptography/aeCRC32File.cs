@@ -110,8 +110,9 @@ namespace aeCryptography
     /// 保存されている情報からバイト配列を取得
     /// </summary>
     /// <param name="file_name">ファイル名（MD5化）</param>
+    /// <param name="start">保存時の開始位置</param>
     /// <returns>取得バイト配列</returns>
-    public byte[] Load( string file_name )
+    public byte[] Load( string file_name, int start = 0 )
     {
       byte[] buf = aeFile.aeBinaryFile.Load( aeUnityEngine.aeApplication.GetPersistentDataPath() + "/" + aeHash.aeMD5.ConvertToString( file_name ) );
 
@@ -137,10 +138,10 @@ namespace aeCryptography
 
       for ( int j = 0; j < data.Length; j++ )
       {
-        if ( crc_num > j )
+        if ( j >= start && crc_num > j - start )
         {
           int d = aeBinary.GetDecodeDataToInt( buf, i, 1, true );
-          d ^= (int)crc32[j];
+          d ^= (int)crc32[j - start];
           data[j] = (byte)( aeBinary.GetEncodeData( (int)d & 0xFF, 1, true ) )[0];
         }
         else
