@@ -81,7 +81,7 @@ namespace aeSound
 		
 		public long Play(string name, Vector3 position, stSoundData.CallBack call_back)
 		{
-			return Play(GetSoundDataSet(name, MASTER_VOLUME_RATE, m_group_volume_rate, position, null, call_back));
+			return Play(GetSoundDataSet(name, m_master_volume_rate, m_group_volume_rate, position, null, call_back));
 		}
 
 		//-------------------------------------
@@ -107,7 +107,7 @@ namespace aeSound
 		
 		public long Play(string name, GameObject obj, stSoundData.CallBack call_back)
 		{
-			return Play(GetSoundDataSet(name, MASTER_VOLUME_RATE, m_group_volume_rate, Vector3.zero, obj.transform, call_back));
+			return Play(GetSoundDataSet(name, m_master_volume_rate, m_group_volume_rate, Vector3.zero, obj.transform, call_back));
 		}
 
 		//-------------------------------------
@@ -133,7 +133,7 @@ namespace aeSound
 		
 		public long Play(string name, Transform transform, stSoundData.CallBack call_back)
 		{
-			return Play(GetSoundDataSet(name, MASTER_VOLUME_RATE, m_group_volume_rate, Vector3.zero, transform, call_back));
+			return Play(GetSoundDataSet(name, m_master_volume_rate, m_group_volume_rate, Vector3.zero, transform, call_back));
 		}
 
 		//-------------------------------------
@@ -172,7 +172,7 @@ namespace aeSound
 		
 		public long FadeIn(string name, float time, Vector3 position, stSoundData.CallBack call_back)
 		{
-			return FadeIn(GetSoundDataSet(name, MASTER_VOLUME_RATE, m_group_volume_rate, position, null, call_back), time);
+			return FadeIn(GetSoundDataSet(name, m_master_volume_rate, m_group_volume_rate, position, null, call_back), time);
 		}
 
 		//-------------------------------------
@@ -198,7 +198,7 @@ namespace aeSound
 		
 		public long FadeIn(string name, float time, GameObject obj, stSoundData.CallBack call_back)
 		{
-			return FadeIn(GetSoundDataSet(name, MASTER_VOLUME_RATE, m_group_volume_rate, Vector3.zero, (obj != null) ? obj.transform : null, call_back), time);
+			return FadeIn(GetSoundDataSet(name, m_master_volume_rate, m_group_volume_rate, Vector3.zero, (obj != null) ? obj.transform : null, call_back), time);
 		}
 
 		//-------------------------------------
@@ -224,7 +224,7 @@ namespace aeSound
 		
 		public long FadeIn(string name, float time, Transform transform, stSoundData.CallBack call_back)
 		{
-			return FadeIn(GetSoundDataSet(name, MASTER_VOLUME_RATE, m_group_volume_rate, Vector3.zero, transform, call_back), time);
+			return FadeIn(GetSoundDataSet(name, m_master_volume_rate, m_group_volume_rate, Vector3.zero, transform, call_back), time);
 		}
 
 		//-------------------------------------
@@ -263,7 +263,7 @@ namespace aeSound
 		
 		public long FadeOut(string name, float time, Vector3 position, stSoundData.CallBack call_back)
 		{
-			return FadeOut(GetSoundDataSet(name, MASTER_VOLUME_RATE, m_group_volume_rate, position, null, call_back), time);
+			return FadeOut(GetSoundDataSet(name, m_master_volume_rate, m_group_volume_rate, position, null, call_back), time);
 		}
 
 		//-------------------------------------
@@ -289,7 +289,7 @@ namespace aeSound
 		
 		public long FadeOut(string name, float time, GameObject obj, stSoundData.CallBack call_back)
 		{
-			return FadeOut(GetSoundDataSet(name, MASTER_VOLUME_RATE, m_group_volume_rate, Vector3.zero, (obj != null) ? obj.transform : null, call_back), time);
+			return FadeOut(GetSoundDataSet(name, m_master_volume_rate, m_group_volume_rate, Vector3.zero, (obj != null) ? obj.transform : null, call_back), time);
 		}
 
 		//-------------------------------------
@@ -315,7 +315,7 @@ namespace aeSound
 		
 		public long FadeOut(string name, float time, Transform transform, stSoundData.CallBack call_back)
 		{
-			return FadeOut(GetSoundDataSet(name, MASTER_VOLUME_RATE, m_group_volume_rate, Vector3.zero, transform, call_back), time);
+			return FadeOut(GetSoundDataSet(name, m_master_volume_rate, m_group_volume_rate, Vector3.zero, transform, call_back), time);
 		}
 
 		//------------------------------------------------
@@ -354,7 +354,7 @@ namespace aeSound
 		
 		public long Fader(string name, float in_time, float out_time, Vector3 position, stSoundData.CallBack call_back)
 		{
-			return Fader(GetSoundDataSet(name, MASTER_VOLUME_RATE, m_group_volume_rate, position, null, call_back), in_time, out_time);
+			return Fader(GetSoundDataSet(name, m_master_volume_rate, m_group_volume_rate, position, null, call_back), in_time, out_time);
 		}
 
 		//-------------------------------------
@@ -380,7 +380,7 @@ namespace aeSound
 		
 		public long Fader(string name, float in_time, float out_time, GameObject obj, stSoundData.CallBack call_back)
 		{
-			return Fader(GetSoundDataSet(name, MASTER_VOLUME_RATE, m_group_volume_rate, Vector3.zero, (obj != null) ? obj.transform : null, call_back), in_time, out_time);
+			return Fader(GetSoundDataSet(name, m_master_volume_rate, m_group_volume_rate, Vector3.zero, (obj != null) ? obj.transform : null, call_back), in_time, out_time);
 		}
 
 		//-------------------------------------
@@ -406,7 +406,7 @@ namespace aeSound
 		
 		public long Fader(string name, float in_time, float out_time, Transform transform, stSoundData.CallBack call_back)
 		{
-			return Fader(GetSoundDataSet(name, MASTER_VOLUME_RATE, m_group_volume_rate, Vector3.zero, transform, call_back), in_time, out_time);
+			return Fader(GetSoundDataSet(name, m_master_volume_rate, m_group_volume_rate, Vector3.zero, transform, call_back), in_time, out_time);
 		}
 	}
 }

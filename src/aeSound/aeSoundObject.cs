@@ -79,6 +79,12 @@ namespace aeSound
 			SetPlayVolume();
 		}
 
+		// マスター・グループのボリュームレートをセット
+		public void SetMasterGroupVolumeRate( float rate ) {
+			m_data.SetMasterGroupVolumeRate(rate);
+			SetPlayVolume();
+		}
+
 		// ハンドルIDをセット
 		private void SetHandleID(long handle_id)
 		{

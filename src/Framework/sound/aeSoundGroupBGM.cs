@@ -32,7 +32,7 @@ namespace aeSound
 		// 再生
 		public long Play(string name)
 		{
-			return m_handle[0] = base.Play(GetSoundDataSet(name, MASTER_VOLUME_RATE, m_group_volume_rate, Vector3.zero, null, null));
+			return m_handle[0] = base.Play(GetSoundDataSet(name, m_master_volume_rate, m_group_volume_rate, Vector3.zero, null, null));
 		}
 		// フェードイン
 		public long FadeIn(aeSoundFileName.eList name, float time)
@@ -43,7 +43,7 @@ namespace aeSound
 		// フェードイン
 		public long FadeIn(string name, float time)
 		{
-			return m_handle[0] = base.FadeIn(GetSoundDataSet(name, MASTER_VOLUME_RATE, m_group_volume_rate, Vector3.zero, null, null), time);
+			return m_handle[0] = base.FadeIn(GetSoundDataSet(name, m_master_volume_rate, m_group_volume_rate, Vector3.zero, null, null), time);
 		}
 
 		// フェードアウト
@@ -55,7 +55,7 @@ namespace aeSound
 		// フェードアウト
 		public long FadeOut(string name, float time)
 		{
-			return base.FadeOut(GetSoundDataSet(name, MASTER_VOLUME_RATE, m_group_volume_rate, Vector3.zero, null, null), time);
+			return base.FadeOut(GetSoundDataSet(name, m_master_volume_rate, m_group_volume_rate, Vector3.zero, null, null), time);
 		}
 		// 再生済なら
 		public long ChangePlay ( long handle_id, aeSoundFileName.eList name, float time ) {
@@ -64,11 +64,11 @@ namespace aeSound
 
 		// 再生済なら
 		public long ChangePlay (long handle_id, string name, float time ) {
-			return base.ChangePlay(handle_id, GetSoundDataSet(name, MASTER_VOLUME_RATE, m_group_volume_rate, Vector3.zero, null, null), time);
+			return base.ChangePlay(handle_id, GetSoundDataSet(name, m_master_volume_rate, m_group_volume_rate, Vector3.zero, null, null), time);
 		} 
 		// 再生済なら
 		public long ChangePlay(string name, float time ) {
-			return m_handle[0] = base.ChangePlay(m_handle[0], GetSoundDataSet(name, MASTER_VOLUME_RATE, m_group_volume_rate, Vector3.zero, null, null), time);
+			return m_handle[0] = base.ChangePlay(m_handle[0], GetSoundDataSet(name, m_master_volume_rate, m_group_volume_rate, Vector3.zero, null, null), time);
 		} 
 		#endregion	// end of public メンバ関数定義
 	}

@@ -310,7 +310,7 @@ namespace aeSound
 		public void SetMasterVolumeRate( float master_rate ) {
 			m_master_volume_rate = master_rate;
 			for ( int i=0; i<m_sounds.Length; ++i ) {
-				m_sounds[i].SetGroupVolumeRate(master_rate);
+				m_sounds[i].SetMasterGroupVolumeRate(master_rate);
 			}
 		}
 
