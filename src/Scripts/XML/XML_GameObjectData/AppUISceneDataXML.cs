@@ -26,7 +26,7 @@ public class AppUISceneDataXML : AppBaseXML
     {
         UIAtlas[] m_atlases = Array.ConvertAll<AppUIAtlasDataXML, UIAtlas>(ATLAS_DATA_LIST, data => 
         {
-            Texture texture = asset.Load(data.ATLAS_NAME) as Texture;
+            Texture texture = asset.Load(data.TEXTURE_NAME) as Texture;
             return data.CreateAtlasObject(texture);
         });
 
