@@ -18,8 +18,21 @@ public class CryptographyTests : IDisposable
 		string encrypted = m_game.Invoke("AppEncryption", "EncryptString", "水瀬 湊:WG0000000001", "pass");
 		Assert.NotEqual("水瀬 湊:WG0000000001", encrypted);
 		Assert.Equal("水瀬 湊:WG0000000001", (string)m_game.Invoke("AppEncryption", "DecryptString", encrypted, "pass"));
-		TargetInvocationException wrong = Assert.Throws<TargetInvocationException>(() => m_game.Invoke("AppEncryption", "DecryptString", encrypted, "other"));
-		Assert.IsAssignableFrom<CryptographicException>(wrong.InnerException);
+		// the same text twice under the same password gives two ciphertexts (a new IV each time)
+		string again = m_game.Invoke("AppEncryption", "EncryptString", "水瀬 湊:WG0000000001", "pass");
+		Assert.NotEqual(encrypted, again);
+		Assert.Equal("水瀬 湊:WG0000000001", (string)m_game.Invoke("AppEncryption", "DecryptString", again, "pass"));
+		// another password fails on the padding, or (seldom, as the IV is random) gives other bytes
+		string other = null;
+		try
+		{
+			other = m_game.Invoke("AppEncryption", "DecryptString", encrypted, "other");
+		}
+		catch (TargetInvocationException wrong)
+		{
+			Assert.IsAssignableFrom<CryptographicException>(wrong.InnerException);
+		}
+		Assert.NotEqual("水瀬 湊:WG0000000001", other);
 	}
 
 	[Fact]

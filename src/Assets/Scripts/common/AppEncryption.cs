@@ -15,7 +15,7 @@ public class AppEncryption
 		GenerateKeyFromPassword(pass, aes.KeySize, out key, aes.BlockSize, out iv);
 		
 		aes.Key = key;
-		aes.IV = iv;
+		aes.GenerateIV();	// IVは暗号化ごとに作り、暗号文の先頭に付ける
 		
 		// 文字列を暗号化
 		byte[] source_bytes = Encoding.UTF8.GetBytes(source);
@@ -24,7 +24,7 @@ public class AppEncryption
 		byte[] destination_bytes = transform.TransformFinalBlock(source_bytes, 0, source_bytes.Length);
 		transform.Dispose();
 		
-		return Convert.ToBase64String(destination_bytes);
+		return Convert.ToBase64String(aeBinary.AddByteList(aes.IV, destination_bytes));
 	}
 	
 	// 復号化
@@ -36,13 +36,14 @@ public class AppEncryption
 		GenerateKeyFromPassword(pass, aes.KeySize, out key, aes.BlockSize, out iv);
 
 		aes.Key = key;
+		
+		// 文字列を復号 (先頭はIV)
+		byte[] source_bytes = Convert.FromBase64String(source);
+		Array.Copy(source_bytes, iv, iv.Length);
 		aes.IV = iv;
 		
-		// 文字列を復号
-		byte[] source_bytes = Convert.FromBase64String(source);
-		
 		ICryptoTransform transform = aes.CreateDecryptor();
-		byte[] destination_bytes = transform.TransformFinalBlock(source_bytes, 0, source_bytes.Length);
+		byte[] destination_bytes = transform.TransformFinalBlock(source_bytes, iv.Length, source_bytes.Length - iv.Length);
 		transform.Dispose();
 		
 		return Encoding.UTF8.GetString(destination_bytes); 
